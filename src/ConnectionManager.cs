@@ -522,7 +522,7 @@ public class ConnectionManager : LoadBalancingClient {
 			}
 
 			break;
-		case (byte) EventCode.UpdatePlayerAmount :
+		case (byte) EventCode.UpdatePlayerAmount : {
 
 			if (!gameManager.isGameStarted)
 				return;
@@ -569,6 +569,7 @@ public class ConnectionManager : LoadBalancingClient {
 				Playerprofile.Instance.UpdatePlayerAmountsOnProfileCard ();
 			}
 			break;
+		}
 		case (byte) EventCode.PlayerCardsRefresh :
 			string player1 = (string) photonEvent.Parameters [(byte) Parameter.Username];
 			int[] availableCardsOfPlayer1 = (int[]) photonEvent.Parameters [(byte) Parameter.productsInCard];

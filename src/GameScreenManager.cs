@@ -405,7 +405,7 @@ public class GameScreenManager : MonoBehaviour
     public void DiceBtn()
     {
         // While zoomed in, a dice press only zooms out and does not roll.
-        if (zoomobj.zoomstate == Zoom.ZoomState.on)
+        if (zoomobj.zoomstate == Zoom.ZoomState.ZoomIn)
         {
             zoomobj.On_DoubleTap(null);
         }

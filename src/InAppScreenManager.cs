@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using InappPurchase;
-using SylanoGames.Utils;
 
 public class InappScreenManager: MonoBehaviour
 {
@@ -224,56 +223,56 @@ public class InappScreenManager: MonoBehaviour
 	public void OnPurchaseSuccess(string id)
 	{
 		NDebug.Log("\nPurchase id:" + id);
-		if(id.Equals("com.sylanogames.makingmoney.virtualcurrency10"))
+		if(id.Equals(ConstData.VirtualCurrency10))
 		{
 				GameManager.Instance.pinfo.vcurrency += 10000000;
 			GenericPopup.Instance.PopupMessage("SUCCESSFULLY PURCHASED","YOU HAVE SUCCESSFULLY PURCHASED VIRTUAL CURRENCY: $ 10M");
 
 		}else
-			if(id.Equals("com.sylanogames.makingmoney.virtualcurrency5"))
+			if(id.Equals(ConstData.VirtualCurrency5))
 		{
 			GameManager.Instance.pinfo.vcurrency += 5000000;
 			GenericPopup.Instance.PopupMessage("SUCCESSFULLY PURCHASED","YOU HAVE SUCCESSFULLY PURCHASED VIRTUAL CURRENCY: $ 5M");
 
 		}else
-			if(id.Equals("com.sylanogames.makingmoney.virtualcurrency3"))
+			if(id.Equals(ConstData.VirtualCurrency3))
 		{
 			GameManager.Instance.pinfo.vcurrency += 3000000;
 			GenericPopup.Instance.PopupMessage("SUCCESSFULLY PURCHASED","YOU HAVE SUCCESSFULLY PURCHASED VIRTUAL CURRENCY: $ 3M");
 
 		}else
-			if(id.Equals("com.sylanogames.makingmoney.portfolio40"))
+			if(id.Equals(ConstData.Portfolio40))
 		{
 			GameManager.Instance.pinfo.Currentnetworth += 40000000;
 			GenericPopup.Instance.PopupMessage("SUCCESSFULLY PURCHASED","YOU HAVE SUCCESSFULLY ADDED PREPADINVESTMENT: $ 40M");
 
 		}else
-			if(id.Equals("com.sylanogames.makingmoney.portfolio30"))
+			if(id.Equals(ConstData.Portfolio30))
 		{
 			GameManager.Instance.pinfo.Currentnetworth += 30000000;
 			GenericPopup.Instance.PopupMessage("SUCCESSFULLY PURCHASED","YOU HAVE SUCCESSFULLY ADDED PREPADINVESTMENT: $ 30M");
 
 		}else
-			if(id.Equals("com.sylanogames.makingmoney.portfolio20"))
+			if(id.Equals(ConstData.Portfolio20))
 		{
 			GameManager.Instance.pinfo.Currentnetworth += 20000000;
 			GenericPopup.Instance.PopupMessage("SUCCESSFULLY PURCHASED","YOU HAVE SUCCESSFULLY ADDED PREPADINVESTMENT: $ 20M");
 
 		}else
-			if(id.Equals("com.sylanogames.makingmoney.portfolio10"))
+			if(id.Equals(ConstData.Portfolio10))
 		{
 			GameManager.Instance.pinfo.Currentnetworth += 10000000;
 			GenericPopup.Instance.PopupMessage("SUCCESSFULLY PURCHASED","YOU HAVE SUCCESSFULLY ADDED PREPADINVESTMENT: $ 10M");
 
 		}else
-			if(id.Equals("com.sylanogames.makingmoney.withdrawal100"))
+			if(id.Equals(ConstData.Withdrawal100))
 		{
 			PlayerPrefs.SetString( _WithdrawlMoney, GameManager.Instance.pinfo.Currentnetworth.ToString() );
 			GameManager.Instance.pinfo.Currentnetworth -= GameManager.Instance.pinfo.Currentnetworth;
 			GenericPopup.Instance.PopupMessage("SUCCESSFULLY PURCHASED","YOU HAVE SUCCESSFULLY WITHDRAWN 100% OF RESERVED AMOUNT");
 
 		}else
-			if(id.Equals("com.sylanogames.makingmoney.withdrawal80"))
+			if(id.Equals(ConstData.Withdrawal80))
 		{
 			
 			PlayerPrefs.SetString( _WithdrawlMoney, (GameManager.Instance.pinfo.Currentnetworth*0.8).ToString() );
@@ -285,21 +284,21 @@ public class InappScreenManager: MonoBehaviour
 			GenericPopup.Instance.PopupMessage("SUCCESSFULLY PURCHASED","YOU HAVE SUCCESSFULLY WITHDRAWN 80% OF RESERVED AMOUNT");
 
 		}else
-			if(id.Equals("com.sylanogames.makingmoney.withdrawal60"))
+			if(id.Equals(ConstData.Withdrawal60))
 		{
 			PlayerPrefs.SetString( _WithdrawlMoney, (GameManager.Instance.pinfo.Currentnetworth*0.6).ToString() );
 			GameManager.Instance.pinfo.Currentnetworth -= GameManager.Instance.pinfo.Currentnetworth*0.6;
 			GenericPopup.Instance.PopupMessage("SUCCESSFULLY PURCHASED","YOU HAVE SUCCESSFULLY WITHDRAWN 60% OF RESERVED AMOUNT");
 
 		}else
-			if(id.Equals("com.sylanogames.makingmoney.withdrawal40"))
+			if(id.Equals(ConstData.Withdrawal40))
 		{
 			PlayerPrefs.SetString( _WithdrawlMoney, (GameManager.Instance.pinfo.Currentnetworth*0.4).ToString() );
 			GameManager.Instance.pinfo.Currentnetworth -= GameManager.Instance.pinfo.Currentnetworth*0.4;
 			GenericPopup.Instance.PopupMessage("SUCCESSFULLY PURCHASED","YOU HAVE SUCCESSFULLY WITHDRAWN 40% OF RESERVED AMOUNT");
 
 		}else
-			if(id.Equals("com.sylanogames.makingmoney.withdrawal20"))
+			if(id.Equals(ConstData.Withdrawal20))
 		{
 			PlayerPrefs.SetString( _WithdrawlMoney, (GameManager.Instance.pinfo.Currentnetworth*0.2).ToString() );
 			GameManager.Instance.pinfo.Currentnetworth -= GameManager.Instance.pinfo.Currentnetworth*0.2;

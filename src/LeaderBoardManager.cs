@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Happy.UI;
 using UnityEngine;
 
 public class LeaderBoardManager : MonoBehaviour

@@ -484,7 +484,7 @@ public class PlayerSelectionScreenManager : MonoBehaviour
 
             for (int i = 0; i < playerselection.AllGamePlayers.Count; i++)
             {
-                int playerstatus = playerselection.AllGamePlayers[i].playerstatus;
+                int playerstatus = (int)playerselection.AllGamePlayers[i].playerstatus;
                 GameObject Gtemp = Instantiate(PlayerInfoObj) as GameObject;
                 playerselection.AllGamePlayers[i].statusImage = Gtemp.transform.GetChild(0).GetComponent<Image>();
                 // A status of -1 gets no status sprite, and its row is hidden further down, yet it
@@ -541,7 +541,7 @@ public class PlayerSelectionScreenManager : MonoBehaviour
         {
             for (int i = 0; i < playerselection.AllGameFBPlayers.Count; i++)
             {
-                int playerstatus = playerselection.AllGameFBPlayers[i].playerstatus;
+                int playerstatus = (int)playerselection.AllGameFBPlayers[i].playerstatus;
                 GameObject Gtemp = Instantiate(PlayerInfoObj) as GameObject;
                 playerselection.AllGameFBPlayers[i].statusImage = Gtemp.transform.GetChild(0).GetComponent<Image>();
                 if (playerstatus != -1)

@@ -320,6 +320,10 @@ public class PlayerInfo
         Playing,
         PlayingWithMyTurns
     }
+    public static class PlayerConnectionStatus
+    {
+        public const PlayerStatus DISCONNECTED = PlayerStatus.Leave;
+    }
     public PlayerStatus status;
     public List<ProductManager.Product> ExportProduct = new List<ProductManager.Product>();
     public List<ProductManager.Product> ImportProduct = new List<ProductManager.Product>();

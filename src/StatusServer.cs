@@ -61,7 +61,7 @@ public class StatusServer : UnityEngine.MonoBehaviour
             {
                 UnityEngine.Debug.Log("Address: " + addresses[i].ToString());
             }
-		    ep = new IPEndPoint (IPAddress.Parse ("203.0.113.10"), 48654);
+		    ep = new IPEndPoint (addresses[0], 48654);
             instance = this;
             eventList = new List<int>();
             UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
@@ -86,7 +86,7 @@ public class StatusServer : UnityEngine.MonoBehaviour
             var json = Json.Serialize(userValues);
             UnityEngine.Debug.Log(json);
             byte[] sendBytes = Encoding.ASCII.GetBytes(json);
-		    int sentBytes = udpClient.Send (sendBytes, sendBytes.Length, "203.0.113.10", 48654);
+		    int sentBytes = udpClient.Send (sendBytes, sendBytes.Length, ep);
             UnityEngine.Debug.Log("Sent " + sentBytes + " bytes");
         }
     }
@@ -118,7 +118,7 @@ public class StatusServer : UnityEngine.MonoBehaviour
         udpClient.Send(sendBytes, sendBytes.Length, ep);
     }
 
-    public void GetPlayersData(int numOfPlayers)
+    public void GetPlayersData(int numOfPlayers = 20)
     {
         UdpClient udpClient = new UdpClient();
         var data = new Dictionary<string, object>();

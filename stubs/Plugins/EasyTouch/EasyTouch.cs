@@ -1,0 +1,28 @@
+// Stand-in for EasyTouch: the gesture events Zoom listens to, raised by the host instead of touch input.
+using UnityEngine;
+
+public class Gesture
+{
+    public bool isOverGui;
+    public GameObject pickedUIElement;
+    public float deltaPinch;
+    public Vector2 startPosition;
+}
+
+public static class EasyTouch
+{
+    public delegate void GestureHandler(Gesture gesture);
+
+    public static event GestureHandler On_Pinch;
+    public static event GestureHandler On_PinchIn;
+    public static event GestureHandler On_PinchOut;
+    public static event GestureHandler On_PinchEnd;
+    public static event GestureHandler On_DoubleTap;
+
+    // Host/test-facing: raise one event as a touch would.
+    public static void FirePinch(Gesture g) { if (On_Pinch != null) On_Pinch(g); }
+    public static void FirePinchIn(Gesture g) { if (On_PinchIn != null) On_PinchIn(g); }
+    public static void FirePinchOut(Gesture g) { if (On_PinchOut != null) On_PinchOut(g); }
+    public static void FirePinchEnd(Gesture g) { if (On_PinchEnd != null) On_PinchEnd(g); }
+    public static void FireDoubleTap(Gesture g) { if (On_DoubleTap != null) On_DoubleTap(g); }
+}

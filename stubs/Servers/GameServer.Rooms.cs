@@ -1,0 +1,529 @@
+// Stand-in for the game server's rooms and play: seats, computer players, turns, rounds and game over, computed from what the clients sent (no prices, cards or economy).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using ExitGames.Client.Photon;
+
+namespace Servers
+{
+    public class RoomPlayer
+    {
+        public string UserId, Name;
+        public bool IsComputer, Ready, Left;
+        public int Avatar, LocalCurrencyCode, ForeignCurrencyCode, TradeDirection, Skill, Position;
+        public double Balance, VirtualCurrency, GameAmount;
+        public int[] Products, ImportProducts;
+        internal GameConnection Connection;
+
+        internal RoomPlayer Copy() { return (RoomPlayer)MemberwiseClone(); }
+    }
+
+    public class GameRoom
+    {
+        public string Name, Creator;
+        /// <summary>0 means no limit.</summary>
+        public int MaxPlayers;
+        public bool IsOpen = true;
+        /// <summary>0 = amount of money, 1 = rounds (GameValue = number of rounds).</summary>
+        public int GameType, GameValue;
+        public bool Started, Over;
+        public int Round;
+        /// <summary>The UserId on turn, and the die drawn for that turn.</summary>
+        public string TurnPlayer;
+        public int Dice;
+
+        internal readonly List<RoomPlayer> seats = new List<RoomPlayer>();
+        internal object gate;
+        internal int turnIndex = -1;
+        internal bool moved;
+        internal Timer timer;
+        internal int timerSerial;
+
+        /// <summary>Copies of the seats, in seat order (players who left a running game stay, with Left set).</summary>
+        public List<RoomPlayer> Players
+        {
+            get { lock (gate) return seats.Select(s => s.Copy()).ToList(); }
+        }
+
+        internal IEnumerable<RoomPlayer> Active { get { return seats.Where(s => !s.Left); } }
+        internal bool Full { get { return MaxPlayers > 0 && Active.Count() >= MaxPlayers; } }
+    }
+
+    public partial class GameServer
+    {
+        // The game's codes (src/MakingMoney*.cs as src/OperationCode.cs, EventCode.cs and Parameter.cs name them).
+        const byte OpInvitePlayer = 101, OpProductDetailsTransfer = 102, OpSkipTurn = 104, OpRequestUserData = 106,
+            OpTurnChange = 107, OpStartGame = 109, OpMove = 110, OpCardAction = 111, OpStopTimers = 112,
+            OpActionWithoutTurnChange = 113, OpEvaluateSuperSale = 114, OpEvaluateTax = 115, OpApplyProspectCard = 116,
+            OpApplyBusinessCard = 117, OpSaveBusinessCard = 118, OpEvaluateInsurence = 119, OpEvaluateMasterClearing = 120,
+            OpEvaluateNationalShipping = 121, OpUpdateTradeDirection = 122, OpUpdateInflationrate = 123,
+            OpAddComputerPlayers = 125, OpForexRateExchange = 126, OpSkillLevelUpdate = 127;
+        const byte EvInvitation = 100, EvPlayerInfoSent = 152, EvGameStart = 153, EvTurnChange = 154, EvTimedOut = 156,
+            EvReadyToPlay = 158, EvPlayerMove = 159, EvUpdatePlayerAmount = 160, EvGameSatisticsSent = 162,
+            EvForexUpdate = 164, EvGameOver = 167, EvUpdateTradeDirection = 171, EvSkillLevelChanges = 173;
+        const byte KeySkillLevel = 51, KeyPlayerDetails = 52, KeyProducts = 53, KeyFinalPosition = 54, KeyDiceNum = 56,
+            KeyTradeDirection = 58, KeyLocalCurrency = 59, KeyForeignCurrency = 60, KeyUserBalance = 61,
+            KeyComputerCount = 67, KeyUsername = 71, KeyPlayerId = 71, KeyGameType = 72, KeyPlayerType = 73,
+            KeyAvatar = 74, KeyGameAmount = 75, KeyActionInfo = 80, KeyBalance = 87, KeyInflationRate = 88,
+            KeyForexData = 89, KeyChangeTurn = 95, KeyImportProduct = 96, KeyGameValue = 100, KeyGameOverData = 101,
+            KeyVirtualCurrency = 102, KeyGameOverReason = 104;
+        // PlayerInfo.PlayerStatus in src/Playerprofile.cs.
+        const int StatusLeave = 0, StatusReadyToPlay = 3;
+        // Return codes other than 0 (each comes with a DebugMessage).
+        const short NoSuchRoom = 1, RoomFull = 2, RoomClosed = 3, RoomExists = 4, NotInRoom = 5, NotAllowed = 6,
+            NotAuthenticated = 7, UserNotConnected = 8, UnknownOperation = 9;
+
+        int computers;
+
+        void HandleRoomOperation(GameConnection c, byte code, Dictionary<byte, object> p)
+        {
+            switch (code)
+            {
+                case Protocol.CreateRoom: CreateRoom(c, p); return;
+                case Protocol.JoinRoom: JoinRoom(c, p); return;
+                case Protocol.Leave:
+                    LeaveRoom(c);
+                    Respond(c, code, 0, null);
+                    return;
+                case OpInvitePlayer: Invite(c, p); return;
+                case OpUpdateInflationrate:
+                    Respond(c, code, 0, null, new Dictionary<byte, object> { { KeyInflationRate, InflationRate } });
+                    return;
+            }
+            GameRoom room = c.Room;
+            RoomPlayer me = room == null ? null : room.seats.FirstOrDefault(s => s.Connection == c);
+            if (me == null)
+            {
+                Respond(c, code, NotInRoom, "Not in a room");
+                return;
+            }
+            switch (code)
+            {
+                case OpProductDetailsTransfer: InitialData(c, room, me, p); break;
+                case OpRequestUserData:
+                    Respond(c, code, 0, null);
+                    SendEventTo(c, EvPlayerInfoSent, PlayerInfo(room.Active.Where(s => s.Ready)));
+                    if (room.Full && room.Active.All(s => s.Ready) && !room.Started)
+                        SendEventTo(c, EvReadyToPlay, ReadyToPlay(room));
+                    break;
+                case OpAddComputerPlayers: AddComputers(c, room, p); break;
+                case OpStartGame: StartGame(c, room, me); break;
+                case OpMove: Move(c, room, me, p); break;
+                case OpTurnChange:
+                case OpSkipTurn:
+                    if (!OnTurn(c, code, room, me))
+                        break;
+                    Respond(c, code, 0, null);
+                    EndTurn(room, false);
+                    break;
+                case OpStopTimers:
+                    Respond(c, code, 0, null);
+                    if (room.Started && room.TurnPlayer == me.UserId)
+                        CancelTimer(room);
+                    break;
+                case OpApplyBusinessCard:
+                    Respond(c, code, 0, null);
+                    if (AsBool(p, KeyChangeTurn) == true && room.Started && !room.Over && room.TurnPlayer == me.UserId)
+                        EndTurn(room, false);
+                    break;
+                case OpCardAction:
+                case OpActionWithoutTurnChange:
+                case OpEvaluateSuperSale:
+                case OpEvaluateTax:
+                case OpEvaluateInsurence:
+                case OpEvaluateMasterClearing:
+                case OpEvaluateNationalShipping:
+                case OpApplyProspectCard:
+                case OpSaveBusinessCard:
+                    Respond(c, code, 0, null);
+                    break;
+                case OpUpdateTradeDirection:
+                    me.TradeDirection = AsInt(p, KeyTradeDirection) ?? me.TradeDirection;
+                    Respond(c, code, 0, null);
+                    SendToRoom(room, EvUpdateTradeDirection, new Dictionary<byte, object> { { KeyUsername, me.UserId }, { KeyTradeDirection, me.TradeDirection } });
+                    break;
+                case OpForexRateExchange:
+                    me.GameAmount = AsDouble(p, KeyGameAmount) ?? me.GameAmount;
+                    Respond(c, code, 0, null);
+                    Dictionary<byte, object> forex = new Dictionary<byte, object> { { KeyForexData, new double[] { AsDouble(p, KeyForexData) ?? 1.0 } }, { KeyUsername, me.UserId } };
+                    SendToRoom(room, EvForexUpdate, new Dictionary<byte, object> { { KeyPlayerDetails, new Dictionary<byte, object>[] { forex } } });
+                    break;
+                case OpSkillLevelUpdate:
+                    me.Skill = AsInt(p, KeySkillLevel) ?? me.Skill;
+                    Respond(c, code, 0, null);
+                    SendToRoom(room, EvSkillLevelChanges, new Dictionary<byte, object> { { KeyUsername, me.UserId }, { KeySkillLevel, me.Skill } });
+                    break;
+                default:
+                    Respond(c, code, UnknownOperation, "Unknown operation " + code);
+                    break;
+            }
+        }
+
+        void CreateRoom(GameConnection c, Dictionary<byte, object> p)
+        {
+            string name = AsString(p, Protocol.KeyRoomName);
+            if (string.IsNullOrEmpty(name))
+                name = "Room" + random.Next(100000, 999999);
+            if (rooms.ContainsKey(name))
+            {
+                Respond(c, Protocol.CreateRoom, RoomExists, "A game named " + name + " exists already");
+                return;
+            }
+            LeaveRoom(c);
+            GameRoom room = new GameRoom { Name = name, gate = gate, Creator = c.UserId, MaxPlayers = AsInt(p, Protocol.KeyMaxPlayers) ?? 0, IsOpen = AsBool(p, Protocol.KeyIsOpen) ?? true };
+            rooms[name] = room;
+            Seat(c, room);
+            Respond(c, Protocol.CreateRoom, 0, null, new Dictionary<byte, object> { { Protocol.KeyRoomName, name } });
+        }
+
+        void JoinRoom(GameConnection c, Dictionary<byte, object> p)
+        {
+            string name = AsString(p, Protocol.KeyRoomName) ?? "";
+            GameRoom room;
+            if (!rooms.TryGetValue(name, out room))
+            {
+                Respond(c, Protocol.JoinRoom, NoSuchRoom, "Game does not exist");
+                return;
+            }
+            if (c.Room == room)
+            {
+                Respond(c, Protocol.JoinRoom, 0, null, new Dictionary<byte, object> { { Protocol.KeyRoomName, name } });
+                return;
+            }
+            if (room.Started || !room.IsOpen)
+                Respond(c, Protocol.JoinRoom, RoomClosed, "Game closed");
+            else if (room.Full)
+                Respond(c, Protocol.JoinRoom, RoomFull, "Game full");
+            else if (room.Active.Any(s => s.UserId == c.UserId))
+                Respond(c, Protocol.JoinRoom, NotAllowed, "Already in this game");
+            else
+            {
+                LeaveRoom(c);
+                Seat(c, room);
+                Respond(c, Protocol.JoinRoom, 0, null, new Dictionary<byte, object> { { Protocol.KeyRoomName, name } });
+            }
+        }
+
+        void Seat(GameConnection c, GameRoom room)
+        {
+            room.seats.Add(new RoomPlayer { UserId = c.UserId, Name = c.PlayerName ?? c.UserId, Connection = c });
+            c.Room = room;
+        }
+
+        /// <summary>Takes the connection's player out of its room (Leave, or a dropped connection) and tells the others.</summary>
+        void LeaveRoom(GameConnection c)
+        {
+            GameRoom room = c.Room;
+            c.Room = null;
+            if (room == null)
+                return;
+            RoomPlayer me = room.seats.FirstOrDefault(s => s.Connection == c);
+            if (me == null)
+                return;
+            me.Connection = null;
+            if (room.Started)
+                me.Left = true;
+            else
+                room.seats.Remove(me);
+            List<RoomPlayer> humans = room.Active.Where(s => s.Connection != null).ToList();
+            if (humans.Count == 0)
+            {
+                CancelTimer(room);
+                rooms.Remove(room.Name);
+                return;
+            }
+            if (room.Creator == me.UserId)
+                room.Creator = humans[0].UserId;
+            if (me.Ready)
+            {
+                Dictionary<byte, object> left = new Dictionary<byte, object> { { KeyUsername, me.UserId }, { KeyPlayerType, StatusLeave } };
+                SendToRoom(room, EvPlayerInfoSent, new Dictionary<byte, object> { { KeyPlayerDetails, new object[] { left } } });
+            }
+            if (room.Started && !room.Over && room.TurnPlayer == me.UserId)
+                EndTurn(room, false);
+        }
+
+        void InitialData(GameConnection c, GameRoom room, RoomPlayer me, Dictionary<byte, object> p)
+        {
+            me.Products = p.ContainsKey(KeyProducts) ? p[KeyProducts] as int[] : null;
+            me.ImportProducts = p.ContainsKey(KeyImportProduct) ? p[KeyImportProduct] as int[] : null;
+            me.Avatar = AsInt(p, KeyAvatar) ?? 0;
+            me.LocalCurrencyCode = AsInt(p, KeyLocalCurrency) ?? 0;
+            me.ForeignCurrencyCode = AsInt(p, KeyForeignCurrency) ?? 0;
+            me.TradeDirection = AsInt(p, KeyTradeDirection) ?? 0;
+            me.Name = AsString(p, KeyActionInfo) ?? me.Name;
+            me.VirtualCurrency = AsDouble(p, KeyVirtualCurrency) ?? 0;
+            me.Skill = AsInt(p, KeySkillLevel) ?? 0;
+            me.Balance = AsDouble(p, KeyUserBalance) ?? 0;
+            me.GameAmount = StartingAmount + me.Balance;
+            me.Ready = true;
+            if (room.Creator == me.UserId && p.ContainsKey(KeyGameType))
+            {
+                room.GameType = AsInt(p, KeyGameType) ?? 0;
+                room.GameValue = AsInt(p, KeyGameValue) ?? 0;
+            }
+            Respond(c, OpProductDetailsTransfer, 0, null);
+            PlayersChanged(room);
+        }
+
+        void AddComputers(GameConnection c, GameRoom room, Dictionary<byte, object> p)
+        {
+            int wanted = AsInt(p, KeyComputerCount) ?? 1;
+            int free = room.MaxPlayers > 0 ? room.MaxPlayers - room.Active.Count() : wanted;
+            int count = Math.Min(wanted, free);
+            if (room.Started)
+            {
+                Respond(c, OpAddComputerPlayers, RoomClosed, "Game started already");
+                return;
+            }
+            if (count <= 0)
+            {
+                Respond(c, OpAddComputerPlayers, RoomFull, "No free seat");
+                return;
+            }
+            RoomPlayer creator = room.seats.FirstOrDefault(s => s.UserId == room.Creator) ?? room.seats[0];
+            for (int i = 0; i < count; i++)
+            {
+                int n = ++computers;
+                room.seats.Add(new RoomPlayer
+                {
+                    UserId = "Computer" + n, Name = "COMPUTER " + n, IsComputer = true, Ready = true, Avatar = n % 6,
+                    LocalCurrencyCode = creator.LocalCurrencyCode, ForeignCurrencyCode = creator.ForeignCurrencyCode,
+                    TradeDirection = creator.TradeDirection, GameAmount = StartingAmount
+                });
+            }
+            Respond(c, OpAddComputerPlayers, 0, null);
+            PlayersChanged(room);
+        }
+
+        /// <summary>PlayerInfoSent with the room's players to all; ReadyToPlay once every seat is taken by a ready player.</summary>
+        void PlayersChanged(GameRoom room)
+        {
+            SendToRoom(room, EvPlayerInfoSent, PlayerInfo(room.Active.Where(s => s.Ready)));
+            if (room.Full && room.Active.All(s => s.Ready) && !room.Started)
+                SendToRoom(room, EvReadyToPlay, ReadyToPlay(room));
+        }
+
+        static Dictionary<byte, object> PlayerInfo(IEnumerable<RoomPlayer> players)
+        {
+            object[] details = players.Select(s => (object)new Dictionary<byte, object>
+            {
+                { KeyUsername, s.UserId }, { KeyPlayerType, StatusReadyToPlay }, { KeyAvatar, s.Avatar }, { KeyActionInfo, s.Name }
+            }).ToArray();
+            return new Dictionary<byte, object> { { KeyPlayerDetails, details } };
+        }
+
+        static Dictionary<byte, object> ReadyToPlay(GameRoom room)
+        {
+            Dictionary<byte, object>[] details = room.Active.Select(s => new Dictionary<byte, object>
+            {
+                { KeyUsername, s.UserId }, { KeyAvatar, s.Avatar }, { KeyForeignCurrency, s.ForeignCurrencyCode },
+                { KeyLocalCurrency, s.LocalCurrencyCode }, { KeyGameAmount, s.GameAmount }, { KeySkillLevel, s.Skill }
+            }).ToArray();
+            return new Dictionary<byte, object> { { KeyPlayerDetails, details } };
+        }
+
+        void StartGame(GameConnection c, GameRoom room, RoomPlayer me)
+        {
+            if (room.Started)
+                Respond(c, OpStartGame, RoomClosed, "Game started already");
+            else if (room.Creator != me.UserId)
+                Respond(c, OpStartGame, NotAllowed, "Only the game's creator can start it");
+            else if (!room.Full || !room.Active.All(s => s.Ready))
+                Respond(c, OpStartGame, NotAllowed, "Not enough players to start the game");
+            else
+            {
+                room.Started = true;
+                room.IsOpen = false;
+                room.Round = 1;
+                Respond(c, OpStartGame, 0, null);
+                SendToRoom(room, EvGameStart, null);
+                SendStatistics(room);
+                BeginTurn(room, room.seats.FindIndex(s => !s.Left));
+            }
+        }
+
+        bool OnTurn(GameConnection c, byte code, GameRoom room, RoomPlayer me)
+        {
+            if (room.Started && !room.Over && room.TurnPlayer == me.UserId)
+                return true;
+            Respond(c, code, NotAllowed, "Not your turn");
+            return false;
+        }
+
+        void Move(GameConnection c, GameRoom room, RoomPlayer me, Dictionary<byte, object> p)
+        {
+            if (!OnTurn(c, OpMove, room, me))
+                return;
+            if (room.moved)
+            {
+                Respond(c, OpMove, NotAllowed, "Moved already this turn");
+                return;
+            }
+            int steps = AsInt(p, KeyDiceNum) ?? room.Dice;
+            Respond(c, OpMove, 0, null);
+            MoveToken(room, me, steps < 0 ? room.Dice : steps);
+        }
+
+        void MoveToken(GameRoom room, RoomPlayer player, int steps)
+        {
+            room.moved = true;
+            player.Position = ((player.Position + steps) % BoardLength + BoardLength) % BoardLength;
+            SendToRoom(room, EvPlayerMove, new Dictionary<byte, object> { { KeyDiceNum, steps }, { KeyPlayerId, player.UserId }, { KeyFinalPosition, player.Position } });
+        }
+
+        void BeginTurn(GameRoom room, int index)
+        {
+            RoomPlayer player = room.seats[index];
+            room.turnIndex = index;
+            room.TurnPlayer = player.UserId;
+            room.moved = false;
+            room.Dice = random.Next(1, 7);
+            SendToRoom(room, EvTurnChange, new Dictionary<byte, object> { { KeyPlayerId, player.UserId }, { KeyDiceNum, room.Dice } });
+            if (!player.IsComputer)
+                Schedule(room, TurnSeconds, r => EndTurn(r, true));
+            else
+                Schedule(room, ComputerThinkSeconds, r =>
+                {
+                    MoveToken(r, player, r.Dice);
+                    Schedule(r, ComputerThinkSeconds, r2 => EndTurn(r2, false));
+                });
+        }
+
+        /// <summary>Ends the turn (TimedOut first when its time ran out) and gives the next one, or ends a rounds game after its last round.</summary>
+        void EndTurn(GameRoom room, bool timedOut)
+        {
+            CancelTimer(room);
+            if (timedOut)
+                SendToRoom(room, EvTimedOut, null);
+            int next = -1;
+            for (int i = room.turnIndex + 1; i < room.seats.Count && next < 0; i++)
+                if (!room.seats[i].Left)
+                    next = i;
+            if (next < 0)
+            {
+                next = room.seats.FindIndex(s => !s.Left);
+                room.Round++;
+                if (room.GameType == 1 && room.Round > room.GameValue)
+                {
+                    // The last player's client keeps isMyTurn until a TimedOut, and shows GameOver only after it.
+                    if (!timedOut)
+                        SendToRoom(room, EvTimedOut, null);
+                    GameOver(room, "GAME OVER AFTER " + room.GameValue + " ROUNDS");
+                    return;
+                }
+                SendStatistics(room);
+            }
+            BeginTurn(room, next);
+        }
+
+        void SendStatistics(GameRoom room)
+        {
+            int remaining = room.GameType == 1 ? room.GameValue - room.Round + 1 : 0;
+            SendToRoom(room, EvGameSatisticsSent, new Dictionary<byte, object> { { KeyBalance, Gbot }, { KeyGameValue, remaining } });
+        }
+
+        /// <summary>GameOver: key 101 lists every player by amount, the winner first; players who left come last, as lost.</summary>
+        void GameOver(GameRoom room, string reason)
+        {
+            room.Over = true;
+            room.TurnPlayer = null;
+            CancelTimer(room);
+            Dictionary<string, object[]> ranking = new Dictionary<string, object[]>();
+            foreach (RoomPlayer s in room.Active.OrderByDescending(s => s.GameAmount).Concat(room.seats.Where(s => s.Left)))
+                ranking[s.UserId] = new object[] { s.GameAmount, s.Skill, s.Name, s.Left || s.GameAmount <= 0 };
+            SendToRoom(room, EvGameOver, new Dictionary<byte, object> { { KeyGameOverReason, reason }, { KeyGameOverData, ranking } });
+        }
+
+        void Invite(GameConnection c, Dictionary<byte, object> p)
+        {
+            string invited = AsString(p, KeyActionInfo);
+            List<GameConnection> targets = connections.Where(x => x.Authenticated && x.UserId == invited).ToList();
+            if (targets.Count == 0)
+            {
+                Respond(c, OpInvitePlayer, UserNotConnected, "Player " + invited + " is not connected");
+                return;
+            }
+            Respond(c, OpInvitePlayer, 0, null);
+            foreach (GameConnection t in targets)
+                SendEventTo(t, EvInvitation, new Dictionary<byte, object>(p));
+        }
+
+        /// <summary>What a test sends through SendEvent/SendEventToRoom updates the room as the real rules would have.</summary>
+        void Observe(GameRoom room, byte code, Dictionary<byte, object> p)
+        {
+            if (p == null)
+                p = new Dictionary<byte, object>();
+            RoomPlayer player = room.seats.FirstOrDefault(s => s.UserId == AsString(p, KeyUsername));
+            if (code == EvUpdatePlayerAmount && player != null)
+                player.GameAmount = AsDouble(p, KeyGameAmount) ?? player.GameAmount;
+            else if (code == EvSkillLevelChanges && player != null)
+                player.Skill = AsInt(p, KeySkillLevel) ?? player.Skill;
+            else if (code == EvGameOver)
+            {
+                room.Over = true;
+                room.TurnPlayer = null;
+                CancelTimer(room);
+            }
+        }
+
+        void SendToRoom(GameRoom room, byte code, Dictionary<byte, object> parameters)
+        {
+            foreach (RoomPlayer s in room.seats.Where(s => s.Connection != null).ToList())
+                SendEventTo(s.Connection, code, parameters);
+        }
+
+        void Schedule(GameRoom room, double seconds, Action<GameRoom> action)
+        {
+            CancelTimer(room);
+            int serial = room.timerSerial;
+            room.timer = new Timer(_ =>
+            {
+                lock (gate)
+                {
+                    GameRoom current;
+                    if (!running || room.timerSerial != serial || room.Over || !rooms.TryGetValue(room.Name, out current) || current != room)
+                        return;
+                    action(room);
+                }
+            }, null, (long)Math.Max(0, seconds * 1000), Timeout.Infinite);
+        }
+
+        void CancelTimer(GameRoom room)
+        {
+            room.timerSerial++;
+            if (room.timer != null)
+                room.timer.Dispose();
+            room.timer = null;
+        }
+
+        static string AsString(Dictionary<byte, object> p, byte key)
+        {
+            object v;
+            return p.TryGetValue(key, out v) ? v as string : null;
+        }
+
+        static int? AsInt(Dictionary<byte, object> p, byte key)
+        {
+            object v;
+            if (!p.TryGetValue(key, out v) || !(v is byte || v is short || v is int || v is long))
+                return null;
+            return Convert.ToInt32(v);
+        }
+
+        static double? AsDouble(Dictionary<byte, object> p, byte key)
+        {
+            object v;
+            if (!p.TryGetValue(key, out v) || !(v is byte || v is short || v is int || v is long || v is float || v is double))
+                return null;
+            return Convert.ToDouble(v);
+        }
+
+        static bool? AsBool(Dictionary<byte, object> p, byte key)
+        {
+            object v;
+            return p.TryGetValue(key, out v) && v is bool ? (bool?)v : null;
+        }
+    }
+}
