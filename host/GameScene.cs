@@ -14,6 +14,7 @@ namespace Host
         static Transform canvas;
         static SignupScreenManager signup;
         static PlayerProfileScreenManager profile;
+        static GameObject selectionCanvas, lobbyCanvas, gameScreen;
 
         public static void Build()
         {
@@ -21,7 +22,12 @@ namespace Host
             canvas = UI.Obj("Canvas", null).transform;
             Signup();
             Profile();
+            Setup();
+            Play();
             Popups();
+            Ads();
+            WireSetup();
+            WirePlay();
         }
 
         static void Managers()

@@ -11,6 +11,7 @@ grep -qE '^127\.0\.0\.1\s.*\bstatus\.example\b.*\bgame-server\.example\b' /etc/h
 dotnet build host/Host.csproj -nologo -v q > run/build.log
 dotnet build stubs/Servers/Servers.csproj -nologo -v q >> run/build.log
 if ! (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; then
+    : > run/servers.log
     nohup dotnet stubs/Servers/bin/Debug/net10.0/Servers.dll --http "$port" > run/servers.log 2>&1 &
     until grep -q "servers ready" run/servers.log; do sleep 0.2; done
 fi

@@ -13,9 +13,12 @@ namespace UnityEngine.UI
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
+    /// <summary>A null text is stored as empty, as Unity does.</summary>
     public class Text : Graphic
     {
-        public string text = "";
+        [SerializeField] string m_Text = "";
+
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
 
     public class Image : Graphic

@@ -1,0 +1,199 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// One game on this machine, driven as a player drives it: the host's own scene builder, its
+    /// commands, and frames. The servers' stand-ins run in-process on loopback for the whole run.
+    /// </summary>
+    public class Game
+    {
+        public static readonly global::Servers.RunningServers Servers;
+        public static int HttpPort;
+
+        static Game()
+        {
+            Servers = StartServers();
+        }
+
+        public readonly string PrefsFile;
+
+        static global::Servers.RunningServers StartServers()
+        {
+            HttpPort = FreePort();
+            Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + HttpPort);
+            global::Servers.RunningServers servers = global::Servers.Program.StartAll(HttpPort);
+            servers.Game.TurnSeconds = 4;
+            servers.Game.ComputerThinkSeconds = 0.3;
+            Settings.Apply();
+            Scenes.Register();
+            return servers;
+        }
+
+        static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        /// <summary>A fresh start of the game on scene, with the saved data of prefsFile (a new one by default).</summary>
+        public Game(string scene = "Game", string prefsFile = null)
+        {
+            // The game's network callbacks run on the thread pool, as in a player, not on xunit's context.
+            SynchronizationContext.SetSynchronizationContext(null);
+            ConnectionManager old = (ConnectionManager)typeof(ConnectionManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            if (old != null && old.IsConnected)
+                old.Disconnect();
+            typeof(ConnectionManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Runtime.Reset();
+            PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+            Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", PrefsFile);
+            Scenes.Register();
+            Runtime.LoadScene(scene);
+            Wait(0.1f);
+        }
+
+        /// <summary>Runs frames for seconds of game time.</summary>
+        public void Wait(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 0.05f)
+            {
+                Runtime.Tick(0.05f);
+                Thread.Sleep(1);
+            }
+        }
+
+        /// <summary>Runs frames until condition holds (servers answer in real time); fails after timeout real seconds.</summary>
+        public void Until(Func<bool> condition, string what, float timeout = 15)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < timeout, "timed out waiting for " + what);
+                Runtime.Tick(0.05f);
+                Thread.Sleep(2);
+            }
+        }
+
+        public void Do(string command)
+        {
+            Assert.Equal("ok", Commands.Execute(command));
+        }
+
+        public string Show(string name = null)
+        {
+            return Commands.Show(name);
+        }
+
+        public bool Shows(string name, string text)
+        {
+            return Show(name).Contains(text);
+        }
+
+        public static T Find<T>(string name) where T : Component
+        {
+            return Commands.Find(name).GetComponent<T>();
+        }
+
+        public static string NewEmail(string name)
+        {
+            return name + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+        }
+
+        /// <summary>Registers a new player through the register screen and waits for the profile.</summary>
+        public string Register(string name, string country = "India")
+        {
+            string email = NewEmail(name);
+            Do("click RegisterButton");
+            Wait(0.5f);
+            Do("type RegisterUsername " + name);
+            Do("type RegisterEmail " + email);
+            Do("set CountryDropDownList " + country);
+            Do("click RegisterSubmitButton");
+            Until(() => Shows("PlayerProfileCanvas", "alpha=1"), "the profile screen");
+            return email;
+        }
+
+        /// <summary>Logs in with email on the login screen and waits for the profile.</summary>
+        public void Login(string email)
+        {
+            Do("type LoginEmail " + email);
+            Do("click LoginButton");
+            Until(() => Shows("PlayerProfileCanvas", "alpha=1"), "the profile screen");
+        }
+
+        /// <summary>A player the web API already holds, as the register screen stores one.</summary>
+        public static string Seed(string name, string country = "INDIA", string currency = "INR")
+        {
+            string email = NewEmail(name);
+            string data = "\"{\"username\":\"" + name + "\",\"bestscore\":0,\"currentnetworth\":0,\"skilllevel\":0,\"avtarid\":0,\"localcurrency\":\""
+                + currency + "\",\"foreigncurrency\":\"USD\",\"country\":\"" + country + "\",\"vcurrency\":0}\"";
+            Servers.Web.AddUser(email, "MMPasswordMM", country, data);
+            return email;
+        }
+    }
+    /// <summary>
+    /// A second player on this machine: the host started as its own process (its own PlayerPrefs
+    /// file, the same servers), driven through its typed commands. It runs frames in real time.
+    /// </summary>
+    public class OtherPlayer : IDisposable
+    {
+        readonly Process process;
+
+        public OtherPlayer(string scene = "Game")
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " --scene " + scene)
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = AppContext.BaseDirectory,
+            };
+            start.Environment["PLAYERPREFS_FILE"] = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+            start.Environment["NDEBUG_PORT"] = "";
+            process = Process.Start(start);
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginErrorReadLine();
+        }
+
+        /// <summary>Runs a command between the player's frames and returns what it printed.</summary>
+        public string Do(string command)
+        {
+            process.StandardInput.WriteLine(command);
+            process.StandardInput.Flush();
+            StringBuilder output = new StringBuilder();
+            string line;
+            while ((line = process.StandardOutput.ReadLine()) != null && line.Length > 0)
+                output.AppendLine(line);
+            return output.ToString().TrimEnd();
+        }
+
+        public bool Shows(string name, string text)
+        {
+            return Do("show " + name).Contains(text);
+        }
+
+        public void Dispose()
+        {
+            process.StandardInput.WriteLine("quit");
+            if (!process.WaitForExit(5000))
+                process.Kill();
+        }
+    }
+}

@@ -1,0 +1,148 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The start, signing up, logging in and out (issue 3).</summary>
+    public class SignInTests
+    {
+        [Fact]
+        public void StartShowsTheSplashThenTheLoginScreen()
+        {
+            Game game = new Game("Splash");
+            Assert.Contains("Splash1 alpha=", game.Show("SplashCanvas"));
+            game.Wait(7);
+            Assert.DoesNotContain("SplashCanvas", game.Show());
+            Assert.Contains("LoginScreen alpha=1", game.Show("SignupCanvas"));
+        }
+
+        [Fact]
+        public void RegisterStoresThePlayerAndShowsTheProfile()
+        {
+            Game game = new Game();
+            string email = game.Register("alice");
+            Assert.Equal("INDIA", Game.Servers.Web.FindUser(email).Country);
+            string profile = game.Show("PlayerProfileCanvas");
+            Assert.Contains("PlayerName \"ALICE\"", profile);
+            Assert.Contains("SkillLevel \"APPRENTICE\"", profile);
+            Assert.Contains("ReserveAccount \"$0\"", profile);
+            Assert.Contains("LocalCurrency \"INR\"", profile);
+        }
+
+        [Theory]
+        [InlineData("al", "bob@example.com", "India", "**PLEASE ENTER A VALID USERNAME")]
+        [InlineData("alice", "bob@example", "India", "**PLEASE ENTER A VALID EMAIL")]
+        [InlineData("alice", "bob@example.com", null, "**PLEASE SELECT A COUNTRY")]
+        public void RegisterRefusesBadInput(string name, string email, string country, string message)
+        {
+            Game game = new Game();
+            game.Do("click RegisterButton");
+            game.Wait(0.5f);
+            game.Do("type RegisterUsername " + name);
+            game.Do("type RegisterEmail " + email);
+            if (country != null)
+                game.Do("set CountryDropDownList " + country);
+            game.Do("click RegisterSubmitButton");
+            Assert.Contains("RegisterErrorText \"" + message + "\"", game.Show("RegisterScreen"));
+        }
+
+        [Fact]
+        public void RegisterWithATakenEmailShowsTheServersMessage()
+        {
+            string email = Game.Seed("carol");
+            Game game = new Game();
+            game.Do("click RegisterButton");
+            game.Wait(0.5f);
+            game.Do("type RegisterUsername carol");
+            game.Do("type RegisterEmail " + email);
+            game.Do("set CountryDropDownList India");
+            game.Do("click RegisterSubmitButton");
+            game.Until(() => game.Shows("GenericPopup", "PopupTitle \"ERROR\""), "the error popup");
+            Assert.Contains("PopupMessage \"EMAIL ALREADY REGISTERED\"", game.Show("GenericPopup"));
+        }
+
+        [Fact]
+        public void LoginShowsWhatTheServerHoldsAndConnects()
+        {
+            string email = Game.Seed("dave", "UNITED KINGDOM", "GBP");
+            Game game = new Game();
+            game.Login(email);
+            Assert.Contains("PlayerName \"DAVE\"", game.Show("PlayerProfileCanvas"));
+            Assert.Contains("LocalCurrency \"GBP\"", game.Show("PlayerProfileCanvas"));
+            game.Until(() => game.Shows("StatusText", "Connected"), "the game server");
+            game.Until(() => Game.Servers.Status.Players.Any(p => p.UserId == email && p.Username == "dave"), "the status server");
+        }
+
+        [Fact]
+        public void LoginWithAnUnknownEmailShowsTheServersMessage()
+        {
+            Game game = new Game();
+            game.Do("type LoginEmail " + Game.NewEmail("nobody"));
+            game.Do("click LoginButton");
+            game.Until(() => game.Shows("GenericPopup", "PopupTitle \"ERROR\""), "the error popup");
+            Assert.Contains("PopupMessage \"EMAIL IS NOT REGISTERED\"", game.Show("GenericPopup"));
+        }
+
+        [Fact]
+        public void RememberedLoginLogsInAtTheNextStart()
+        {
+            string email = Game.Seed("erin");
+            Game game = new Game();
+            game.Do("set RememberLogin on");
+            game.Login(email);
+            Game next = new Game("Game", game.PrefsFile);
+            next.Until(() => next.Shows("PlayerProfileCanvas", "alpha=1"), "the profile screen");
+            Assert.Contains("PlayerName \"ERIN\"", next.Show("PlayerProfileCanvas"));
+        }
+
+        [Theory]
+        [InlineData(true, "SEND SUCCESSFUL")]
+        [InlineData(false, "ERROR")]
+        public void ForgotPasswordShowsTheServersAnswer(bool known, string title)
+        {
+            string email = known ? Game.Seed("fred") : Game.NewEmail("fred");
+            Game game = new Game();
+            game.Do("click ForgotPasswordButton");
+            game.Wait(0.5f);
+            game.Do("type ForgotPasswordEmail " + email);
+            game.Do("click ForgotPasswordSendButton");
+            game.Until(() => game.Shows("GenericPopup", "PopupTitle \"" + title + "\""), "the popup");
+        }
+
+        [Fact]
+        public void ForgotPasswordRefusesAMalformedEmail()
+        {
+            Game game = new Game();
+            game.Do("click ForgotPasswordButton");
+            game.Wait(0.5f);
+            game.Do("type ForgotPasswordEmail fred@");
+            game.Do("click ForgotPasswordSendButton");
+            Assert.Contains("ForgotPasswordErrorText \"**PLEASE ENTER A VALID EMAIL\"", game.Show("ForgotPasswordScreen"));
+        }
+
+        [Fact]
+        public void FacebookSignUpEndsInTheCodesFailureMessage()
+        {
+            Game game = new Game();
+            game.Do("click FacebookButton");
+            Assert.Contains("PopupTitle \"Facebook Signup failed\"", game.Show("GenericPopup"));
+        }
+
+        [Fact]
+        public void LogoutReturnsToLoginAndClearsTheSession()
+        {
+            string email = Game.Seed("gina");
+            Game game = new Game();
+            game.Do("set RememberLogin on");
+            game.Login(email);
+            game.Until(() => Game.Servers.Status.Players.Any(p => p.UserId == email), "the status server");
+            game.Do("click LogoutButton");
+            game.Do("click PopupOkButton");
+            game.Until(() => game.Shows("SignupCanvas", "SignupCanvas alpha=1"), "the login screen");
+            Assert.Contains("PlayerProfileCanvas alpha=0", game.Show("Canvas"));
+            Assert.Equal(0, PlayerPrefs.GetInt("isLoggedin", 0));
+            game.Until(() => !Game.Servers.Status.Players.Any(p => p.UserId == email), "the player's removal");
+        }
+    }
+}
