@@ -50,7 +50,8 @@ public class GameManager : MonoBehaviour
     public PlayerEvent playerStatusChanged;
 
     /// <summary>
-    /// Set while turns missed during a pause are replayed; the dice timer is then not animated.
+    /// True while turns missed during a pause are replayed, when Dice only records the start of its
+    /// timer. Nothing replays turns here, so it stays false.
     /// </summary>
     public static bool recoveringLostTurns = false;
 
@@ -367,21 +368,40 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Called when the local player's token has stopped. Passing or landing on the start box lets
-    /// the player choose the trade direction again; then the turn is handed on.
+    /// the player choose the trade direction again. After the turn's own move the inflation rate is
+    /// asked for again and the turn is handed on, unless the game ended meanwhile.
     /// </summary>
-    public void LocalTokenMoved(bool passedStart)
+    public void LocalTokenMoved(bool passedStart, bool ownMove)
     {
         if (passedStart)
         {
             GameScreenManager.Instance.TurnChangepopupOpen();
         }
-        ConnectionManager.I.PlayerTookAction();
+        if (ownMove && !ShowHeldGameOver())
+        {
+            ConnectionManager.I.SendUpdateInflationRateOp();
+            ConnectionManager.I.PlayerTookAction();
+        }
     }
 
     void TimeOut()
     {
         Dice.Instance.StopDiceTimer();
         GameScreenManager.Instance.StopPlayerTurnAnimation();
+        ShowHeldGameOver();
+    }
+
+    /// <summary>
+    /// ConnectionManager holds back the end of a rounds game that comes during the local player's
+    /// turn (keeping gameoverdata); it is shown once that turn ends.
+    /// </summary>
+    bool ShowHeldGameOver()
+    {
+        if (isGameStarted || ConnectionManager.I.gameoverdata == null)
+            return false;
+        ConnectionManager.I.onGameOverAction();
+        ConnectionManager.I.gameoverdata = null;
+        return true;
     }
 
     void NotificationReceived(string message)

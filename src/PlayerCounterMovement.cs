@@ -4,14 +4,13 @@ using UnityEngine;
 
 /// <summary>
 /// The players' tokens on the board. A token walks box by box along boardPath (box 0 is the start
-/// box) to the position the game server gave.
+/// box) to the position the game server gave, standing on (a child of) each box in turn.
 /// </summary>
 public class PlayerCounterMovement : MonoBehaviour
 {
     public static PlayerCounterMovement instance;
 
     public GameObject tokenPrefab;
-    public Transform tokenParent;
     public Transform[] boardPath;
     public Material playerTokenMat;
     public float stepTime = 0.15f;
@@ -26,10 +25,12 @@ public class PlayerCounterMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// One token for each player of the room, all on the start box; tokens of an earlier game go.
+    /// One token for each player of the room, all on the start box; tokens of an earlier game go,
+    /// with a move that game over cut short.
     /// </summary>
     public void CreateTokens()
     {
+        isMoving = false;
         foreach (GameObject token in playerTokens.Values)
         {
             Destroy(token);
@@ -40,8 +41,7 @@ public class PlayerCounterMovement : MonoBehaviour
         {
             GameObject token = Instantiate(tokenPrefab);
             token.name = player.Key;
-            token.transform.SetParent(tokenParent);
-            token.transform.position = boardPath[0].position;
+            token.transform.SetParent(boardPath[0], false);
             playerTokens.Add(player.Key, token);
             playerTokenPositions.Add(player.Key, 0);
         }
@@ -63,8 +63,8 @@ public class PlayerCounterMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// When the local player's own move ends, GameManager is told whether the token passed or
-    /// landed on the start box.
+    /// When the local player's token stops, GameManager is told whether it passed or landed on the
+    /// start box, and whether this was the turn's own move.
     /// </summary>
     IEnumerator Move(string userId, int steps, int finalPos, bool ownMove)
     {
@@ -76,16 +76,17 @@ public class PlayerCounterMovement : MonoBehaviour
         {
             pos = (pos + 1) % boardPath.Length;
             passedStart |= pos == 0;
-            token.position = boardPath[pos].position;
+            token.SetParent(boardPath[pos], false);
+            playerTokenPositions[userId] = pos;
             SoundManager.instance.TokenMoveSound();
             yield return new WaitForSeconds(stepTime);
         }
-        token.position = boardPath[finalPos].position;
+        token.SetParent(boardPath[finalPos], false);
         playerTokenPositions[userId] = finalPos;
         isMoving = false;
-        if (ownMove && userId == GameManager.Instance.pinfo.UserID)
+        if (userId == GameManager.Instance.pinfo.UserID)
         {
-            GameManager.Instance.LocalTokenMoved(passedStart);
+            GameManager.Instance.LocalTokenMoved(passedStart, ownMove);
         }
     }
 }

@@ -420,8 +420,7 @@ namespace Servers
 
         void SendStatistics(GameRoom room)
         {
-            int remaining = room.GameType == 1 ? room.GameValue - room.Round + 1 : 0;
-            SendToRoom(room, EvGameSatisticsSent, new Dictionary<byte, object> { { KeyBalance, Gbot }, { KeyGameValue, remaining } });
+            SendToRoom(room, EvGameSatisticsSent, new Dictionary<byte, object> { { KeyBalance, Gbot }, { KeyGameValue, room.Round } });
         }
 
         /// <summary>GameOver: key 101 lists every player by amount, the winner first; players who left come last, as lost.</summary>

@@ -32,8 +32,8 @@ namespace Servers
         public double StartingAmount { get; set; } = 1000000;
         /// <summary>Squares of the board; positions run from 0 (the start box) to BoardLength - 1.</summary>
         public int BoardLength { get; set; } = 75;
-        /// <summary>The GBOT rate (percent) sent with every round's GameSatisticsSent.</summary>
-        public double Gbot { get; set; } = 2.5;
+        /// <summary>The GBOT in dollars (the client shows it in millions) sent with every round's GameSatisticsSent, with the round's number.</summary>
+        public double Gbot { get; set; } = 25000000;
         /// <summary>The inflation rate (percent) that answers UpdateInflationrate.</summary>
         public float InflationRate { get; set; } = 3f;
 
