@@ -10,6 +10,10 @@ namespace Host
         {
             Runtime.RegisterScene("Splash", Splash);
             Runtime.RegisterScene("Game", GameScene.Build);
+            Runtime.RegisterScene("TaskEntry", ToolScenes.TaskEntry);
+            Runtime.RegisterScene("WebServiceUI", ToolScenes.WebServiceUI);
+            Runtime.RegisterScene("Pay", ToolScenes.Pay);
+            Runtime.RegisterScene("Extras", ToolScenes.Extras);
         }
 
         /// <summary>Two splash pictures that fade one after the other, then the Game scene loads.</summary>

@@ -68,6 +68,7 @@ public class TaskEntry : MonoBehaviour
 
             cookies.Add(new Cookie(_PHPSESSID, phpsession));
             cookies.Add(new Cookie(__csrf, csrf));
+            myReq.CookieContainer.Add(new Uri("http://pms.company.example"), cookies);
 
             string postData = "Content-Type: application/x-www-form-urlencoded\nContent-Length: 160\n\n" + 
                 "_csrf=YOUR_CSRF_TOKEN&"+
@@ -155,6 +156,7 @@ public class TaskEntry : MonoBehaviour
 
             cookies.Add(new Cookie(_PHPSESSID, phpsession));
             cookies.Add(new Cookie(__csrf, csrf));
+            myReq.CookieContainer.Add(new Uri("http://pms.company.example"), cookies);
 
 
             string postData = "Content-Type: multipart/form-data; boundary=---------------------------117031909129880\nContent-Length: ";

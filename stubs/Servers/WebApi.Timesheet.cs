@@ -30,6 +30,13 @@ namespace Servers
             string email, password;
             form.TryGetValue("LoginForm[email]", out email);
             form.TryGetValue("LoginForm[password]", out password);
+            // The site's remembered-login cookies sign in the user they name.
+            string remembered;
+            if (req.Cookies.TryGetValue("site_title_front_email", out remembered) && remembered != "")
+            {
+                email = remembered;
+                req.Cookies.TryGetValue("site_title_front_password", out password);
+            }
             TimesheetLogin l = new TimesheetLogin { Email = email, Password = password, Session = Token(26), Csrf = Token(32) };
             lock (gate)
                 siteLogins.Add(l);
@@ -38,7 +45,7 @@ namespace Servers
             return Text(200, "text/html; charset=UTF-8", page, cookies);
         }
 
-        // The entry is taken when its session cookie or its _csrf (cookie or form field) is one the login handed out.
+        // The entry is taken when its PHPSESSID and _csrf cookies are the ones a login handed out and the form holds that _csrf.
         Answer SiteTimesheetAdd(HttpMessage req)
         {
             Dictionary<string, string> form = req.Form();
@@ -47,7 +54,7 @@ namespace Servers
             req.Cookies.TryGetValue("_csrf", out csrf);
             lock (gate)
             {
-                TimesheetLogin l = siteLogins.LastOrDefault(x => x.Session == sid || x.Csrf == csrf || form.Values.Contains(x.Csrf));
+                TimesheetLogin l = siteLogins.LastOrDefault(x => x.Session == sid && x.Csrf == csrf && form.Values.Contains(x.Csrf));
                 if (l == null)
                     return Text(400, "text/html; charset=UTF-8", "<html><body>Bad Request (#400): Unable to verify your data submission.</body></html>");
                 timesheet.Add(new TimesheetEntry { Email = l.Email, Session = l.Session, Csrf = l.Csrf, Body = req.Body, Fields = form, Cookies = req.Cookies });

@@ -1,0 +1,349 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using Facebook.Unity.Example;
+using Servers;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Card ads, the timesheet tool, the web service form, the pay menu, NDebug and the extension components (issue 6).</summary>
+    public class ToolsTests
+    {
+        /// <summary>What the game logs (Debug.Log goes to standard error) while run runs.</summary>
+        static string Logged(Action run)
+        {
+            TextWriter old = Console.Error;
+            StringWriter log = new StringWriter();
+            Console.SetError(log);
+            try { run(); }
+            finally { Console.SetError(old); }
+            return log.ToString();
+        }
+
+        static CardAd Ad(string product)
+        {
+            CardAd ad;
+            return CardAds.instance.adCollection.TryGetValue(product, out ad) ? ad : null;
+        }
+
+        /// <summary>A started game of the player and a computer player, created through the screens as the player does.</summary>
+        static void StartGame(Game game, string email)
+        {
+            game.Login(email);
+            game.Until(() => game.Shows("StatusText", "Connected"), "the game server");
+            game.Do("click CreateGameButton");
+            game.Wait(0.5f);
+            game.Do("set NoofPlayerSlider 2");
+            game.Do("click Screen1NextButton");
+            game.Wait(0.5f);
+            game.Do("set Automatic on");
+            game.Until(() => game.Shows("SelectedProductCount", "<color=green>18</color>"), "18 products");
+            game.Do("click Screen2NextButton");
+            game.Until(() => game.Shows("ReadyPlayerContent", email), "the lobby");
+            game.Wait(1.1f);
+            game.Do("click AddComputerButton");
+            game.Until(() => game.Shows("CreatePlayerSelection", "LobbyNextButton"), "Next");
+            game.Do("click LobbyNextButton");
+            game.Until(() => game.Shows("GameScreen", "GameScreen alpha=1"), "the game screen");
+        }
+
+        /// <summary>A Market Max card sends the player's token to box (as the server's rules do).</summary>
+        static void AdvanceTo(string email, int box)
+        {
+            Game.Servers.Game.SendEvent(email, EventCode.AdvanceToMarketMax, new Dictionary<byte, object> {
+                { Parameter.Username, email }, { Parameter.DiceNum, box }, { Parameter.LastCardDetails, new Dictionary<byte, object>() } });
+        }
+
+        [Fact]
+        public void TheStartBoxAdShowsAfterTheTradeDirectionAndSendMailsThePlayer()
+        {
+            string email = Game.Seed("paula");
+            Game game = new Game();
+            game.Until(() => Ad("START BOX") != null && Ad("START BOX").imageLoaded, "the ads and the Start Box logo");
+            StartGame(game, email);
+            AdvanceTo(email, 74);
+            game.Until(() => game.Shows("Box74", email), "the token on box 74");
+            AdvanceTo(email, 0);
+            game.Until(() => game.Shows("GameScreen", "TurnChangePopup"), "the trade direction popup");
+            Assert.DoesNotContain("AdvtBox", game.Show("AdvtPopup"));
+            game.Do("click TurnChangeOkButton");
+            string ad = game.Show("AdvtPopup");
+            Assert.Contains("AdCompanyName \"Boxwell Packaging\"", ad);
+            Assert.Contains("AdDescription \"Sturdy starter boxes for your first shipments.\"", ad);
+            Assert.Contains("AdCallToAction \"Get 10% off your first order\"", ad);
+            Assert.Contains("AdWebsite \"www.boxwell.example\"", ad);
+            Assert.Contains("AdEmail \"sales@boxwell.example\"", ad);
+
+            bool? sent = null;
+            WebService.instance.OnMailSent = ok => sent = ok;
+            game.Do("click AdSendButton");
+            Assert.DoesNotContain("AdvtBox", game.Show("AdvtPopup"));
+            game.Until(() => sent != null, "OnMailSent");
+            Assert.True(sent);
+            MailRecord mail = Game.Servers.Web.Mails.Last();
+            Assert.Equal(email, mail.Email);
+            Assert.Equal(1, mail.AdvertisementId);
+        }
+
+        /// <summary>The logo keeps its shape at the popup's height; an ad without a logo shows the default; a product without an ad shows no popup.</summary>
+        [Theory]
+        [InlineData("Start Box", 8, 200f)]
+        [InlineData("Coffee", 1, 100f)]
+        [InlineData("Tea", 0, 0f)]
+        public void AnAdShowsItsLogoOrTheDefaultOrNothing(string product, int logoWidth, float shownWidth)
+        {
+            Game game = new Game();
+            game.Until(() => Ad("START BOX") != null && Ad("START BOX").imageLoaded, "the ads and the Start Box logo");
+            CardAds.instance.ShowAdFor(product);
+            RawImage logo = Game.Find<RawImage>("AdLogo");
+            if (logoWidth == 0)
+            {
+                Assert.DoesNotContain("AdvtBox", game.Show("AdvtPopup"));
+                return;
+            }
+            Assert.Contains("AdvtBox", game.Show("AdvtPopup"));
+            Assert.Equal(logoWidth, logo.texture.width);
+            Assert.Equal(shownWidth, logo.rectTransform.sizeDelta.x);
+        }
+
+        [Fact]
+        public void TaskEntryLogsInAndPostsTheFormWithItsCookies()
+        {
+            Dictionary<string, string> options = new Dictionary<string, string> {
+                { "email", "jane@company.example" }, { "password", "secret" }, { "task", "Card ads" }, { "id", "7" }, { "hours", "2" }, { "minutes", "30" } };
+            foreach (KeyValuePair<string, string> o in options)
+                Host.Program.Options[o.Key] = o.Value;
+            int before = Game.Servers.Web.TimesheetEntries.Length;
+            try
+            {
+                Game game = new Game("TaskEntry");
+                game.Wait(2.5f);
+                Assert.Equal("jane@company.example", Game.Servers.Web.TimesheetLogins.Last().Email);
+                Assert.Equal(before, Game.Servers.Web.TimesheetEntries.Length);
+                game.Wait(1);
+            }
+            finally
+            {
+                foreach (string key in options.Keys)
+                    Host.Program.Options.Remove(key);
+            }
+            TimesheetLogin login = Game.Servers.Web.TimesheetLogins.Last();
+            TimesheetEntry entry = Game.Servers.Web.TimesheetEntries.Last();
+            Assert.Equal(before + 1, Game.Servers.Web.TimesheetEntries.Length);
+            Assert.Equal(login.Session, entry.Cookies["PHPSESSID"]);
+            Assert.Equal(login.Csrf, entry.Cookies["_csrf"]);
+            Assert.Equal(login.Csrf, entry.Fields["_csrf"]);
+            Assert.Equal("7", entry.Fields["Timesheet[task_id]"]);
+            Assert.Equal("Card ads", entry.Fields["Timesheet[detail]"]);
+            Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), entry.Fields["Timesheet[date]"]);
+            Assert.Equal("2", entry.Fields["Timesheet[hours]"]);
+            Assert.Equal("30", entry.Fields["Timesheet[minutes]"]);
+        }
+
+        [Theory]
+        [InlineData(true, "{\"success\":1,\"message\":\"Login successful\"", "{\"success\":1,\"message\":\"Password reset")]
+        [InlineData(false, "{\"success\":0,\"message\":\"Email is not registered\"}", "{\"success\":0,\"message\":\"Email is not registered\"}")]
+        public void TheWebServiceFormShowsTheServersRawReply(bool known, string login, string forgot)
+        {
+            string email = known ? Game.Seed("olga") : Game.NewEmail("olga");
+            Game game = new Game("WebServiceUI");
+            Text response = Game.Find<Text>("Response");
+            game.Do("type Email " + email);
+            game.Do("type Password MMPasswordMM");
+            game.Do("click LoginButton");
+            game.Until(() => response.text != "", "the login reply");
+            Assert.StartsWith(login, response.text);
+            response.text = "";
+            game.Do("click ForgotPasswordButton");
+            game.Until(() => response.text != "", "the forgot-password reply");
+            Assert.StartsWith(forgot, response.text);
+        }
+
+        [Fact]
+        public void PayGoesToFacebookAndItsUnpaidAnswerReachesTheMenu()
+        {
+            Game game = new Game("Pay");
+            MenuBase menu = Game.Find<MenuBase>("Pay");
+            menu.SetField("Product: ", "https://shop.example/coins.html");
+            game.Wait(0.1f);
+            Assert.Null(menu.LastResponse);
+            menu.Press("Call Pay");
+            game.Wait(0.1f);
+            Assert.Equal("Error: The user is not logged in to Facebook. No payment was made.", menu.LastResponse);
+        }
+
+        /// <summary>
+        /// NDebug was initialised once for this process (Settings.Apply): its client is bound to its
+        /// own loopback endpoint, so what it sends arrives there. A later Initialize changes nothing.
+        /// </summary>
+        [Fact]
+        public void NDebugSendsTheLoginLineToItsLoopbackEndpointAndTheConsole()
+        {
+            UdpClient client = (UdpClient)typeof(NDebug).GetField("client", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            IPEndPoint endPoint = (IPEndPoint)typeof(NDebug).GetField("endPoint", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.Equal(IPAddress.Loopback, endPoint.Address);
+            NDebug.Initialize("127.0.0.1", endPoint.Port + 1);
+            string email = Game.Seed("nina");
+            Game game = new Game();
+            IPEndPoint from = null;
+            while (client.Available > 0)
+                client.Receive(ref from);
+            string console = Logged(() => game.Login(email));
+            List<string> received = new List<string>();
+            while (client.Available > 0)
+                received.Add(Encoding.Default.GetString(client.Receive(ref from)));
+            string line = received.Single(d => d.StartsWith("Login successfully x "));
+            Assert.Contains("\"email\":\"" + email + "\"", line);
+            Assert.Equal(endPoint, from);
+            Assert.Contains(line, console);
+        }
+
+        [Fact]
+        public void TheLoadingOverlaySpinsWhileLoggingInAndHidesAfter()
+        {
+            string email = Game.Seed("lena");
+            Game game = new Game();
+            Transform indicator = Obj("LoadingIndicator").transform;
+            game.Do("type LoginEmail " + email);
+            game.Do("click LoginButton");
+            Assert.Contains("LoadingCanvas", game.Show("LoadingOverlay"));
+            game.Wait(0.05f);
+            Quaternion turned = indicator.rotation;
+            Assert.NotEqual(Quaternion.identity, turned);
+            game.Until(() => game.Shows("PlayerProfileCanvas", "alpha=1"), "the profile screen");
+            Assert.DoesNotContain("LoadingCanvas", game.Show("LoadingOverlay"));
+            turned = indicator.rotation;
+            game.Wait(0.5f);
+            Assert.Equal(turned, indicator.rotation);
+        }
+
+        static GameObject Obj(string name)
+        {
+            return Host.Commands.Find(name);
+        }
+
+        static Vector3 RowCentre(ProceduralRoad road, int row)
+        {
+            Vector3[] v = road.GetComponent<MeshFilter>().sharedMesh.vertices;
+            return 2 * v[row * 3] - v[row * 3 + 1];
+        }
+
+        static void Near(Vector3 expected, Vector3 actual)
+        {
+            Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected + " but was " + actual);
+        }
+
+        [Fact]
+        public void TheExtensionComponentsWorkTogether()
+        {
+            Game game = new Game("Extras");
+            game.Wait(1);
+
+            // A row's three vertices lie 1, 2 and 3 units to the side of its piece; the pieces sit on the
+            // spline, at a control point and then halfway to the next.
+            ProceduralRoad road = Game.Find<ProceduralRoad>("Road");
+            Near(new Vector3(0, 0, 0), RowCentre(road, 0));
+            Near(new Vector3(5, 0, -1.25f), RowCentre(road, 1));
+            Near(new Vector3(0.7071f, 0, 0.7071f), road.GetComponent<MeshFilter>().sharedMesh.vertices[0]);
+            Obj("ControlPoint1").transform.position = new Vector3(20, 0, 0);
+            game.Wait(0.05f);
+            Near(new Vector3(10.625f, 0, -1.25f), RowCentre(road, 1));
+            Near(new Vector3(20, 0, 0), RowCentre(road, 2));
+
+            BoundTooltipItem.Instance.ShowTooltip("A tip", new Vector3(100, 50, 0));
+            Assert.Contains("Tooltip\n    TooltipText \"A tip\"", game.Show("Canvas"));
+            Assert.Equal(new Vector3(100, 70, 0), Obj("Tooltip").transform.position);
+            BoundTooltipItem.Instance.HideTooltip();
+            Assert.DoesNotContain("Tooltip", game.Show("Canvas"));
+
+            Input.mousePosition = new Vector3(500, 300, 0);
+            game.Wait(0.05f);
+            Near(new Vector3(5, 2, 0), Obj("VRCursor").transform.position);
+            Near(new Vector3(5, 2, 0), VRInputModule.cursorPosition);
+
+            Transform board = Obj("Board").transform;
+            EasyTouch.FireDoubleTap(new Gesture { isOverGui = true, pickedUIElement = Obj("Box"), startPosition = new Vector2(1440, 810) });
+            game.Wait(0.5f);
+            Assert.Equal(new Vector3(2, 2, 1), board.localScale);
+            Assert.Equal(new Vector3(-500, -250, 0), board.localPosition);
+            Assert.Contains("CardTexts", game.Show("Board"));
+            Assert.Equal(0.3f, PlayerCounterMovement.instance.playerTokenMat.GetFloat("_Alpha"));
+            EasyTouch.FireDoubleTap(new Gesture { isOverGui = true, pickedUIElement = Obj("Box"), startPosition = new Vector2(1440, 810) });
+            game.Wait(0.5f);
+            Assert.Equal(new Vector3(1, 1, 1), board.localScale);
+            Assert.Equal(Vector3.zero, board.localPosition);
+            Assert.DoesNotContain("CardTexts", game.Show("Board"));
+
+            Transform pinchBoard = Obj("PinchBoard").transform;
+            game.Do("click PinchResetButton");
+            Input.mousePosition = new Vector3(960, 540, 0);
+            game.Do("click PinchBoard");
+            game.Wait(0.1f);
+            game.Do("click PinchBoard");
+            game.Wait(0.6f);
+            Assert.Equal(new Vector3(2, 2, 2), pinchBoard.localScale);
+            game.Do("click PinchBoard");
+            game.Wait(0.1f);
+            game.Do("click PinchBoard");
+            game.Wait(0.5f);
+            Assert.Equal(Vector3.one, pinchBoard.localScale);
+        }
+
+        /// <summary>Taps on a button of the board don't zoom it.</summary>
+        [Fact]
+        public void ADoubleTapOnABoardButtonDoesNotZoom()
+        {
+            Game game = new Game("Extras");
+            EasyTouch.FireDoubleTap(new Gesture { isOverGui = true, pickedUIElement = Obj("BoardButton"), startPosition = new Vector2(1440, 810) });
+            game.Wait(0.5f);
+            Assert.Equal(Vector3.one, Obj("Board").transform.localScale);
+        }
+
+        /// <summary>A click submits what the cursor is over, and nothing once it has left.</summary>
+        [Fact]
+        public void TheVRCursorSubmitsOnlyWhileOverACollider()
+        {
+            Game game = new Game("Extras");
+            GameObject cursor = Obj("VRCursor");
+            Collider target = Obj("VRTarget").GetComponent<Collider>();
+            VRInputModule.submitted = null;
+            cursor.SendMessage("OnTriggerEnter", target);
+            Assert.Equal(target.gameObject, VRInputModule.hovered);
+            Input.SetMouseButtonDown(0);
+            game.Wait(0.05f);
+            Assert.Equal(target.gameObject, VRInputModule.submitted);
+            VRInputModule.submitted = null;
+            cursor.SendMessage("OnTriggerExit", target);
+            Input.SetMouseButtonDown(0);
+            game.Wait(0.05f);
+            Assert.Null(VRInputModule.hovered);
+            Assert.Null(VRInputModule.submitted);
+        }
+
+        /// <summary>Selecting the dropdown closes its open list only while the game is paused.</summary>
+        [Theory]
+        [InlineData(0f, false)]
+        [InlineData(1f, true)]
+        public void SelectingTheDropdownClosesItsListOnlyWhilePaused(float timeScale, bool stillOpen)
+        {
+            Game game = new Game("Extras");
+            game.Do("call Dropdown.Show");
+            Assert.Contains("Dropdown List", game.Show("PausedDropdown"));
+            Time.timeScale = timeScale;
+            Game.Find<EventTrigger>("PausedDropdown").OnSelect(new BaseEventData());
+            game.Wait(0.05f);
+            Time.timeScale = 1f;
+            Assert.Equal(stillOpen, game.Shows("PausedDropdown", "Dropdown List"));
+        }
+    }
+}
