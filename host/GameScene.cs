@@ -110,7 +110,7 @@ namespace Host
             return list;
         }
 
-        /// <summary>The message popup, the loading overlay that spins while logging in.</summary>
+        /// <summary>The message popup, and the loading overlay that spins while logging in.</summary>
         static void Popups()
         {
             GenericPopup popup = UI.Add<GenericPopup>("GenericPopup", canvas);
@@ -124,7 +124,13 @@ namespace Host
             popup.cancelButtonText = popup.cancelButton.GetComponentInChildren<Text>();
             popup.closeButton = UI.Button("PopupCloseButton", box, "X");
 
-            LoadingOverlay overlay = UI.Add<LoadingOverlay>("LoadingOverlay", canvas);
+            Overlay(canvas);
+        }
+
+        /// <summary>The loading overlay, hidden and still until something shows it.</summary>
+        public static void Overlay(Transform parent)
+        {
+            LoadingOverlay overlay = UI.Add<LoadingOverlay>("LoadingOverlay", parent);
             overlay.canvas = UI.Obj("LoadingCanvas", overlay.transform, false);
             overlay.indicator = UI.Image("LoadingIndicator", overlay.canvas.transform).transform;
             overlay.enabled = false;

@@ -58,22 +58,21 @@ namespace Host
                         Runtime.Quit();
                         return 0;
                     }
-                    if (words[0] == "wait")
-                    {
-                        waitUntil = now + double.Parse(words[1], CultureInfo.InvariantCulture);
-                        break;
-                    }
-                    string output;
+                    string output = "";
                     try
                     {
-                        output = Commands.Execute(line);
+                        if (words[0] == "wait")
+                            waitUntil = now + double.Parse(words[1], CultureInfo.InvariantCulture);
+                        else
+                            output = Commands.Execute(line);
                     }
                     catch (Exception e)
                     {
                         output = "error: " + (e.InnerException ?? e).Message;
                     }
                     // An empty line ends each command's output.
-                    Console.WriteLine(output);
+                    if (output.Length > 0)
+                        Console.WriteLine(output);
                     Console.WriteLine();
                     Console.Out.Flush();
                 }

@@ -52,10 +52,7 @@ namespace Host
             UI.Button("LoginButton", canvas, "LOGIN", form.Login);
             UI.Button("ForgotPasswordButton", canvas, "FORGOT PASSWORD", form.ForgotPassword);
 
-            LoadingOverlay overlay = UI.Add<LoadingOverlay>("LoadingOverlay", canvas);
-            overlay.canvas = UI.Obj("LoadingCanvas", overlay.transform, false);
-            overlay.indicator = UI.Image("LoadingIndicator", overlay.canvas.transform).transform;
-            overlay.enabled = false;
+            GameScene.Overlay(canvas);
         }
 
         static Text Field(string name, Transform parent)

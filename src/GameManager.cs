@@ -353,10 +353,12 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The die has landed: the move is sent, and the server moves the token on every client.
+    /// The die has landed: the board zooms again (the roll switched Zoom off), the move is sent, and
+    /// the server moves the token on every client.
     /// </summary>
     void DiceRollComplete()
     {
+        Dice.Instance.zoomScript.enabled = true;
         ConnectionManager.I.onMoveConfirmed = () => Debug.Log("Move of " + diceNumber + " confirmed");
         ConnectionManager.I.SendMoveOperation(diceNumber);
     }

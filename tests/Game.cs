@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -138,12 +140,71 @@ namespace Tests
             Until(() => Shows("PlayerProfileCanvas", "alpha=1"), "the profile screen");
         }
 
-        /// <summary>A player the web API already holds, as the register screen stores one.</summary>
-        public static string Seed(string name, string country = "INDIA", string currency = "INR")
+        /// <summary>Logs in with email and waits for the game server connection.</summary>
+        public void Connect(string email)
+        {
+            Login(email);
+            Until(() => Shows("StatusText", "Connected"), "the game server");
+        }
+
+        /// <summary>
+        /// From the profile: a game of seats, of gameType ("GameofRound" with rounds, or
+        /// "AmountofMoney"), trading in direction with 18 products picked automatically; up to the
+        /// lobby with the player's own row.
+        /// </summary>
+        public void CreateGame(string email, int seats, string gameType = "GameofRound", int rounds = 2, string direction = "Import")
+        {
+            Do("click CreateGameButton");
+            Wait(0.5f);
+            Do("set NoofPlayerSlider " + seats);
+            Do("set " + gameType + " on");
+            Do("set GameRoundSlider " + rounds);
+            Do("click Screen1NextButton");
+            Wait(0.5f);
+            Do("set " + direction + " on");
+            PickAutomatically();
+            Do("click Screen2NextButton");
+            Until(() => Shows("PlayerSelectionCanvas", "PlayerSelectionCanvas alpha=1") && Shows("ReadyPlayerContent", email), "the lobby");
+        }
+
+        public void PickAutomatically()
+        {
+            Do("set Automatic on");
+            Until(() => Shows("SelectedProductCount", "<color=green>18</color>"), "18 products");
+        }
+
+        /// <summary>Seats a computer player from the lobby (its button answers once a second).</summary>
+        public void AddComputer()
+        {
+            int seated = GameManager.Instance.otherPlayers.Count;
+            Wait(1.1f);
+            Do("click AddComputerButton");
+            Until(() => GameManager.Instance.otherPlayers.Count == seated + 1, "a computer player");
+        }
+
+        /// <summary>Next in the full lobby, up to the game screen.</summary>
+        public void StartGame()
+        {
+            Until(() => GameManager.Instance.otherPlayers.Count == GameManager.Instance.maxPlayers && Shows("CreatePlayerSelection", "LobbyNextButton"), "Next");
+            Do("click LobbyNextButton");
+            Until(() => Shows("GameScreen", "GameScreen alpha=1"), "the game screen");
+        }
+
+        /// <summary>The parameters of each operation with this code that the game server received from the user.</summary>
+        public static List<Dictionary<byte, object>> Received(string email, byte code)
+        {
+            lock (Servers.Game.Received)
+                return Servers.Game.Received.Where(r => r.userId == email && r.opCode == code).Select(r => r.parameters).ToList();
+        }
+
+        /// <summary>A player the web API holds, with these figures in its stored data as the register screen stores them.</summary>
+        public static string Seed(string name, double networth = 0, double best = 0, double vcurrency = 0, int skill = 0, int avatar = 0,
+            string country = "INDIA", string currency = "INR")
         {
             string email = NewEmail(name);
-            string data = "\"{\"username\":\"" + name + "\",\"bestscore\":0,\"currentnetworth\":0,\"skilllevel\":0,\"avtarid\":0,\"localcurrency\":\""
-                + currency + "\",\"foreigncurrency\":\"USD\",\"country\":\"" + country + "\",\"vcurrency\":0}\"";
+            string data = string.Format(CultureInfo.InvariantCulture,
+                "\"{{\"username\":\"{0}\",\"bestscore\":{1},\"currentnetworth\":{2},\"skilllevel\":{3},\"avtarid\":{4},\"localcurrency\":\"{5}\",\"foreigncurrency\":\"USD\",\"country\":\"{6}\",\"vcurrency\":{7}}}\"",
+                name, best, networth, skill, avatar, currency, country, vcurrency);
             Servers.Web.AddUser(email, "MMPasswordMM", country, data);
             return email;
         }

@@ -22,45 +22,13 @@ namespace Tests
         {
             me = Game.Seed(name);
             game = new Game();
-            game.Login(me);
-            game.Until(() => game.Shows("StatusText", "Connected"), "the game server");
+            game.Connect(me);
         }
 
-        /// <summary>
-        /// A game of seats created through the selection screens, of rounds (GameofRound) or of an
-        /// amount of money (AmountofMoney, the slider's first mark: 3 million), exporting 18
-        /// products picked automatically; up to the lobby.
-        /// </summary>
+        /// <summary>A game of seats up to the lobby, exporting (the board shows the export products).</summary>
         void CreateGame(int seats, string gameType = "GameofRound", int rounds = 3)
         {
-            game.Do("click CreateGameButton");
-            game.Wait(0.5f);
-            game.Do("set NoofPlayerSlider " + seats);
-            game.Do("set " + gameType + " on");
-            game.Do("set GameRoundSlider " + rounds);
-            game.Do("set LocalCurrencyDropdown INDIA");
-            game.Do("click Screen1NextButton");
-            game.Wait(0.5f);
-            game.Do("set Export on");
-            game.Do("set Automatic on");
-            game.Until(() => game.Shows("SelectedProductCount", "<color=green>18</color>"), "18 products");
-            game.Do("click Screen2NextButton");
-            game.Until(() => GameManager.Instance.otherPlayers.ContainsKey(me) && game.Shows("ReadyPlayerContent", me), "the lobby");
-        }
-
-        void AddComputer()
-        {
-            int seated = GameManager.Instance.otherPlayers.Count;
-            game.Wait(1.1f);
-            game.Do("click AddComputerButton");
-            game.Until(() => GameManager.Instance.otherPlayers.Count == seated + 1, "a computer player");
-        }
-
-        void Next()
-        {
-            game.Until(() => GameManager.Instance.otherPlayers.Count == GameManager.Instance.maxPlayers && game.Shows("CreatePlayerSelection", "LobbyNextButton"), "Next");
-            game.Do("click LobbyNextButton");
-            game.Until(() => game.Shows("GameScreen", "GameScreen alpha=1"), "the game screen");
+            game.CreateGame(me, seats, gameType, rounds, "Export");
         }
 
         /// <summary>A started game of the player and computer players, created as the player does.</summary>
@@ -69,8 +37,8 @@ namespace Tests
             Login();
             CreateGame(computers + 1, gameType, rounds);
             for (int i = 0; i < computers; i++)
-                AddComputer();
-            Next();
+                game.AddComputer();
+            game.StartGame();
         }
 
         /// <summary>
@@ -85,7 +53,7 @@ namespace Tests
             Login();
             game.Until(() => other.Shows("StatusText", "Connected"), "the second player's login");
             CreateGame(3);
-            AddComputer();
+            game.AddComputer();
             game.Until(() => game.Shows("AllPlayerContent", guest), "the second player in the list");
             game.Do("click AllPlayerContent/" + guest);
             game.Until(() => other.Shows("GenericPopup", "GAME REQUEST"), "the invitation");
@@ -94,14 +62,10 @@ namespace Tests
             other.Do("set Automatic on");
             game.Until(() => other.Shows("SelectedProductCount", "<color=green>18</color>"), "18 products");
             other.Do("click Screen2NextButton");
-            Next();
+            game.StartGame();
         }
 
-        /// <summary>
-        /// Waits for the other player's game screen. (OtherPlayer reads one reply per command up to
-        /// an empty line, so no command may show an inactive object: its empty reply would be read
-        /// as the next one's.)
-        /// </summary>
+        /// <summary>Waits for the other player's game screen.</summary>
         void GameScreenOf(OtherPlayer other)
         {
             game.Until(() => other.Shows("Canvas", "GameScreen alpha=1"), "the second player's game screen");
@@ -134,14 +98,12 @@ namespace Tests
 
         int Received(byte op)
         {
-            lock (Server.Received)
-                return Server.Received.Count(r => r.userId == me && r.opCode == op);
+            return Game.Received(me, op).Count;
         }
 
         Dictionary<byte, object> LastReceived(byte op)
         {
-            lock (Server.Received)
-                return Server.Received.Last(r => r.userId == me && r.opCode == op).parameters;
+            return Game.Received(me, op).Last();
         }
 
         [Theory]
@@ -465,8 +427,8 @@ namespace Tests
             game.Do("click ResultHomeButton");
             game.Wait(0.5f);
             CreateGame(2);
-            AddComputer();
-            Next();
+            game.AddComputer();
+            game.StartGame();
             game.Do("click DiceButton");
             game.Until(() => Received(OperationCode.MoveOperation) == 1, "the next game's move");
         }

@@ -15,44 +15,12 @@ namespace Tests
     /// <summary>The profile screen, setting up a game, and the lobby (issue 4).</summary>
     public class SetupTests
     {
-        /// <summary>A player the web API holds with these figures in its stored data.</summary>
-        static string Seed(string name, double networth = 0, double best = 0, double vcurrency = 0, int skill = 0, int avatar = 0,
-            string country = "INDIA", string currency = "INR")
-        {
-            string email = Game.NewEmail(name);
-            string data = string.Format(CultureInfo.InvariantCulture,
-                "\"{{\"username\":\"{0}\",\"bestscore\":{1},\"currentnetworth\":{2},\"skilllevel\":{3},\"avtarid\":{4},\"localcurrency\":\"{5}\",\"foreigncurrency\":\"USD\",\"country\":\"{6}\",\"vcurrency\":{7}}}\"",
-                name, best, networth, skill, avatar, currency, country, vcurrency);
-            Game.Servers.Web.AddUser(email, "MMPasswordMM", country, data);
-            return email;
-        }
-
         /// <summary>A fresh start logged in as email, connected to the game server.</summary>
         static Game Start(string email)
         {
             Game game = new Game();
-            game.Login(email);
-            game.Until(() => game.Shows("StatusText", "Connected"), "the game server");
+            game.Connect(email);
             return game;
-        }
-
-        /// <summary>From the profile: a rounds game with this many seats, products picked automatically, up to the lobby.</summary>
-        static void CreateGame(Game game, string email, int seats)
-        {
-            game.Do("click CreateGameButton");
-            game.Wait(0.5f);
-            game.Do("set NoofPlayerSlider " + seats);
-            game.Do("click Screen1NextButton");
-            game.Wait(0.5f);
-            PickAutomatically(game);
-            game.Do("click Screen2NextButton");
-            game.Until(() => game.Shows("PlayerSelectionCanvas", "PlayerSelectionCanvas alpha=1") && game.Shows("ReadyPlayerContent", email), "the lobby");
-        }
-
-        static void PickAutomatically(Game game)
-        {
-            game.Do("set Automatic on");
-            game.Until(() => game.Shows("SelectedProductCount", "<color=green>18</color>"), "18 products");
         }
 
         /// <summary>The texts of a built row, joined by '|'.</summary>
@@ -72,13 +40,6 @@ namespace Tests
             return Game.Servers.Game.Rooms.FirstOrDefault(r => r.Players.Any(p => p.UserId == email));
         }
 
-        /// <summary>The parameters of each operation with this code that the game server received from the user.</summary>
-        static List<Dictionary<byte, object>> Received(string email, byte code)
-        {
-            lock (Game.Servers.Game.Received)
-                return Game.Servers.Game.Received.Where(r => r.userId == email && r.opCode == code).Select(r => r.parameters).ToList();
-        }
-
         /// <summary>Frames in real time, for answers that are not expected to change the screen.</summary>
         static void Settle(Game game)
         {
@@ -93,8 +54,8 @@ namespace Tests
         [Fact]
         public void ProfileShowsThePlayersFiguresAndTheThreeLeaderboards()
         {
-            string email = Seed("zoe", 2500000, 7500000, 3000000, 1, 2, "SWITZERLAND", "CHF");
-            string rival = Seed("yuri", country: "JAPAN", currency: "JPY");
+            string email = Game.Seed("zoe", 2500000, 7500000, 3000000, 1, 2, "SWITZERLAND", "CHF");
+            string rival = Game.Seed("yuri", country: "JAPAN", currency: "JPY");
             Servers.WebUser zoe = Game.Servers.Web.FindUser(email), yuri = Game.Servers.Web.FindUser(rival);
             Game.Servers.Web.UpdateScore(zoe.UserId, 1, 9e12, 7, 8e12, 2);
             Game.Servers.Web.UpdateScore(yuri.UserId, 2, 1, 4, 9.5e12, 4);
@@ -127,7 +88,7 @@ namespace Tests
         [Fact]
         public void ChoosingAnAvatarShowsItAndClosingThePanelStoresIt()
         {
-            string email = Seed("abel");
+            string email = Game.Seed("abel");
             Game game = Start(email);
             game.Do("click PlayerImage");
             game.Wait(0.5f);
@@ -144,7 +105,7 @@ namespace Tests
         [Fact]
         public void SettingsAreStoredAndShownAtTheNextStartAndHelpClosesWithItsSectionsReset()
         {
-            string email = Seed("bea");
+            string email = Game.Seed("bea");
             Game game = new Game();
             game.Do("set RememberLogin on");
             game.Login(email);
@@ -185,7 +146,7 @@ namespace Tests
         [Fact]
         public void CreatingAGameGoesThroughBothScreensToTheLobby()
         {
-            string email = Seed("cleo", networth: 1000);
+            string email = Game.Seed("cleo", networth: 1000);
             Game game = new Game();
             // Start leaves the placeholder caption until a reset picks the stored local currency.
             game.Do("call GameSelectionScreenManager.Screen1NextBtn");
@@ -237,9 +198,9 @@ namespace Tests
             Game.Servers.Status.SetPlayer(online[1], "carol", 0, 0, 1, 0);
             Game.Servers.Status.SetPlayer(online[2], "dan", 0, 0, 3, 0);
             Game.Servers.Status.SetPlayer(online[3], "eve", 0, 0, 4, 0);
-            string email = Seed("dora");
+            string email = Game.Seed("dora");
             Game game = Start(email);
-            CreateGame(game, email, 3);
+            game.CreateGame(email, 3);
             try
             {
                 game.Until(() => online.All(id => game.Shows("AllPlayerContent", id)), "the online players");
@@ -253,13 +214,13 @@ namespace Tests
                 Assert.Contains("[button disabled]", game.Show("AllPlayerContent/" + online[1]));
                 // Two seats are free: two more online players are invited, not the one who is playing.
                 game.Do("click AutoSelectButton");
-                game.Until(() => Received(email, 101).Count == 3, "the invitations");
+                game.Until(() => Game.Received(email, 101).Count == 3, "the invitations");
                 Settle(game);
-                List<string> invited = Received(email, 101).Select(p => (string)p[80]).ToList();
+                List<string> invited = Game.Received(email, 101).Select(p => (string)p[80]).ToList();
                 Assert.Equal(3, invited.Distinct().Count());
                 Assert.Equal(online[1], invited[0]);
                 Assert.DoesNotContain(online[0], invited);
-                Assert.Equal(RoomOf(email).Name, Received(email, 101)[0][92]);
+                Assert.Equal(RoomOf(email).Name, Game.Received(email, 101)[0][92]);
 
                 game.Do("click AddComputerButton");
                 game.Until(() => Game.Find<Transform>("ReadyPlayerContent").childCount == 2, "a computer player");
@@ -288,14 +249,14 @@ namespace Tests
         [Fact]
         public void AnInvitedSecondPlayerJoinsTheSameRoom()
         {
-            string host = Seed("erik"), guest = Seed("fay");
+            string host = Game.Seed("erik"), guest = Game.Seed("fay");
             using (OtherPlayer other = new OtherPlayer())
             {
                 Game game = Start(host);
                 other.Do("type LoginEmail " + guest);
                 other.Do("click LoginButton");
                 game.Until(() => other.Shows("StatusText", "Connected"), "the second player's login");
-                CreateGame(game, host, 2);
+                game.CreateGame(host, 2);
                 game.Until(() => game.Shows("AllPlayerContent", guest), "the second player in the list");
 
                 game.Do("click AllPlayerContent/" + guest);
@@ -329,7 +290,7 @@ namespace Tests
         [Fact]
         public void BuyButtonsAreAnsweredUnpaidAndOnlyAConfirmedPurchaseIsCredited()
         {
-            string email = Seed("gus", networth: 1000);
+            string email = Game.Seed("gus", networth: 1000);
             Game game = Start(email);
             game.Do("click InAppButton");
             game.Wait(0.5f);
@@ -363,7 +324,7 @@ namespace Tests
         [Fact]
         public void ShareHandsTheAppTextToTheShareDialogAndInviteGoesThroughFacebook()
         {
-            Game game = Start(Seed("hugo"));
+            Game game = Start(Game.Seed("hugo"));
             AndroidShare.LastText = null;
             game.Do("click ShareButton");
             Assert.Equal(ConstData.AppShare + Application.bundleIdentifier, AndroidShare.LastText);
@@ -387,15 +348,15 @@ namespace Tests
         [Fact]
         public void ComputerPlayersAreRefusedOnceEverySeatIsTaken()
         {
-            string email = Seed("ida");
+            string email = Game.Seed("ida");
             Game game = Start(email);
-            CreateGame(game, email, 2);
+            game.CreateGame(email, 2);
             game.Do("click AddComputerButton");
             game.Until(() => game.Shows("CreatePlayerSelection", "LobbyNextButton"), "the full room");
             game.Wait(1.1f);
             game.Do("click AddComputerButton");
             Settle(game);
-            Assert.Single(Received(email, 125));
+            Assert.Single(Game.Received(email, 125));
             Assert.Equal(2, Game.Find<Transform>("ReadyPlayerContent").childCount);
             Assert.Equal(2, RoomOf(email).Players.Count);
         }
@@ -404,7 +365,7 @@ namespace Tests
         [Fact]
         public void NineteenProductsAreRefusedAndAutomaticTrimsThemToEighteen()
         {
-            string email = Seed("jon");
+            string email = Game.Seed("jon");
             Game game = Start(email);
             game.Do("click CreateGameButton");
             game.Wait(0.5f);
@@ -416,9 +377,9 @@ namespace Tests
                 game.Do("click ProductContent/ProductCard(Clone)");
             game.Do("click Screen2NextButton");
             Assert.Contains("CardError \"** PLEASE SELECT 18 IMPORT AND 18 EXPORT PRODUCTS\"", game.Show("GameSelectionScreen2"));
-            Assert.Empty(Received(email, 227));
+            Assert.Empty(Game.Received(email, 227));
 
-            PickAutomatically(game);
+            game.PickAutomatically();
             Assert.Equal(18, Game.Find<Transform>("SelectedProductContent").childCount);
             game.Do("click Screen2NextButton");
             game.Until(() => game.Shows("ReadyPlayerContent", email), "the lobby");
@@ -433,7 +394,7 @@ namespace Tests
         [InlineData("lobby", 1, null)]
         public void InvitationsShowOnlyOnTheProfileAndSetupScreens(string screen, int gameType, string text)
         {
-            string email = Seed("kim");
+            string email = Game.Seed("kim");
             Game game = Start(email);
             if (screen == "create")
             {
@@ -441,7 +402,7 @@ namespace Tests
                 game.Wait(0.5f);
             }
             else if (screen == "lobby")
-                CreateGame(game, email, 2);
+                game.CreateGame(email, 2);
             Game.Servers.Game.SendEvent(email, 100, new Dictionary<byte, object> { { 71, "lou" }, { 92, "NoSuchRoom" }, { 72, gameType }, { 100, 5 } });
             Settle(game);
             if (text == null)
@@ -461,11 +422,11 @@ namespace Tests
         [Fact]
         public void JoiningARoomThatDoesNotExistFails()
         {
-            string email = Seed("liv");
+            string email = Game.Seed("liv");
             Game game = Start(email);
             game.Do("click JoinGameButton");
             game.Wait(0.5f);
-            PickAutomatically(game);
+            game.PickAutomatically();
             game.Do("click Screen2NextButton");
             game.Until(() => game.Shows("GenericPopup", "PopupTitle \"JOINING GAME FAILED\""), "the failure");
             Assert.Contains("PopupMessage \"GAME DOES NOT EXIST\"", game.Show("GenericPopup"));

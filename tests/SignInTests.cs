@@ -65,7 +65,7 @@ namespace Tests
         [Fact]
         public void LoginShowsWhatTheServerHoldsAndConnects()
         {
-            string email = Game.Seed("dave", "UNITED KINGDOM", "GBP");
+            string email = Game.Seed("dave", country: "UNITED KINGDOM", currency: "GBP");
             Game game = new Game();
             game.Login(email);
             Assert.Contains("PlayerName \"DAVE\"", game.Show("PlayerProfileCanvas"));

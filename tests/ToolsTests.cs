@@ -39,22 +39,10 @@ namespace Tests
         /// <summary>A started game of the player and a computer player, created through the screens as the player does.</summary>
         static void StartGame(Game game, string email)
         {
-            game.Login(email);
-            game.Until(() => game.Shows("StatusText", "Connected"), "the game server");
-            game.Do("click CreateGameButton");
-            game.Wait(0.5f);
-            game.Do("set NoofPlayerSlider 2");
-            game.Do("click Screen1NextButton");
-            game.Wait(0.5f);
-            game.Do("set Automatic on");
-            game.Until(() => game.Shows("SelectedProductCount", "<color=green>18</color>"), "18 products");
-            game.Do("click Screen2NextButton");
-            game.Until(() => game.Shows("ReadyPlayerContent", email), "the lobby");
-            game.Wait(1.1f);
-            game.Do("click AddComputerButton");
-            game.Until(() => game.Shows("CreatePlayerSelection", "LobbyNextButton"), "Next");
-            game.Do("click LobbyNextButton");
-            game.Until(() => game.Shows("GameScreen", "GameScreen alpha=1"), "the game screen");
+            game.Connect(email);
+            game.CreateGame(email, 2);
+            game.AddComputer();
+            game.StartGame();
         }
 
         /// <summary>A Market Max card sends the player's token to box (as the server's rules do).</summary>

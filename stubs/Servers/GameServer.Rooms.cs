@@ -12,8 +12,8 @@ namespace Servers
         public string UserId, Name;
         public bool IsComputer, Ready, Left;
         public int Avatar, LocalCurrencyCode, ForeignCurrencyCode, TradeDirection, Skill, Position;
-        public double Balance, VirtualCurrency, GameAmount;
-        public int[] Products, ImportProducts;
+        public double Balance, GameAmount;
+        public int[] Products;
         internal GameConnection Connection;
 
         internal RoomPlayer Copy() { return (RoomPlayer)MemberwiseClone(); }
@@ -66,8 +66,8 @@ namespace Servers
             KeyTradeDirection = 58, KeyLocalCurrency = 59, KeyForeignCurrency = 60, KeyUserBalance = 61,
             KeyComputerCount = 67, KeyUsername = 71, KeyPlayerId = 71, KeyGameType = 72, KeyPlayerType = 73,
             KeyAvatar = 74, KeyGameAmount = 75, KeyActionInfo = 80, KeyBalance = 87, KeyInflationRate = 88,
-            KeyForexData = 89, KeyChangeTurn = 95, KeyImportProduct = 96, KeyGameValue = 100, KeyGameOverData = 101,
-            KeyVirtualCurrency = 102, KeyGameOverReason = 104;
+            KeyForexData = 89, KeyChangeTurn = 95, KeyGameValue = 100, KeyGameOverData = 101,
+            KeyGameOverReason = 104;
         // PlayerInfo.PlayerStatus in src/Playerprofile.cs.
         const int StatusLeave = 0, StatusReadyToPlay = 3;
         // Return codes other than 0 (each comes with a DebugMessage).
@@ -247,13 +247,11 @@ namespace Servers
         void InitialData(GameConnection c, GameRoom room, RoomPlayer me, Dictionary<byte, object> p)
         {
             me.Products = p.ContainsKey(KeyProducts) ? p[KeyProducts] as int[] : null;
-            me.ImportProducts = p.ContainsKey(KeyImportProduct) ? p[KeyImportProduct] as int[] : null;
             me.Avatar = AsInt(p, KeyAvatar) ?? 0;
             me.LocalCurrencyCode = AsInt(p, KeyLocalCurrency) ?? 0;
             me.ForeignCurrencyCode = AsInt(p, KeyForeignCurrency) ?? 0;
             me.TradeDirection = AsInt(p, KeyTradeDirection) ?? 0;
             me.Name = AsString(p, KeyActionInfo) ?? me.Name;
-            me.VirtualCurrency = AsDouble(p, KeyVirtualCurrency) ?? 0;
             me.Skill = AsInt(p, KeySkillLevel) ?? 0;
             me.Balance = AsDouble(p, KeyUserBalance) ?? 0;
             me.GameAmount = StartingAmount + me.Balance;
@@ -449,7 +447,7 @@ namespace Servers
                 SendEventTo(t, EvInvitation, new Dictionary<byte, object>(p));
         }
 
-        /// <summary>What a test sends through SendEvent/SendEventToRoom updates the room as the real rules would have.</summary>
+        /// <summary>What a test sends through SendEvent updates the room as the real rules would have.</summary>
         void Observe(GameRoom room, byte code, Dictionary<byte, object> p)
         {
             if (p == null)

@@ -1,4 +1,4 @@
-// Stand-in for the game's Photon game server (TCP on 127.0.0.1): connections, authentication, the test-facing send calls and what was received; rooms and play are in GameServer.Rooms.cs.
+// Stand-in for the game's Photon game server (TCP on 127.0.0.1): connections, authentication, the test-facing send call and what was received; rooms and play are in GameServer.Rooms.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,23 +70,6 @@ namespace Servers
             accept.Start();
         }
 
-        public void Stop()
-        {
-            lock (gate)
-            {
-                if (!running)
-                    return;
-                running = false;
-                listener.Stop();
-                foreach (GameRoom room in rooms.Values)
-                    CancelTimer(room);
-                rooms.Clear();
-                foreach (GameConnection c in connections)
-                    c.Tcp.Dispose();
-                connections.Clear();
-            }
-        }
-
         /// <summary>Sends an event to every connection of that user (its client's UserId).</summary>
         public void SendEvent(string userId, byte code, Dictionary<byte, object> parameters)
         {
@@ -98,19 +81,6 @@ namespace Servers
                         Observe(c.Room, code, parameters);
                     SendEventTo(c, code, parameters);
                 }
-            }
-        }
-
-        /// <summary>Sends an event to every player connected in the room.</summary>
-        public void SendEventToRoom(string roomName, byte code, Dictionary<byte, object> parameters)
-        {
-            lock (gate)
-            {
-                GameRoom room;
-                if (!rooms.TryGetValue(roomName, out room))
-                    return;
-                Observe(room, code, parameters);
-                SendToRoom(room, code, parameters);
             }
         }
 

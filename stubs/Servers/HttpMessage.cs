@@ -9,7 +9,7 @@ namespace Servers
 {
     public class HttpMessage
     {
-        public string Method, Host, Path, Query, Body;
+        public string Path, Body;
         public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public Dictionary<string, string> Cookies = new Dictionary<string, string>();
 
@@ -23,7 +23,6 @@ namespace Servers
             if (parts.Length < 2)
                 return null;
             HttpMessage m = new HttpMessage();
-            m.Method = parts[0].ToUpperInvariant();
             string target = parts[1];
             for (string h = ReadLine(s); !string.IsNullOrEmpty(h); h = ReadLine(s))
             {
@@ -34,17 +33,12 @@ namespace Servers
             Uri uri;
             if (Uri.TryCreate(target, UriKind.Absolute, out uri) && (uri.Scheme == "http" || uri.Scheme == "https"))
             {
-                m.Host = uri.Host;
                 m.Path = uri.AbsolutePath;
-                m.Query = uri.Query.TrimStart('?');
             }
             else
             {
                 int q = target.IndexOf('?');
                 m.Path = q < 0 ? target : target.Substring(0, q);
-                m.Query = q < 0 ? "" : target.Substring(q + 1);
-                string host;
-                m.Host = m.Headers.TryGetValue("Host", out host) ? host.Split(':')[0] : "";
             }
             string cookie;
             if (m.Headers.TryGetValue("Cookie", out cookie))

@@ -9,13 +9,6 @@ namespace Servers
         public WebApi Web;
         public StatusService Status;
         public GameServer Game;
-
-        public void Stop()
-        {
-            Web.Stop();
-            Status.Stop();
-            Game.Stop();
-        }
     }
 
     public static class Program

@@ -41,18 +41,8 @@ namespace Servers
             new Thread(Loop) { IsBackground = true, Name = "StatusService" }.Start();
         }
 
-        public void Stop()
-        {
-            UdpClient u = udp;
-            udp = null;
-            if (u != null)
-                u.Close();
-        }
-
         // Copies, safe to read from any thread.
         public StatusPlayer[] Players { get { lock (gate) return players.Values.OrderBy(p => p.Seq).Select(p => p.Copy()).ToArray(); } }
-
-        public Dictionary<string, int> Statuses { get { lock (gate) return players.ToDictionary(kv => kv.Key, kv => kv.Value.State); } }
 
         // Operation 2.
         public void SetStatus(string userId, int state)

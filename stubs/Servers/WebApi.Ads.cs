@@ -24,8 +24,6 @@ namespace Servers
                     ads.Add(ad.Clone());
         }
 
-        public JsonElement[] Ads { get { return ads.ToArray(); } }
-
         List<JsonElement> AdList() { return ads; }
 
         JsonElement? AdById(int id)

@@ -7,12 +7,11 @@ namespace Servers
 {
     public class TimesheetLogin
     {
-        public string Email, Password, Session, Csrf;
+        public string Email, Session, Csrf;
     }
 
     public class TimesheetEntry
     {
-        public string Email, Session, Csrf, Body;
         public Dictionary<string, string> Fields, Cookies;
     }
 
@@ -27,17 +26,15 @@ namespace Servers
         Answer SiteLogin(HttpMessage req)
         {
             Dictionary<string, string> form = req.Form();
-            string email, password;
+            string email;
             form.TryGetValue("LoginForm[email]", out email);
-            form.TryGetValue("LoginForm[password]", out password);
             // The site's remembered-login cookies sign in the user they name.
             string remembered;
             if (req.Cookies.TryGetValue("site_title_front_email", out remembered) && remembered != "")
             {
                 email = remembered;
-                req.Cookies.TryGetValue("site_title_front_password", out password);
             }
-            TimesheetLogin l = new TimesheetLogin { Email = email, Password = password, Session = Token(26), Csrf = Token(32) };
+            TimesheetLogin l = new TimesheetLogin { Email = email, Session = Token(26), Csrf = Token(32) };
             lock (gate)
                 siteLogins.Add(l);
             List<string> cookies = new List<string> { "PHPSESSID=" + l.Session + "; path=/; HttpOnly", "_csrf=" + l.Csrf + "; path=/; HttpOnly" };
@@ -57,7 +54,7 @@ namespace Servers
                 TimesheetLogin l = siteLogins.LastOrDefault(x => x.Session == sid && x.Csrf == csrf && form.Values.Contains(x.Csrf));
                 if (l == null)
                     return Text(400, "text/html; charset=UTF-8", "<html><body>Bad Request (#400): Unable to verify your data submission.</body></html>");
-                timesheet.Add(new TimesheetEntry { Email = l.Email, Session = l.Session, Csrf = l.Csrf, Body = req.Body, Fields = form, Cookies = req.Cookies });
+                timesheet.Add(new TimesheetEntry { Fields = form, Cookies = req.Cookies });
                 return Text(200, "text/html; charset=UTF-8", "<html><body>Timesheet entry saved (" + timesheet.Count + ")</body></html>");
             }
         }

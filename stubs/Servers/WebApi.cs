@@ -22,15 +22,9 @@ namespace Servers
         public WebUser Copy() { return (WebUser)MemberwiseClone(); }
     }
 
-    public class WebRequestRecord
-    {
-        public string Method, Host, Path, Body;
-        public Dictionary<string, string> Cookies;
-    }
-
     public class MailRecord
     {
-        public string Kind, Email, Subject;
+        public string Email;
         public int AdvertisementId;
     }
 
@@ -38,7 +32,6 @@ namespace Servers
     {
         readonly object gate = new object();
         readonly List<WebUser> users = new List<WebUser>();
-        readonly List<WebRequestRecord> requests = new List<WebRequestRecord>();
         readonly List<MailRecord> mails = new List<MailRecord>();
         int nextUserId = 1;
         TcpListener listener;
@@ -59,15 +52,7 @@ namespace Servers
             new Thread(AcceptLoop) { IsBackground = true, Name = "WebApi" }.Start();
         }
 
-        public void Stop()
-        {
-            if (listener != null)
-                listener.Stop();
-        }
-
         // Copies, safe to read from any thread.
-        public WebUser[] Users { get { lock (gate) return users.Select(u => u.Copy()).ToArray(); } }
-        public WebRequestRecord[] Requests { get { lock (gate) return requests.ToArray(); } }
         public MailRecord[] Mails { get { lock (gate) return mails.ToArray(); } }
 
         public WebUser FindUser(string email)
@@ -139,12 +124,6 @@ namespace Servers
                     HttpMessage req = HttpMessage.Read(s);
                     if (req == null)
                         return;
-                    lock (gate)
-                    {
-                        requests.Add(new WebRequestRecord { Method = req.Method, Host = req.Host, Path = req.Path, Body = req.Body, Cookies = req.Cookies });
-                        if (requests.Count > 500)
-                            requests.RemoveAt(0);
-                    }
                     Answer a = Route(req);
                     HttpMessage.Reply(s, a.Status, a.Type, a.Body, a.Cookies);
                 }
@@ -285,7 +264,7 @@ namespace Servers
                 WebUser u = ByEmail(Str(f, "email"));
                 if (u == null)
                     return Json(0, "Email is not registered");
-                mails.Add(new MailRecord { Kind = "forgot-password", Email = u.Email, Subject = "Reset your password" });
+                mails.Add(new MailRecord { Email = u.Email });
                 return Json(1, "Password reset instructions have been sent to your email");
             }
         }
@@ -416,7 +395,7 @@ namespace Servers
             if (email == "")
                 return Json(0, "Email is required");
             lock (gate)
-                mails.Add(new MailRecord { Kind = "advertisement", Email = email, AdvertisementId = id, Subject = AdText(ad.Value, "company_name") });
+                mails.Add(new MailRecord { Email = email, AdvertisementId = id });
             return Json(1, "Mail sent successfully");
         }
     }

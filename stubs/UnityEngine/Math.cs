@@ -20,7 +20,6 @@ namespace UnityEngine
         public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
     }
@@ -205,8 +204,5 @@ namespace UnityEngine
 
         /// <summary>max is exclusive.</summary>
         public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
-
-        /// <summary>Both ends inclusive.</summary>
-        public static float Range(float min, float max) { return min + (float)s_Random.NextDouble() * (max - min); }
     }
 }

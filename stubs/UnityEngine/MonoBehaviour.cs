@@ -46,8 +46,6 @@ namespace UnityEngine
         /// <summary>Calls stack: a second InvokeRepeating adds a second schedule.</summary>
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Runtime.AddInvoke(this, methodName, time, repeatRate); }
 
-        public void CancelInvoke() { Runtime.s_Invokes.RemoveAll(i => i.m_Target == this); }
-
         public void CancelInvoke(string methodName) { Runtime.s_Invokes.RemoveAll(i => i.m_Target == this && i.m_Method.Name == methodName); }
     }
 

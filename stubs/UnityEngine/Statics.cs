@@ -54,8 +54,8 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) { return (s_FrameButtons & (1 << button)) != 0; }
 
-        /// <summary>Settable by the host/tests; null means no touches.</summary>
-        public static Touch[] touches { get { return s_Touches; } set { s_Touches = value ?? new Touch[0]; } }
+        /// <summary>Read-only; nothing sets touches, so there are none.</summary>
+        public static Touch[] touches { get { return s_Touches; } }
 
         public static int touchCount { get { return s_Touches.Length; } }
 

@@ -128,7 +128,7 @@ namespace UnityEngine
 
         internal RectTransform() { }
 
-        public enum Axis { Horizontal, Vertical }
+        public enum Axis { Horizontal }
 
         /// <summary>The x and y of localPosition (anchors are not modelled).</summary>
         public Vector2 anchoredPosition
@@ -142,7 +142,6 @@ namespace UnityEngine
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             if (axis == Axis.Horizontal) sizeDelta.x = size;
-            else sizeDelta.y = size;
         }
     }
 }

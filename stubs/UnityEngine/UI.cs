@@ -165,7 +165,7 @@ namespace UnityEngine.UI
 
     /// <summary>
     /// Setting value (ignored while there are no options) clamps it to the options, shows that
-    /// option in captionText and fires onValueChanged only on a change. Show/Hide create and destroy
+    /// option in captionText and fires onValueChanged only on a change. Show creates
     /// the "Dropdown List" child as the open list does.
     /// </summary>
     public class Dropdown : Selectable
@@ -217,12 +217,6 @@ namespace UnityEngine.UI
             if (transform.Find("Dropdown List") != null) return;
             GameObject list = new GameObject("Dropdown List", typeof(RectTransform));
             list.transform.SetParent(transform, false);
-        }
-
-        public void Hide()
-        {
-            Transform list = transform.Find("Dropdown List");
-            if (list != null) Destroy(list.gameObject);
         }
     }
 

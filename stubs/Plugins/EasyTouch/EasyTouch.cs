@@ -20,9 +20,5 @@ public static class EasyTouch
     public static event GestureHandler On_DoubleTap;
 
     // Host/test-facing: raise one event as a touch would.
-    public static void FirePinch(Gesture g) { if (On_Pinch != null) On_Pinch(g); }
-    public static void FirePinchIn(Gesture g) { if (On_PinchIn != null) On_PinchIn(g); }
-    public static void FirePinchOut(Gesture g) { if (On_PinchOut != null) On_PinchOut(g); }
-    public static void FirePinchEnd(Gesture g) { if (On_PinchEnd != null) On_PinchEnd(g); }
     public static void FireDoubleTap(Gesture g) { if (On_DoubleTap != null) On_DoubleTap(g); }
 }

@@ -26,7 +26,7 @@ namespace Facebook.Unity
 
     public interface IPayResult : IResult { }
 
-    public enum HttpMethod { GET, POST }
+    public enum HttpMethod { GET }
 
     // Every call that needs a user answers with this error; nothing reaches Facebook.
     public static class FB

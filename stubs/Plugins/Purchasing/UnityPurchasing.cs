@@ -6,7 +6,7 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
     public enum PurchaseFailureReason { PaymentDeclined }
 
@@ -51,21 +51,19 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new Product(new ProductDefinition(id, type)));
+            products.Add(new Product(new ProductDefinition(id)));
             return this;
         }
     }
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; private set; }
-        public ProductType type { get; private set; }
     }
 
     public class Product
