@@ -371,7 +371,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Called when the local player's token has stopped. Passing or landing on the start box lets
     /// the player choose the trade direction again. After the turn's own move the inflation rate is
-    /// asked for again and the turn is handed on, unless the game ended meanwhile.
+    /// asked for again and the turn is handed on, unless the game ended during the turn.
     /// </summary>
     public void LocalTokenMoved(bool passedStart, bool ownMove)
     {
@@ -379,7 +379,7 @@ public class GameManager : MonoBehaviour
         {
             GameScreenManager.Instance.TurnChangepopupOpen();
         }
-        if (ownMove && !ShowHeldGameOver())
+        if (ownMove && !(ConnectionManager.I.isMyTurn && ShowHeldGameOver()))
         {
             ConnectionManager.I.SendUpdateInflationRateOp();
             ConnectionManager.I.PlayerTookAction();
