@@ -781,6 +781,7 @@ public class ConnectionManager : LoadBalancingClient {
 	public void onGameOverAction()
 		{
 			EventData photonEvent =gameoverdata;
+			gameoverdata = null;
 			SoundManager.instance.GameEndSound ();
 			string gameEndMessage = string.Empty;
 

@@ -142,14 +142,15 @@ public class GameManager : MonoBehaviour
         return NamedSprite("Currency " + currencyCode);
     }
 
+    /// <summary>
+    /// Both forms name the status server's state (0 online, 1 playing, 2 waiting, 3 offline), which
+    /// the lobby rows hold as a Players.PlayerStatus and the refresh passes as an int.
+    /// </summary>
     public Sprite PlayerStatusSprite(PlayerSelection.Players.PlayerStatus status)
     {
-        return NamedSprite("Status " + status);
+        return PlayerStatusSprite((int)status);
     }
 
-    /// <summary>
-    /// Status server states: 0 online, 1 playing, 2 waiting, 3 offline.
-    /// </summary>
     public Sprite PlayerStatusSprite(int status)
     {
         return NamedSprite("Status " + (StatusServer.STATUS)status);
@@ -168,15 +169,13 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A dollar amount in the player's local currency, e.g. "3,500 INR".
+    /// A dollar amount in the player's local currency, e.g. "3,500 INR" (the callers pass inMillions
+    /// false: these amounts are always shown whole).
     /// </summary>
     public string GetAmountString(double amount, PlayerInfo player, bool inMillions)
     {
         CountryAndCurrency.CountryCurrency local = CountryAndCurrency.countrycurrency[player.LocalCurrencyCode];
-        double localAmount = amount * local.usdToLocal;
-        if (inMillions)
-            return (localAmount / 1000000).ToString("#,##0.##") + " M " + local.CurrecnyCode;
-        return localAmount.ToString("#,##0") + " " + local.CurrecnyCode;
+        return (amount * local.usdToLocal).ToString("#,##0") + " " + local.CurrecnyCode;
     }
 
     public string GetLocalAmountStringForPlayer(double amount, PlayerInfo player)
@@ -379,7 +378,7 @@ public class GameManager : MonoBehaviour
         {
             GameScreenManager.Instance.TurnChangepopupOpen();
         }
-        if (ownMove && !(ConnectionManager.I.isMyTurn && ShowHeldGameOver()))
+        if (ownMove && !ShowHeldGameOver())
         {
             ConnectionManager.I.SendUpdateInflationRateOp();
             ConnectionManager.I.PlayerTookAction();
@@ -395,14 +394,13 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// ConnectionManager holds back the end of a rounds game that comes during the local player's
-    /// turn (keeping gameoverdata); it is shown once that turn ends.
+    /// turn (keeping gameoverdata until it is shown); it is shown once that turn ends.
     /// </summary>
     bool ShowHeldGameOver()
     {
         if (isGameStarted || ConnectionManager.I.gameoverdata == null)
             return false;
         ConnectionManager.I.onGameOverAction();
-        ConnectionManager.I.gameoverdata = null;
         return true;
     }
 

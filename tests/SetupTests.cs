@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using DeadMosquito.AndroidGoodies;
@@ -107,8 +106,7 @@ namespace Tests
         {
             string email = Game.Seed("bea");
             Game game = new Game();
-            game.Do("set RememberLogin on");
-            game.Login(email);
+            game.Login(email, remember: true);
             game.Do("click SettingsButton");
             game.Wait(0.5f);
             game.Do("set OFFbtnMusic on");
@@ -117,8 +115,7 @@ namespace Tests
             game.Wait(0.5f);
             Assert.Contains("SettingScreen alpha=0", game.Show("PlayerProfileCanvas"));
 
-            Game next = new Game("Game", game.PrefsFile);
-            next.Until(() => next.Shows("PlayerProfileCanvas", "PlayerProfileCanvas alpha=1"), "the profile screen");
+            Game next = game.Restart();
             next.Do("click SettingsButton");
             next.Wait(0.5f);
             string settings = next.Show("SettingScreen");
@@ -152,8 +149,7 @@ namespace Tests
             game.Do("call GameSelectionScreenManager.Screen1NextBtn");
             Assert.Contains("LocalCurrencyError \"** PLEASE SELECT YOUR LOCAL CURRENCY\"", game.Show("GameSelectionScreen1"));
 
-            game.Login(email);
-            game.Until(() => game.Shows("StatusText", "Connected"), "the game server");
+            game.Connect(email);
             game.Do("click CreateGameButton");
             game.Wait(0.5f);
             string screen1 = game.Show("GameSelectionScreen1");
@@ -205,10 +201,10 @@ namespace Tests
             {
                 game.Until(() => online.All(id => game.Shows("AllPlayerContent", id)), "the online players");
                 Assert.Equal("bob|ENTERPRENEUR|$5,000", Row(Game.Find<Transform>("AllPlayerContent/" + online[0])));
-                Assert.Contains("Status image=Status Online", game.Show("AllPlayerContent/" + online[0]));
+                Assert.Contains("Status image=Status ONLINE", game.Show("AllPlayerContent/" + online[0]));
                 Game.Servers.Status.SetStatus(online[0], 2);
                 game.Do("click RefreshButton");
-                game.Until(() => game.Shows("AllPlayerContent/" + online[0], "Status image=Status PlayingGame"), "the refreshed status");
+                game.Until(() => game.Shows("AllPlayerContent/" + online[0], "Status image=Status WAITING"), "the refreshed status");
 
                 game.Do("click AllPlayerContent/" + online[1]);
                 Assert.Contains("[button disabled]", game.Show("AllPlayerContent/" + online[1]));
@@ -222,12 +218,11 @@ namespace Tests
                 Assert.DoesNotContain(online[0], invited);
                 Assert.Equal(RoomOf(email).Name, Game.Received(email, 101)[0][92]);
 
-                game.Do("click AddComputerButton");
+                game.AddComputer();
                 game.Until(() => Game.Find<Transform>("ReadyPlayerContent").childCount == 2, "a computer player");
                 // Next shows only once every seat is taken (its refusal when a seat frees again is in the join test).
                 Assert.DoesNotContain("LobbyNextButton", game.Show("CreatePlayerSelection"));
-                game.Wait(1.1f);
-                game.Do("click AddComputerButton");
+                game.AddComputer();
                 game.Until(() => game.Shows("CreatePlayerSelection", "LobbyNextButton"), "the full room");
                 Assert.Equal(3, Game.Find<Transform>("ReadyPlayerContent").childCount);
 
@@ -253,20 +248,14 @@ namespace Tests
             using (OtherPlayer other = new OtherPlayer())
             {
                 Game game = Start(host);
-                other.Do("type LoginEmail " + guest);
-                other.Do("click LoginButton");
-                game.Until(() => other.Shows("StatusText", "Connected"), "the second player's login");
+                other.Login(game, guest);
                 game.CreateGame(host, 2);
                 game.Until(() => game.Shows("AllPlayerContent", guest), "the second player in the list");
 
                 game.Do("click AllPlayerContent/" + guest);
                 game.Until(() => other.Shows("GenericPopup", "PopupTitle \"GAME REQUEST\""), "the invitation");
                 Assert.Contains("PopupMessage \"erik INVITES YOU TO PLAY\\nA GAME OF 2 ROUNDS.\"", other.Do("show GenericPopup"));
-                other.Do("click PopupOkButton");
-                game.Until(() => other.Shows("GameSelectionCanvas", "GameSelectionScreen2 alpha=1"), "the join screen");
-                other.Do("set Automatic on");
-                game.Until(() => other.Shows("SelectedProductCount", "<color=green>18</color>"), "18 products");
-                other.Do("click Screen2NextButton");
+                other.AcceptAndJoin(game);
 
                 game.Until(() => other.Shows("Canvas", "PlayerSelectionCanvas alpha=1"), "the joiner's lobby");
                 Assert.Contains("JoinPlayerSelection alpha=1", other.Do("show PlayerSelectionCanvas"));
@@ -330,18 +319,8 @@ namespace Tests
             Assert.Equal(ConstData.AppShare + Application.bundleIdentifier, AndroidShare.LastText);
             Assert.Equal(ConstData.AppShareSubject, AndroidShare.LastSubject);
 
-            TextWriter stderr = Console.Error;
-            StringWriter log = new StringWriter();
-            Console.SetError(log);
-            try
-            {
-                game.Do("click InviteFriendButton");
-            }
-            finally
-            {
-                Console.SetError(stderr);
-            }
-            Assert.Contains("Invite: The user is not logged in to Facebook.", log.ToString());
+            string log = Game.Logged(() => game.Do("click InviteFriendButton"));
+            Assert.Contains("Invite: The user is not logged in to Facebook.", log);
         }
 
         // The seat count: no computer player is asked for once every seat is taken.
@@ -351,7 +330,7 @@ namespace Tests
             string email = Game.Seed("ida");
             Game game = Start(email);
             game.CreateGame(email, 2);
-            game.Do("click AddComputerButton");
+            game.AddComputer();
             game.Until(() => game.Shows("CreatePlayerSelection", "LobbyNextButton"), "the full room");
             game.Wait(1.1f);
             game.Do("click AddComputerButton");
@@ -404,12 +383,13 @@ namespace Tests
             else if (screen == "lobby")
                 game.CreateGame(email, 2);
             Game.Servers.Game.SendEvent(email, 100, new Dictionary<byte, object> { { 71, "lou" }, { 92, "NoSuchRoom" }, { 72, gameType }, { 100, 5 } });
-            Settle(game);
             if (text == null)
             {
+                Settle(game);
                 Assert.DoesNotContain("GAME REQUEST", game.Show("GenericPopup"));
                 return;
             }
+            game.Until(() => game.Shows("GenericPopup", "GAME REQUEST"), "the invitation");
             Assert.Contains("PopupMessage \"lou INVITES YOU TO PLAY\\n" + text + "\"", game.Show("GenericPopup"));
             game.Do("click PopupOkButton");
             game.Wait(0.5f);

@@ -283,11 +283,18 @@ namespace UnityEngine
             return found;
         }
 
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_Found = new Dictionary<(Type, string, int), MethodInfo>();
+
+        /// <summary>Cached, as messages such as Update are looked up every frame.</summary>
         internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
-            foreach (MethodInfo m in Methods(type, name))
-                if (m.GetParameters().Length == parameterCount) return m;
-            return null;
+            if (!s_Found.TryGetValue((type, name, parameterCount), out MethodInfo found))
+            {
+                foreach (MethodInfo m in Methods(type, name))
+                    if (found == null && m.GetParameters().Length == parameterCount) found = m;
+                s_Found[(type, name, parameterCount)] = found;
+            }
+            return found;
         }
 
         /// <summary>Calls m; an exception is logged with its stack and does not propagate (as Unity).</summary>
