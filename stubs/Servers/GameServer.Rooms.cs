@@ -48,26 +48,19 @@ namespace Servers
 
         internal IEnumerable<RoomPlayer> Active { get { return seats.Where(s => !s.Left); } }
         internal bool Full { get { return MaxPlayers > 0 && Active.Count() >= MaxPlayers; } }
+        internal bool ReadyToStart { get { return Full && Active.All(s => s.Ready) && !Started; } }
     }
 
     public partial class GameServer
     {
-        // The game's codes (src/MakingMoney*.cs as src/OperationCode.cs, EventCode.cs and Parameter.cs name them).
-        const byte OpInvitePlayer = 101, OpProductDetailsTransfer = 102, OpSkipTurn = 104, OpRequestUserData = 106,
-            OpTurnChange = 107, OpStartGame = 109, OpMove = 110, OpCardAction = 111, OpStopTimers = 112,
-            OpActionWithoutTurnChange = 113, OpEvaluateSuperSale = 114, OpEvaluateTax = 115, OpApplyProspectCard = 116,
-            OpApplyBusinessCard = 117, OpSaveBusinessCard = 118, OpEvaluateInsurence = 119, OpEvaluateMasterClearing = 120,
-            OpEvaluateNationalShipping = 121, OpUpdateTradeDirection = 122, OpUpdateInflationrate = 123,
-            OpAddComputerPlayers = 125, OpForexRateExchange = 126, OpSkillLevelUpdate = 127;
-        const byte EvInvitation = 100, EvPlayerInfoSent = 152, EvGameStart = 153, EvTurnChange = 154, EvTimedOut = 156,
-            EvReadyToPlay = 158, EvPlayerMove = 159, EvUpdatePlayerAmount = 160, EvGameSatisticsSent = 162,
-            EvForexUpdate = 164, EvGameOver = 167, EvUpdateTradeDirection = 171, EvSkillLevelChanges = 173;
-        const byte KeySkillLevel = 51, KeyPlayerDetails = 52, KeyProducts = 53, KeyFinalPosition = 54, KeyDiceNum = 56,
-            KeyTradeDirection = 58, KeyLocalCurrency = 59, KeyForeignCurrency = 60, KeyUserBalance = 61,
-            KeyComputerCount = 67, KeyUsername = 71, KeyPlayerId = 71, KeyGameType = 72, KeyPlayerType = 73,
-            KeyAvatar = 74, KeyGameAmount = 75, KeyActionInfo = 80, KeyBalance = 87, KeyInflationRate = 88,
-            KeyForexData = 89, KeyChangeTurn = 95, KeyGameValue = 100, KeyGameOverData = 101,
-            KeyGameOverReason = 104;
+        // The codes the client sends or reads as bare numbers (ConnectionManager, PlayerSelectionScreenManager,
+        // Playerprofile); the event code 100 of an invitation is in no code table.
+        const byte OpRequestUserData = MakingMoneyOperationCode.requestUserData, OpStartGame = MakingMoneyOperationCode.StartGame,
+            OpApplyProspectCard = MakingMoneyOperationCode.ApplyProspectCard, OpApplyBusinessCard = MakingMoneyOperationCode.ApplyBusinessCard,
+            OpSaveBusinessCard = MakingMoneyOperationCode.SaveBusinessCard, OpAddComputerPlayers = MakingMoneyOperationCode.AddAIPlayer;
+        const byte EvInvitation = 100;
+        const byte KeyComputerCount = MakingMoneyParamterCode.containers, KeyChangeTurn = MakingMoneyParamterCode.TurnChange,
+            KeyGameOverData = MakingMoneyParamterCode.GameOverData, KeyGameOverReason = MakingMoneyParamterCode.GameOverReason;
         // PlayerInfo.PlayerStatus in src/Playerprofile.cs.
         const int StatusLeave = 0, StatusReadyToPlay = 3;
         // Return codes other than 0 (each comes with a DebugMessage).
@@ -86,9 +79,9 @@ namespace Servers
                     LeaveRoom(c);
                     Respond(c, code, 0, null);
                     return;
-                case OpInvitePlayer: Invite(c, p); return;
-                case OpUpdateInflationrate:
-                    Respond(c, code, 0, null, new Dictionary<byte, object> { { KeyInflationRate, InflationRate } });
+                case MakingMoneyOperationCode.AdditionOp: Invite(c, p); return;
+                case MakingMoneyOperationCode.UpdateInflationRate:
+                    Respond(c, code, 0, null, new Dictionary<byte, object> { { MakingMoneyParamterCode.InflationRate, InflationRate } });
                     return;
             }
             GameRoom room = c.Room;
@@ -100,24 +93,22 @@ namespace Servers
             }
             switch (code)
             {
-                case OpProductDetailsTransfer: InitialData(c, room, me, p); break;
+                case MakingMoneyOperationCode.GameInitialOp: InitialData(c, room, me, p); break;
                 case OpRequestUserData:
                     Respond(c, code, 0, null);
-                    SendEventTo(c, EvPlayerInfoSent, PlayerInfo(room.Active.Where(s => s.Ready)));
-                    if (room.Full && room.Active.All(s => s.Ready) && !room.Started)
-                        SendEventTo(c, EvReadyToPlay, ReadyToPlay(room));
+                    PlayersChanged(room, c);
                     break;
                 case OpAddComputerPlayers: AddComputers(c, room, p); break;
                 case OpStartGame: StartGame(c, room, me); break;
-                case OpMove: Move(c, room, me, p); break;
-                case OpTurnChange:
-                case OpSkipTurn:
+                case MakingMoneyOperationCode.MoveTokens: Move(c, room, me, p); break;
+                case MakingMoneyOperationCode.PlayerTookAction:
+                case MakingMoneyOperationCode.PlayerTurnComplete:
                     if (!OnTurn(c, code, room, me))
                         break;
                     Respond(c, code, 0, null);
                     EndTurn(room, false);
                     break;
-                case OpStopTimers:
+                case MakingMoneyOperationCode.StopTimers:
                     Respond(c, code, 0, null);
                     if (room.Started && room.TurnPlayer == me.UserId)
                         CancelTimer(room);
@@ -127,32 +118,32 @@ namespace Servers
                     if (AsBool(p, KeyChangeTurn) == true && room.Started && !room.Over && room.TurnPlayer == me.UserId)
                         EndTurn(room, false);
                     break;
-                case OpCardAction:
-                case OpActionWithoutTurnChange:
-                case OpEvaluateSuperSale:
-                case OpEvaluateTax:
-                case OpEvaluateInsurence:
-                case OpEvaluateMasterClearing:
-                case OpEvaluateNationalShipping:
+                case MakingMoneyOperationCode.CardAction:
+                case MakingMoneyOperationCode.PlayerTookActionNoTurnChange:
+                case MakingMoneyOperationCode.EvaluateSuperSale:
+                case MakingMoneyOperationCode.EvaluateTax:
+                case MakingMoneyOperationCode.EvaluateInsurence:
+                case MakingMoneyOperationCode.EvaluateMasterClearing:
+                case MakingMoneyOperationCode.EvaluateNationalShipping:
                 case OpApplyProspectCard:
                 case OpSaveBusinessCard:
                     Respond(c, code, 0, null);
                     break;
-                case OpUpdateTradeDirection:
-                    me.TradeDirection = AsInt(p, KeyTradeDirection) ?? me.TradeDirection;
+                case MakingMoneyOperationCode.UpdateTradeDirection:
+                    me.TradeDirection = AsInt(p, MakingMoneyParamterCode.Import_Export) ?? me.TradeDirection;
                     Respond(c, code, 0, null);
-                    SendToRoom(room, EvUpdateTradeDirection, new Dictionary<byte, object> { { KeyUsername, me.UserId }, { KeyTradeDirection, me.TradeDirection } });
+                    SendToRoom(room, MakingMoneyEventCode.updateTradeDirection, new Dictionary<byte, object> { { MakingMoneyParamterCode.playerId, me.UserId }, { MakingMoneyParamterCode.Import_Export, me.TradeDirection } });
                     break;
-                case OpForexRateExchange:
-                    me.GameAmount = AsDouble(p, KeyGameAmount) ?? me.GameAmount;
+                case MakingMoneyOperationCode.forexRateChange:
+                    me.GameAmount = AsDouble(p, MakingMoneyParamterCode.totalAmount) ?? me.GameAmount;
                     Respond(c, code, 0, null);
-                    Dictionary<byte, object> forex = new Dictionary<byte, object> { { KeyForexData, new double[] { AsDouble(p, KeyForexData) ?? 1.0 } }, { KeyUsername, me.UserId } };
-                    SendToRoom(room, EvForexUpdate, new Dictionary<byte, object> { { KeyPlayerDetails, new Dictionary<byte, object>[] { forex } } });
+                    Dictionary<byte, object> forex = new Dictionary<byte, object> { { MakingMoneyParamterCode.forexRate, new double[] { AsDouble(p, MakingMoneyParamterCode.forexRate) ?? 1.0 } }, { MakingMoneyParamterCode.playerId, me.UserId } };
+                    SendToRoom(room, MakingMoneyEventCode.ForexrateUpdate, new Dictionary<byte, object> { { MakingMoneyParamterCode.PlayerinfoP, new Dictionary<byte, object>[] { forex } } });
                     break;
-                case OpSkillLevelUpdate:
-                    me.Skill = AsInt(p, KeySkillLevel) ?? me.Skill;
+                case MakingMoneyOperationCode.SkillUpdate:
+                    me.Skill = AsInt(p, MakingMoneyParamterCode.AdditionP) ?? me.Skill;
                     Respond(c, code, 0, null);
-                    SendToRoom(room, EvSkillLevelChanges, new Dictionary<byte, object> { { KeyUsername, me.UserId }, { KeySkillLevel, me.Skill } });
+                    SendToRoom(room, MakingMoneyEventCode.SkillUpdateEvent, new Dictionary<byte, object> { { MakingMoneyParamterCode.playerId, me.UserId }, { MakingMoneyParamterCode.AdditionP, me.Skill } });
                     break;
                 default:
                     Respond(c, code, UnknownOperation, "Unknown operation " + code);
@@ -237,8 +228,8 @@ namespace Servers
                 room.Creator = humans[0].UserId;
             if (me.Ready)
             {
-                Dictionary<byte, object> left = new Dictionary<byte, object> { { KeyUsername, me.UserId }, { KeyPlayerType, StatusLeave } };
-                SendToRoom(room, EvPlayerInfoSent, new Dictionary<byte, object> { { KeyPlayerDetails, new object[] { left } } });
+                Dictionary<byte, object> left = new Dictionary<byte, object> { { MakingMoneyParamterCode.playerId, me.UserId }, { MakingMoneyParamterCode.status, StatusLeave } };
+                SendToRoom(room, MakingMoneyEventCode.PlayerInfoUpdate, new Dictionary<byte, object> { { MakingMoneyParamterCode.PlayerinfoP, new object[] { left } } });
             }
             if (room.Started && !room.Over && room.TurnPlayer == me.UserId)
                 EndTurn(room, false);
@@ -246,22 +237,22 @@ namespace Servers
 
         void InitialData(GameConnection c, GameRoom room, RoomPlayer me, Dictionary<byte, object> p)
         {
-            me.Products = p.ContainsKey(KeyProducts) ? p[KeyProducts] as int[] : null;
-            me.Avatar = AsInt(p, KeyAvatar) ?? 0;
-            me.LocalCurrencyCode = AsInt(p, KeyLocalCurrency) ?? 0;
-            me.ForeignCurrencyCode = AsInt(p, KeyForeignCurrency) ?? 0;
-            me.TradeDirection = AsInt(p, KeyTradeDirection) ?? 0;
-            me.Name = AsString(p, KeyActionInfo) ?? me.Name;
-            me.Skill = AsInt(p, KeySkillLevel) ?? 0;
-            me.Balance = AsDouble(p, KeyUserBalance) ?? 0;
+            me.Products = p.ContainsKey(MakingMoneyParamterCode.GameInitialPE) ? p[MakingMoneyParamterCode.GameInitialPE] as int[] : null;
+            me.Avatar = AsInt(p, MakingMoneyParamterCode.avatarID) ?? 0;
+            me.LocalCurrencyCode = AsInt(p, MakingMoneyParamterCode.local_currency) ?? 0;
+            me.ForeignCurrencyCode = AsInt(p, MakingMoneyParamterCode.foreign_currency) ?? 0;
+            me.TradeDirection = AsInt(p, MakingMoneyParamterCode.Import_Export) ?? 0;
+            me.Name = AsString(p, MakingMoneyParamterCode.username) ?? me.Name;
+            me.Skill = AsInt(p, MakingMoneyParamterCode.AdditionP) ?? 0;
+            me.Balance = AsDouble(p, MakingMoneyParamterCode.capital) ?? 0;
             me.GameAmount = StartingAmount + me.Balance;
             me.Ready = true;
-            if (room.Creator == me.UserId && p.ContainsKey(KeyGameType))
+            if (room.Creator == me.UserId && p.ContainsKey(MakingMoneyParamterCode.gameType))
             {
-                room.GameType = AsInt(p, KeyGameType) ?? 0;
-                room.GameValue = AsInt(p, KeyGameValue) ?? 0;
+                room.GameType = AsInt(p, MakingMoneyParamterCode.gameType) ?? 0;
+                room.GameValue = AsInt(p, MakingMoneyParamterCode.gameEndAmount) ?? 0;
             }
-            Respond(c, OpProductDetailsTransfer, 0, null);
+            Respond(c, MakingMoneyOperationCode.GameInitialOp, 0, null);
             PlayersChanged(room);
         }
 
@@ -295,31 +286,38 @@ namespace Servers
             PlayersChanged(room);
         }
 
-        /// <summary>PlayerInfoSent with the room's players to all; ReadyToPlay once every seat is taken by a ready player.</summary>
-        void PlayersChanged(GameRoom room)
+        /// <summary>PlayerInfoSent with the room's players to all (or only to one connection); ReadyToPlay once every seat is taken by a ready player.</summary>
+        void PlayersChanged(GameRoom room, GameConnection to = null)
         {
-            SendToRoom(room, EvPlayerInfoSent, PlayerInfo(room.Active.Where(s => s.Ready)));
-            if (room.Full && room.Active.All(s => s.Ready) && !room.Started)
-                SendToRoom(room, EvReadyToPlay, ReadyToPlay(room));
+            void Tell(byte code, Dictionary<byte, object> parameters)
+            {
+                if (to == null)
+                    SendToRoom(room, code, parameters);
+                else
+                    SendEventTo(to, code, parameters);
+            }
+            Tell(MakingMoneyEventCode.PlayerInfoUpdate, PlayerInfo(room.Active.Where(s => s.Ready)));
+            if (room.ReadyToStart)
+                Tell(MakingMoneyEventCode.ReadyToStart, ReadyToPlay(room));
         }
 
         static Dictionary<byte, object> PlayerInfo(IEnumerable<RoomPlayer> players)
         {
             object[] details = players.Select(s => (object)new Dictionary<byte, object>
             {
-                { KeyUsername, s.UserId }, { KeyPlayerType, StatusReadyToPlay }, { KeyAvatar, s.Avatar }, { KeyActionInfo, s.Name }
+                { MakingMoneyParamterCode.playerId, s.UserId }, { MakingMoneyParamterCode.status, StatusReadyToPlay }, { MakingMoneyParamterCode.avatarID, s.Avatar }, { MakingMoneyParamterCode.username, s.Name }
             }).ToArray();
-            return new Dictionary<byte, object> { { KeyPlayerDetails, details } };
+            return new Dictionary<byte, object> { { MakingMoneyParamterCode.PlayerinfoP, details } };
         }
 
         static Dictionary<byte, object> ReadyToPlay(GameRoom room)
         {
             Dictionary<byte, object>[] details = room.Active.Select(s => new Dictionary<byte, object>
             {
-                { KeyUsername, s.UserId }, { KeyAvatar, s.Avatar }, { KeyForeignCurrency, s.ForeignCurrencyCode },
-                { KeyLocalCurrency, s.LocalCurrencyCode }, { KeyGameAmount, s.GameAmount }, { KeySkillLevel, s.Skill }
+                { MakingMoneyParamterCode.playerId, s.UserId }, { MakingMoneyParamterCode.avatarID, s.Avatar }, { MakingMoneyParamterCode.foreign_currency, s.ForeignCurrencyCode },
+                { MakingMoneyParamterCode.local_currency, s.LocalCurrencyCode }, { MakingMoneyParamterCode.totalAmount, s.GameAmount }, { MakingMoneyParamterCode.AdditionP, s.Skill }
             }).ToArray();
-            return new Dictionary<byte, object> { { KeyPlayerDetails, details } };
+            return new Dictionary<byte, object> { { MakingMoneyParamterCode.PlayerinfoP, details } };
         }
 
         void StartGame(GameConnection c, GameRoom room, RoomPlayer me)
@@ -328,7 +326,7 @@ namespace Servers
                 Respond(c, OpStartGame, RoomClosed, "Game started already");
             else if (room.Creator != me.UserId)
                 Respond(c, OpStartGame, NotAllowed, "Only the game's creator can start it");
-            else if (!room.Full || !room.Active.All(s => s.Ready))
+            else if (!room.ReadyToStart)
                 Respond(c, OpStartGame, NotAllowed, "Not enough players to start the game");
             else
             {
@@ -336,7 +334,7 @@ namespace Servers
                 room.IsOpen = false;
                 room.Round = 1;
                 Respond(c, OpStartGame, 0, null);
-                SendToRoom(room, EvGameStart, null);
+                SendToRoom(room, MakingMoneyEventCode.GameStart, null);
                 SendStatistics(room);
                 BeginTurn(room, room.seats.FindIndex(s => !s.Left));
             }
@@ -352,15 +350,15 @@ namespace Servers
 
         void Move(GameConnection c, GameRoom room, RoomPlayer me, Dictionary<byte, object> p)
         {
-            if (!OnTurn(c, OpMove, room, me))
+            if (!OnTurn(c, MakingMoneyOperationCode.MoveTokens, room, me))
                 return;
             if (room.moved)
             {
-                Respond(c, OpMove, NotAllowed, "Moved already this turn");
+                Respond(c, MakingMoneyOperationCode.MoveTokens, NotAllowed, "Moved already this turn");
                 return;
             }
-            int steps = AsInt(p, KeyDiceNum) ?? room.Dice;
-            Respond(c, OpMove, 0, null);
+            int steps = AsInt(p, MakingMoneyParamterCode.DiceNumber) ?? room.Dice;
+            Respond(c, MakingMoneyOperationCode.MoveTokens, 0, null);
             MoveToken(room, me, steps < 0 ? room.Dice : steps);
         }
 
@@ -368,7 +366,7 @@ namespace Servers
         {
             room.moved = true;
             player.Position = ((player.Position + steps) % BoardLength + BoardLength) % BoardLength;
-            SendToRoom(room, EvPlayerMove, new Dictionary<byte, object> { { KeyDiceNum, steps }, { KeyPlayerId, player.UserId }, { KeyFinalPosition, player.Position } });
+            SendToRoom(room, MakingMoneyEventCode.MoveToken, new Dictionary<byte, object> { { MakingMoneyParamterCode.DiceNumber, steps }, { MakingMoneyParamterCode.playerId, player.UserId }, { MakingMoneyParamterCode.PlayerIndex, player.Position } });
         }
 
         void BeginTurn(GameRoom room, int index)
@@ -378,7 +376,7 @@ namespace Servers
             room.TurnPlayer = player.UserId;
             room.moved = false;
             room.Dice = random.Next(1, 7);
-            SendToRoom(room, EvTurnChange, new Dictionary<byte, object> { { KeyPlayerId, player.UserId }, { KeyDiceNum, room.Dice } });
+            SendToRoom(room, MakingMoneyEventCode.TurnChange, new Dictionary<byte, object> { { MakingMoneyParamterCode.playerId, player.UserId }, { MakingMoneyParamterCode.DiceNumber, room.Dice } });
             if (!player.IsComputer)
                 Schedule(room, TurnSeconds, r => EndTurn(r, true));
             else
@@ -394,7 +392,7 @@ namespace Servers
         {
             CancelTimer(room);
             if (timedOut)
-                SendToRoom(room, EvTimedOut, null);
+                SendToRoom(room, MakingMoneyEventCode.TimeOut, null);
             int next = -1;
             for (int i = room.turnIndex + 1; i < room.seats.Count && next < 0; i++)
                 if (!room.seats[i].Left)
@@ -407,7 +405,7 @@ namespace Servers
                 {
                     // The last player's client keeps isMyTurn until a TimedOut, and shows GameOver only after it.
                     if (!timedOut)
-                        SendToRoom(room, EvTimedOut, null);
+                        SendToRoom(room, MakingMoneyEventCode.TimeOut, null);
                     GameOver(room, "GAME OVER AFTER " + room.GameValue + " ROUNDS");
                     return;
                 }
@@ -418,7 +416,7 @@ namespace Servers
 
         void SendStatistics(GameRoom room)
         {
-            SendToRoom(room, EvGameSatisticsSent, new Dictionary<byte, object> { { KeyBalance, Gbot }, { KeyGameValue, room.Round } });
+            SendToRoom(room, MakingMoneyEventCode.RoundComplete, new Dictionary<byte, object> { { MakingMoneyParamterCode.GBOT, Gbot }, { MakingMoneyParamterCode.gameEndAmount, room.Round } });
         }
 
         /// <summary>GameOver: key 101 lists every player by amount, the winner first; players who left come last, as lost.</summary>
@@ -430,19 +428,19 @@ namespace Servers
             Dictionary<string, object[]> ranking = new Dictionary<string, object[]>();
             foreach (RoomPlayer s in room.Active.OrderByDescending(s => s.GameAmount).Concat(room.seats.Where(s => s.Left)))
                 ranking[s.UserId] = new object[] { s.GameAmount, s.Skill, s.Name, s.Left || s.GameAmount <= 0 };
-            SendToRoom(room, EvGameOver, new Dictionary<byte, object> { { KeyGameOverReason, reason }, { KeyGameOverData, ranking } });
+            SendToRoom(room, MakingMoneyEventCode.GameEnd, new Dictionary<byte, object> { { KeyGameOverReason, reason }, { KeyGameOverData, ranking } });
         }
 
         void Invite(GameConnection c, Dictionary<byte, object> p)
         {
-            string invited = AsString(p, KeyActionInfo);
+            string invited = AsString(p, MakingMoneyParamterCode.username);
             List<GameConnection> targets = connections.Where(x => x.Authenticated && x.UserId == invited).ToList();
             if (targets.Count == 0)
             {
-                Respond(c, OpInvitePlayer, UserNotConnected, "Player " + invited + " is not connected");
+                Respond(c, MakingMoneyOperationCode.AdditionOp, UserNotConnected, "Player " + invited + " is not connected");
                 return;
             }
-            Respond(c, OpInvitePlayer, 0, null);
+            Respond(c, MakingMoneyOperationCode.AdditionOp, 0, null);
             foreach (GameConnection t in targets)
                 SendEventTo(t, EvInvitation, new Dictionary<byte, object>(p));
         }
@@ -452,12 +450,12 @@ namespace Servers
         {
             if (p == null)
                 p = new Dictionary<byte, object>();
-            RoomPlayer player = room.seats.FirstOrDefault(s => s.UserId == AsString(p, KeyUsername));
-            if (code == EvUpdatePlayerAmount && player != null)
-                player.GameAmount = AsDouble(p, KeyGameAmount) ?? player.GameAmount;
-            else if (code == EvSkillLevelChanges && player != null)
-                player.Skill = AsInt(p, KeySkillLevel) ?? player.Skill;
-            else if (code == EvGameOver)
+            RoomPlayer player = room.seats.FirstOrDefault(s => s.UserId == AsString(p, MakingMoneyParamterCode.playerId));
+            if (code == MakingMoneyEventCode.PlayerAmountUpdate && player != null)
+                player.GameAmount = AsDouble(p, MakingMoneyParamterCode.totalAmount) ?? player.GameAmount;
+            else if (code == MakingMoneyEventCode.SkillUpdateEvent && player != null)
+                player.Skill = AsInt(p, MakingMoneyParamterCode.AdditionP) ?? player.Skill;
+            else if (code == MakingMoneyEventCode.GameEnd)
             {
                 room.Over = true;
                 room.TurnPlayer = null;
@@ -479,8 +477,8 @@ namespace Servers
             {
                 lock (gate)
                 {
-                    GameRoom current;
-                    if (!running || room.timerSerial != serial || room.Over || !rooms.TryGetValue(room.Name, out current) || current != room)
+                    // Removing the room or setting Over cancels its timer; Over stays for the timer StartGame sets in a room an observed GameOver ended before it started.
+                    if (room.timerSerial != serial || room.Over)
                         return;
                     action(room);
                 }

@@ -14,7 +14,6 @@ namespace Servers
     {
         public TcpClient Tcp;
         public NetworkStream Stream;
-        public readonly object SendLock = new object();
         public string UserId, PlayerName;
         public bool Authenticated;
         public GameRoom Room;
@@ -45,7 +44,6 @@ namespace Servers
         readonly Dictionary<string, GameRoom> rooms = new Dictionary<string, GameRoom>();
         readonly Random random = new Random();
         TcpListener listener;
-        bool running;
         int guests;
 
         public GameServer(int port = 5055)
@@ -57,11 +55,11 @@ namespace Servers
         {
             lock (gate)
             {
-                if (running)
+                if (listener != null)
                     return;
-                listener = new TcpListener(IPAddress.Loopback, port);
-                listener.Start();
-                running = true;
+                TcpListener started = new TcpListener(IPAddress.Loopback, port);
+                started.Start();
+                listener = started;
             }
             TcpListener l = listener;
             Thread accept = new Thread(() => AcceptLoop(l));
@@ -116,14 +114,7 @@ namespace Servers
                 tcp.NoDelay = true;
                 tcp.SendTimeout = 5000;
                 lock (gate)
-                {
-                    if (!running)
-                    {
-                        tcp.Dispose();
-                        return;
-                    }
                     connections.Add(c);
-                }
                 Thread reader = new Thread(() => ReadLoop(c));
                 reader.IsBackground = true;
                 reader.Name = "GameServer connection";
@@ -160,8 +151,6 @@ namespace Servers
         {
             lock (gate)
             {
-                if (!running)
-                    return;
                 string userId = c.UserId;
                 if (code == Protocol.Authenticate)
                     userId = p.ContainsKey(Protocol.KeyUserId) ? p[Protocol.KeyUserId] as string : null;
@@ -201,19 +190,17 @@ namespace Servers
             Send(c, new WireMessage { Kind = WireMessage.Event, Code = code, Parameters = parameters ?? new Dictionary<byte, object>() });
         }
 
+        // Every caller holds gate, which keeps one connection's messages from interleaving.
         void Send(GameConnection c, WireMessage m)
         {
-            lock (c.SendLock)
+            try
             {
-                try
-                {
-                    Protocol.Write(c.Stream, m);
-                }
-                catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException || e is SocketException)
-                {
-                    // Its reader thread sees the closed socket and takes the player out of its room.
-                    c.Tcp.Dispose();
-                }
+                Protocol.Write(c.Stream, m);
+            }
+            catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException || e is SocketException)
+            {
+                // Its reader thread sees the closed socket and takes the player out of its room.
+                c.Tcp.Dispose();
             }
         }
     }

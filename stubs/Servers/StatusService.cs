@@ -1,13 +1,13 @@
 // Stand-in for the status server (UDP JSON on status.example:48654): keeps presence and player data per user id and answers StatusServer's operationCode 1-6.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
+using static Servers.JsonValues;
 
 namespace Servers
 {
@@ -163,7 +163,7 @@ namespace Servers
                         return null;
                     case 6:
                         {
-                            HashSet<string> fbids = new HashSet<string>(Array(m, "players").Select(e => e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText()));
+                            HashSet<string> fbids = new HashSet<string>(Array(m, "players").Select(e => Text(e)));
                             lock (gate)
                                 return JsonSerializer.Serialize(players.Values.Where(p => p.HasData && p.FbId != null && fbids.Contains(p.FbId)).OrderBy(p => p.Seq).Select(p => Row(p, true)).ToList());
                         }
@@ -188,20 +188,6 @@ namespace Servers
         {
             JsonElement a;
             return m.TryGetProperty(key, out a) && a.ValueKind == JsonValueKind.Array ? a.EnumerateArray().ToList() : new List<JsonElement>();
-        }
-
-        static string Text(JsonElement m, string key)
-        {
-            JsonElement v;
-            if (m.ValueKind != JsonValueKind.Object || !m.TryGetProperty(key, out v) || v.ValueKind == JsonValueKind.Null)
-                return null;
-            return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
-        }
-
-        static double Num(JsonElement m, string key)
-        {
-            double d;
-            return double.TryParse(Text(m, key), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0;
         }
     }
 }

@@ -10,6 +10,8 @@ namespace Servers
     public partial class WebApi
     {
         List<JsonElement> ads = new List<JsonElement>();
+        // Each ad's logo by the path of its company_logo URL, in a colour of its own; the first ad with a path has it.
+        readonly Dictionary<string, byte[]> logos = new Dictionary<string, byte[]>();
 
         void LoadAds(string file)
         {
@@ -22,6 +24,14 @@ namespace Servers
             using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), o))
                 foreach (JsonElement ad in doc.RootElement.EnumerateArray())
                     ads.Add(ad.Clone());
+            foreach (JsonElement ad in ads)
+            {
+                Uri u;
+                if (!Uri.TryCreate(AdText(ad, "company_logo").Replace(" ", "%20"), UriKind.Absolute, out u) || logos.ContainsKey(u.AbsolutePath.TrimEnd('/')))
+                    continue;
+                int h = AdText(ad, "company_name").GetHashCode() & 0xffffff;
+                logos.Add(u.AbsolutePath.TrimEnd('/'), Png(8, 4, (byte)(h >> 16), (byte)(h >> 8), (byte)h));
+            }
         }
 
         List<JsonElement> AdList() { return ads; }
@@ -39,22 +49,7 @@ namespace Servers
             JsonElement v;
             if (!ad.TryGetProperty(key, out v))
                 return "";
-            return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
-        }
-
-        // The logo of the ad whose company_logo URL has this path, in a colour of its own.
-        byte[] Logo(string path)
-        {
-            foreach (JsonElement ad in ads)
-            {
-                Uri u;
-                if (Uri.TryCreate(AdText(ad, "company_logo").Replace(" ", "%20"), UriKind.Absolute, out u) && u.AbsolutePath.TrimEnd('/') == path)
-                {
-                    int h = AdText(ad, "company_name").GetHashCode() & 0xffffff;
-                    return Png(8, 4, (byte)(h >> 16), (byte)(h >> 8), (byte)h);
-                }
-            }
-            return null;
+            return JsonValues.Text(v);
         }
 
         // A w x h PNG of one colour (8-bit RGB, zlib-compressed rows).

@@ -1,7 +1,6 @@
 // Stand-in for the game's web API (api-server.example / 203.0.113.10 api-user routes), reached as an HTTP proxy on loopback; ads and the timesheet site are in the WebApi.*.cs parts.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -71,10 +70,16 @@ namespace Servers
             {
                 if (ByEmail(email) != null)
                     return null;
-                WebUser u = new WebUser { UserId = nextUserId++, Email = email.Trim(), Password = password ?? "", Country = country ?? "", Data = data ?? "", FacebookId = facebookId ?? "" };
-                users.Add(u);
-                return u.Copy();
+                return Insert(email, password, country, data, facebookId).Copy();
             }
+        }
+
+        // Adds a user whose e-mail is free; the caller holds gate.
+        WebUser Insert(string email, string password, string country, string data, string facebookId)
+        {
+            WebUser u = new WebUser { UserId = nextUserId++, Email = email.Trim(), Password = password ?? "", Country = country ?? "", Data = data ?? "", FacebookId = facebookId ?? "" };
+            users.Add(u);
+            return u;
         }
 
         // What score-update does: false when no user has the id.
@@ -162,8 +167,8 @@ namespace Servers
                 return SiteLogin(req);
             if (path == "/timesheet/add")
                 return SiteTimesheetAdd(req);
-            byte[] logo = Logo(path);
-            if (logo != null)
+            byte[] logo;
+            if (logos.TryGetValue(path, out logo))
                 return new Answer { Type = "image/png", Body = logo };
             if (path.Contains("/api-user/"))
             {
@@ -197,8 +202,7 @@ namespace Servers
             {
                 using (JsonDocument doc = JsonDocument.Parse(body))
                     foreach (JsonProperty p in doc.RootElement.EnumerateObject())
-                        f[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString()
-                            : p.Value.ValueKind == JsonValueKind.Null ? null : p.Value.GetRawText();
+                        f[p.Name] = p.Value.ValueKind == JsonValueKind.Null ? null : JsonValues.Text(p.Value);
             }
             catch (JsonException) { }
             return f;
@@ -212,8 +216,7 @@ namespace Servers
 
         static double Num(Dictionary<string, string> f, string key)
         {
-            double d;
-            return double.TryParse(Str(f, key), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0;
+            return JsonValues.Num(Str(f, key));
         }
 
         static Dictionary<string, object> UserJson(WebUser u)
@@ -238,7 +241,7 @@ namespace Servers
                 }
                 if (old != null)
                     return Json(0, "Email already registered");
-                WebUser u = AddUser(email, Str(f, "password"), Str(f, "country"), f.ContainsKey("data") ? f["data"] : "", fbid);
+                WebUser u = Insert(email, Str(f, "password"), Str(f, "country"), f.ContainsKey("data") ? f["data"] : "", fbid);
                 return Json(1, "Successfully Registered", UserJson(u));
             }
         }
@@ -289,9 +292,10 @@ namespace Servers
 
         Answer UpdateFacebookId(Dictionary<string, string> f)
         {
+            int id = (int)Num(f, "id");
             lock (gate)
             {
-                WebUser u = users.Find(x => x.UserId == (int)Num(f, "id"));
+                WebUser u = users.Find(x => x.UserId == id);
                 if (u == null)
                     return Json(0, "User not found");
                 u.FacebookId = Str(f, "facebook_id");
@@ -345,21 +349,12 @@ namespace Servers
         {
             return new Dictionary<string, object> {
                 { "user_id", u.UserId },
-                { "skill", u.HasScore ? u.Skill : (int)DataNum(d, "skilllevel") },
+                { "skill", u.HasScore ? u.Skill : (int)JsonValues.Num(d, "skilllevel") },
                 { "reserved", u.HasScore ? u.Reserved : 0.0 },
-                { "lastbest", u.HasScore ? u.LastBest : DataNum(d, "bestscore") },
-                { "avatar_id", u.HasScore ? u.AvatarId : (int)DataNum(d, "avtarid") },
+                { "lastbest", u.HasScore ? u.LastBest : JsonValues.Num(d, "bestscore") },
+                { "avatar_id", u.HasScore ? u.AvatarId : (int)JsonValues.Num(d, "avtarid") },
                 { "country", u.CountryCode },
                 { "user_data", u.Data } };
-        }
-
-        static double DataNum(JsonElement d, string key)
-        {
-            JsonElement v;
-            double x;
-            if (!d.TryGetProperty(key, out v))
-                return 0;
-            return double.TryParse(v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText(), NumberStyles.Float, CultureInfo.InvariantCulture, out x) ? x : 0;
         }
 
         // The client's data string is a JSON object, sent wrapped in literal quotes (PlayerInfo.GetJSON).

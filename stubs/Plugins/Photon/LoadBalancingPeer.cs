@@ -50,12 +50,7 @@ namespace ExitGames.Client.Photon.LoadBalancing
                     Protocol.Write(stream, m);
                     return true;
                 }
-                catch (System.IO.IOException e)
-                {
-                    Enqueue(new Incoming { Debug = "Operation " + customOpCode + " not sent: " + e.Message });
-                    return false;
-                }
-                catch (ObjectDisposedException e)
+                catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException)
                 {
                     Enqueue(new Incoming { Debug = "Operation " + customOpCode + " not sent: " + e.Message });
                     return false;

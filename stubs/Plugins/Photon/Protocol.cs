@@ -1,5 +1,6 @@
 // Stand-in for Photon's wire protocol: the framing and the type-keeping serializer shared by the Photon client stand-in and the game server stand-in.
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -52,9 +53,7 @@ namespace ExitGames.Client.Photon
             WriteByteDict(w, m.Parameters ?? new Dictionary<byte, object>());
             w.Flush();
             byte[] frame = body.ToArray();
-            BitConverter.TryWriteBytes(new Span<byte>(frame, 0, 4), frame.Length - 4);
-            if (!BitConverter.IsLittleEndian)
-                Array.Reverse(frame, 0, 4);
+            BinaryPrimitives.WriteInt32LittleEndian(frame, frame.Length - 4);
             stream.Write(frame, 0, frame.Length);
             stream.Flush();
         }
@@ -65,9 +64,7 @@ namespace ExitGames.Client.Photon
             byte[] head = ReadExactly(stream, 4);
             if (head == null)
                 return null;
-            if (!BitConverter.IsLittleEndian)
-                Array.Reverse(head);
-            int length = BitConverter.ToInt32(head, 0);
+            int length = BinaryPrimitives.ReadInt32LittleEndian(head);
             if (length < 2 || length > MaxFrame)
                 throw new InvalidDataException("bad frame length " + length);
             byte[] payload = ReadExactly(stream, length);

@@ -113,11 +113,8 @@ public class iTween : MonoBehaviour
     object Lerp(float p)
     {
         if (to is Vector3)
-        {
-            Vector3 f = (Vector3)from, t = (Vector3)to;
-            return new Vector3(f.x + (t.x - f.x) * p, f.y + (t.y - f.y) * p, f.z + (t.z - f.z) * p);
-        }
-        return (float)from + ((float)to - (float)from) * p;
+            return Vector3.Lerp((Vector3)from, (Vector3)to, p);
+        return Mathf.Lerp((float)from, (float)to, p);
     }
 
     float Ease(float p)
