@@ -24,9 +24,7 @@ namespace Host
         {
             for (int i = 0; i + 1 < args.Length; i += 2)
                 Options[args[i].TrimStart('-')] = args[i + 1];
-            string scene;
-            if (!Options.TryGetValue("scene", out scene))
-                scene = "Splash";
+            string scene = Options.GetValueOrDefault("scene", "Splash");
             Settings.Apply();
             Scenes.Register();
             Runtime.LoadScene(scene);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,18 +22,12 @@ namespace Host
         {
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             global::TaskEntry entry = new GameObject("TaskEntry").AddComponent<global::TaskEntry>();
-            entry.emailx = Option("email", "");
-            entry.passwordx = Option("password", "");
-            entry.taskDetails = Option("task", "");
-            entry.taskID = int.Parse(Option("id", "0"));
-            entry.hours = int.Parse(Option("hours", "0"));
-            entry.minutes = int.Parse(Option("minutes", "0"));
-        }
-
-        static string Option(string name, string otherwise)
-        {
-            string value;
-            return Program.Options.TryGetValue(name, out value) ? value : otherwise;
+            entry.emailx = Program.Options.GetValueOrDefault("email", "");
+            entry.passwordx = Program.Options.GetValueOrDefault("password", "");
+            entry.taskDetails = Program.Options.GetValueOrDefault("task", "");
+            entry.taskID = int.Parse(Program.Options.GetValueOrDefault("id", "0"));
+            entry.hours = int.Parse(Program.Options.GetValueOrDefault("hours", "0"));
+            entry.minutes = int.Parse(Program.Options.GetValueOrDefault("minutes", "0"));
         }
 
         /// <summary>

@@ -58,10 +58,10 @@ namespace Host
             return button;
         }
 
-        public static ToggleGroup Group(string name, Transform parent, bool allowSwitchOff = false)
+        public static ToggleGroup Group(string name, Transform parent)
         {
             ToggleGroup group = Add<ToggleGroup>(name, parent);
-            group.allowSwitchOff = allowSwitchOff;
+            group.allowSwitchOff = false;
             return group;
         }
 
@@ -107,11 +107,11 @@ namespace Host
         }
 
         /// <summary>A tutorial pointer: an Image moved by TutorialAnim.</summary>
-        public static GameObject Pointer(string name, Transform parent, TutorialAnim.TutorialAnimationType type = TutorialAnim.TutorialAnimationType.ArrowPointerX)
+        public static GameObject Pointer(string name, Transform parent)
         {
             GameObject go = Obj(name, parent);
             go.AddComponent<Image>().enabled = false;
-            go.AddComponent<TutorialAnim>().AnimType = type;
+            go.AddComponent<TutorialAnim>().AnimType = TutorialAnim.TutorialAnimationType.ArrowPointerX;
             return go;
         }
 

@@ -6,8 +6,7 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 mkdir -p run
 port=${SERVERS_HTTP_PORT:-8790}
-grep -qE '^127\.0\.0\.1\s.*\bstatus\.example\b.*\bgame-server\.example\b' /etc/hosts ||
-    echo "127.0.0.1 status.example game-server.example" >> /etc/hosts
+bash host/hosts-line.sh
 dotnet build host/Host.csproj -nologo -v q > run/build.log
 dotnet build stubs/Servers/Servers.csproj -nologo -v q >> run/build.log
 if ! (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; then

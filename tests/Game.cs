@@ -24,7 +24,7 @@ namespace Tests
     public class Game
     {
         public static readonly global::Servers.RunningServers Servers;
-        public static int HttpPort;
+        static readonly FieldInfo ConnectionInstance = typeof(ConnectionManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
 
         static Game()
         {
@@ -35,13 +35,12 @@ namespace Tests
 
         static global::Servers.RunningServers StartServers()
         {
-            HttpPort = FreePort();
-            Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + HttpPort);
-            global::Servers.RunningServers servers = global::Servers.Program.StartAll(HttpPort);
+            int httpPort = FreePort();
+            Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + httpPort);
+            global::Servers.RunningServers servers = global::Servers.Program.StartAll(httpPort);
             servers.Game.TurnSeconds = 4;
             servers.Game.ComputerThinkSeconds = 0.3;
             Settings.Apply();
-            Scenes.Register();
             return servers;
         }
 
@@ -59,16 +58,24 @@ namespace Tests
         {
             // The game's network callbacks run on the thread pool, as in a player, not on xunit's context.
             SynchronizationContext.SetSynchronizationContext(null);
-            ConnectionManager old = (ConnectionManager)typeof(ConnectionManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            ConnectionManager old = (ConnectionManager)ConnectionInstance.GetValue(null);
             if (old != null && old.IsConnected)
                 old.Disconnect();
-            typeof(ConnectionManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            ConnectionInstance.SetValue(null, null);
             Runtime.Reset();
             PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
             Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", PrefsFile);
             Scenes.Register();
             Runtime.LoadScene(scene);
             Wait(0.1f);
+        }
+
+        /// <summary>A new start of the game with this game's saved data, once it shows the profile.</summary>
+        public Game Restart()
+        {
+            Game next = new Game("Game", PrefsFile);
+            next.Until(() => next.Shows("PlayerProfileCanvas", "PlayerProfileCanvas alpha=1"), "the profile screen");
+            return next;
         }
 
         /// <summary>Runs frames for seconds of game time.</summary>
@@ -81,15 +88,29 @@ namespace Tests
             }
         }
 
-        /// <summary>Runs frames until condition holds (servers answer in real time); fails after timeout real seconds.</summary>
-        public void Until(Func<bool> condition, string what, float timeout = 15)
+        /// <summary>
+        /// Runs frames until condition holds (servers answer in real time); fails after timeout real
+        /// seconds. With realTime the frames keep step with real time, as the server's turn timer runs.
+        /// </summary>
+        public void Until(Func<bool> condition, string what, float timeout = 15, bool realTime = false)
         {
             Stopwatch clock = Stopwatch.StartNew();
+            double last = 0;
             while (!condition())
             {
                 Assert.True(clock.Elapsed.TotalSeconds < timeout, "timed out waiting for " + what);
-                Runtime.Tick(0.05f);
-                Thread.Sleep(2);
+                if (realTime)
+                {
+                    Thread.Sleep(20);
+                    double now = clock.Elapsed.TotalSeconds;
+                    Runtime.Tick((float)(now - last));
+                    last = now;
+                }
+                else
+                {
+                    Runtime.Tick(0.05f);
+                    Thread.Sleep(2);
+                }
             }
         }
 
@@ -118,23 +139,43 @@ namespace Tests
             return name + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
         }
 
-        /// <summary>Registers a new player through the register screen and waits for the profile.</summary>
-        public string Register(string name, string country = "India")
+        /// <summary>What the game logs (Debug.Log goes to standard error) while run runs.</summary>
+        public static string Logged(Action run)
         {
-            string email = NewEmail(name);
+            TextWriter old = Console.Error;
+            StringWriter log = new StringWriter();
+            Console.SetError(log);
+            try { run(); }
+            finally { Console.SetError(old); }
+            return log.ToString();
+        }
+
+        /// <summary>Opens the register screen, fills it in (the country only if not null) and submits it.</summary>
+        public void FillRegister(string name, string email, string country)
+        {
             Do("click RegisterButton");
             Wait(0.5f);
             Do("type RegisterUsername " + name);
             Do("type RegisterEmail " + email);
-            Do("set CountryDropDownList " + country);
+            if (country != null)
+                Do("set CountryDropDownList " + country);
             Do("click RegisterSubmitButton");
+        }
+
+        /// <summary>Registers a new player through the register screen and waits for the profile.</summary>
+        public string Register(string name, string country = "India")
+        {
+            string email = NewEmail(name);
+            FillRegister(name, email, country);
             Until(() => Shows("PlayerProfileCanvas", "alpha=1"), "the profile screen");
             return email;
         }
 
-        /// <summary>Logs in with email on the login screen and waits for the profile.</summary>
-        public void Login(string email)
+        /// <summary>Logs in with email on the login screen (remembering the login if remember) and waits for the profile.</summary>
+        public void Login(string email, bool remember = false)
         {
+            if (remember)
+                Do("set RememberLogin on");
             Do("type LoginEmail " + email);
             Do("click LoginButton");
             Until(() => Shows("PlayerProfileCanvas", "alpha=1"), "the profile screen");
@@ -190,6 +231,22 @@ namespace Tests
             Until(() => Shows("GameScreen", "GameScreen alpha=1"), "the game screen");
         }
 
+        /// <summary>From the profile: a game created as CreateGame does, with computers computer players seated, started.</summary>
+        public void Play(string email, int computers = 1, string gameType = "GameofRound", int rounds = 2, string direction = "Import")
+        {
+            CreateGame(email, computers + 1, gameType, rounds, direction);
+            for (int i = 0; i < computers; i++)
+                AddComputer();
+            StartGame();
+        }
+
+        /// <summary>A Market Max card sends the player's token to box (as the server's rules do).</summary>
+        public static void AdvanceTo(string email, int box)
+        {
+            Servers.Game.SendEvent(email, EventCode.AdvanceToMarketMax, new Dictionary<byte, object> {
+                { Parameter.Username, email }, { Parameter.DiceNum, box }, { Parameter.LastCardDetails, new Dictionary<byte, object>() } });
+        }
+
         /// <summary>The parameters of each operation with this code that the game server received from the user.</summary>
         public static List<Dictionary<byte, object>> Received(string email, byte code)
         {
@@ -217,9 +274,9 @@ namespace Tests
     {
         readonly Process process;
 
-        public OtherPlayer(string scene = "Game")
+        public OtherPlayer()
         {
-            ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " --scene " + scene)
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " --scene Game")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
@@ -248,6 +305,24 @@ namespace Tests
         public bool Shows(string name, string text)
         {
             return Do("show " + name).Contains(text);
+        }
+
+        /// <summary>Logs in with email and waits for the game server connection, running g's frames meanwhile.</summary>
+        public void Login(Game g, string email)
+        {
+            Do("type LoginEmail " + email);
+            Do("click LoginButton");
+            g.Until(() => Shows("StatusText", "Connected"), "the second player's login");
+        }
+
+        /// <summary>Accepts the shown invitation and joins with 18 products picked automatically, running g's frames meanwhile.</summary>
+        public void AcceptAndJoin(Game g)
+        {
+            Do("click PopupOkButton");
+            g.Until(() => Shows("GameSelectionCanvas", "GameSelectionScreen2 alpha=1"), "the join screen");
+            Do("set Automatic on");
+            g.Until(() => Shows("SelectedProductCount", "<color=green>18</color>"), "18 products");
+            Do("click Screen2NextButton");
         }
 
         public void Dispose()

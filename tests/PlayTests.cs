@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,10 +34,7 @@ namespace Tests
         void Start(int computers = 1, int rounds = 3, string gameType = "GameofRound")
         {
             Login();
-            CreateGame(computers + 1, gameType, rounds);
-            for (int i = 0; i < computers; i++)
-                game.AddComputer();
-            game.StartGame();
+            game.Play(me, computers, gameType, rounds, "Export");
         }
 
         /// <summary>
@@ -48,20 +44,14 @@ namespace Tests
         /// </summary>
         void StartWith(OtherPlayer other, string guest)
         {
-            other.Do("type LoginEmail " + guest);
-            other.Do("click LoginButton");
             Login();
-            game.Until(() => other.Shows("StatusText", "Connected"), "the second player's login");
+            other.Login(game, guest);
             CreateGame(3);
             game.AddComputer();
             game.Until(() => game.Shows("AllPlayerContent", guest), "the second player in the list");
             game.Do("click AllPlayerContent/" + guest);
             game.Until(() => other.Shows("GenericPopup", "GAME REQUEST"), "the invitation");
-            other.Do("click PopupOkButton");
-            game.Until(() => other.Shows("GameSelectionCanvas", "GameSelectionScreen2 alpha=1"), "the join screen");
-            other.Do("set Automatic on");
-            game.Until(() => other.Shows("SelectedProductCount", "<color=green>18</color>"), "18 products");
-            other.Do("click Screen2NextButton");
+            other.AcceptAndJoin(game);
             game.StartGame();
         }
 
@@ -80,21 +70,6 @@ namespace Tests
         string Computer { get { return Server.FindRoom(GameManager.Instance.roomname).Players[1].UserId; } }
 
         bool MyTurn { get { return game.Shows("DiceButton", "DiceButton [button]"); } }
-
-        /// <summary>Runs frames in step with real time, as the server's turn timer runs.</summary>
-        void RealTime(Func<bool> condition, string what)
-        {
-            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-            double last = 0;
-            while (!condition())
-            {
-                Assert.True(clock.Elapsed.TotalSeconds < 15, "timed out waiting for " + what);
-                Thread.Sleep(20);
-                double now = clock.Elapsed.TotalSeconds;
-                Runtime.Tick((float)(now - last));
-                last = now;
-            }
-        }
 
         int Received(byte op)
         {
@@ -160,13 +135,13 @@ namespace Tests
         public void ATimedOutTurnStopsTheTimersAndPassesOn()
         {
             Start();
-            RealTime(() => MyTurn && game.Shows("Players/" + me, "TurnRing fill=0.0"), "my turn's timers");
+            game.Until(() => MyTurn && game.Shows("Players/" + me, "TurnRing fill=0.0"), "my turn's timers", realTime: true);
             string computer = Computer;
-            RealTime(() => !ConnectionManager.I.isMyTurn, "the time out");
+            game.Until(() => !ConnectionManager.I.isMyTurn, "the time out", realTime: true);
             Assert.Contains("DiceButton [button disabled]", game.Show("GameScreen"));
             Assert.Contains("DiceTimer fill=0\n", game.Show("GameScreen"));
             Assert.EndsWith("TurnRing fill=0", game.Show("Players/" + me));
-            RealTime(() => game.Shows("Players/" + computer, "TurnRing fill=0.0"), "the computer's turn ring");
+            game.Until(() => game.Shows("Players/" + computer, "TurnRing fill=0.0"), "the computer's turn ring", realTime: true);
             Assert.Equal(0, Received(OperationCode.MoveOperation));
         }
 
@@ -191,7 +166,7 @@ namespace Tests
             Start(1, 3);
             game.Do("click DiceButton");
             game.Until(() => !ConnectionManager.I.isMyTurn, "the computer's turn");
-            Send(EventCode.AdvanceToMarketMax, new Dictionary<byte, object> { { Parameter.Username, me }, { Parameter.DiceNum, 74 }, { Parameter.LastCardDetails, new Dictionary<byte, object>() } });
+            Game.AdvanceTo(me, 74);
             game.Until(() => game.Shows("Box74", me) && MyTurn, "my token on box 74 and my turn");
             Assert.False(game.Shows("GameScreen", "TurnChangePopup"));
             game.Do("click DiceButton");
@@ -233,7 +208,7 @@ namespace Tests
 
             Send(EventCode.Notification, new Dictionary<byte, object> { { Parameter.Notification, "COMPUTER 1 BOUGHT TEA" } });
             game.Until(() => game.Shows("GameStatusText", "COMPUTER 1 BOUGHT TEA"), "the notification");
-            Send(EventCode.AdvanceToMarketMax, new Dictionary<byte, object> { { Parameter.Username, me }, { Parameter.DiceNum, 40 }, { Parameter.LastCardDetails, new Dictionary<byte, object>() } });
+            Game.AdvanceTo(me, 40);
             game.Until(() => game.Shows("Box40", me), "my token on box 40");
         }
 
@@ -418,7 +393,7 @@ namespace Tests
         public void AMoveCutShortByGameOverDoesNotBlockTheNextGame()
         {
             Start(1, 3, "AmountofMoney");
-            Send(EventCode.AdvanceToMarketMax, new Dictionary<byte, object> { { Parameter.Username, me }, { Parameter.DiceNum, 70 }, { Parameter.LastCardDetails, new Dictionary<byte, object>() } });
+            Game.AdvanceTo(me, 70);
             game.Until(() => !game.Shows("Box0", me), "my token moving");
             Send(EventCode.GameOver, GameOverOf(me, Computer));
             game.Until(() => game.Shows("GenericPopup", "YOU WON!"), "the won popup");
@@ -426,9 +401,7 @@ namespace Tests
             game.Do("click PopupCloseButton");
             game.Do("click ResultHomeButton");
             game.Wait(0.5f);
-            CreateGame(2);
-            game.AddComputer();
-            game.StartGame();
+            game.Play(me, 1, "GameofRound", 3, "Export");
             game.Do("click DiceButton");
             game.Until(() => Received(OperationCode.MoveOperation) == 1, "the next game's move");
         }

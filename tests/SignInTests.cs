@@ -37,13 +37,7 @@ namespace Tests
         public void RegisterRefusesBadInput(string name, string email, string country, string message)
         {
             Game game = new Game();
-            game.Do("click RegisterButton");
-            game.Wait(0.5f);
-            game.Do("type RegisterUsername " + name);
-            game.Do("type RegisterEmail " + email);
-            if (country != null)
-                game.Do("set CountryDropDownList " + country);
-            game.Do("click RegisterSubmitButton");
+            game.FillRegister(name, email, country);
             Assert.Contains("RegisterErrorText \"" + message + "\"", game.Show("RegisterScreen"));
         }
 
@@ -52,12 +46,7 @@ namespace Tests
         {
             string email = Game.Seed("carol");
             Game game = new Game();
-            game.Do("click RegisterButton");
-            game.Wait(0.5f);
-            game.Do("type RegisterUsername carol");
-            game.Do("type RegisterEmail " + email);
-            game.Do("set CountryDropDownList India");
-            game.Do("click RegisterSubmitButton");
+            game.FillRegister("carol", email, "India");
             game.Until(() => game.Shows("GenericPopup", "PopupTitle \"ERROR\""), "the error popup");
             Assert.Contains("PopupMessage \"EMAIL ALREADY REGISTERED\"", game.Show("GenericPopup"));
         }
@@ -89,10 +78,8 @@ namespace Tests
         {
             string email = Game.Seed("erin");
             Game game = new Game();
-            game.Do("set RememberLogin on");
-            game.Login(email);
-            Game next = new Game("Game", game.PrefsFile);
-            next.Until(() => next.Shows("PlayerProfileCanvas", "alpha=1"), "the profile screen");
+            game.Login(email, remember: true);
+            Game next = game.Restart();
             Assert.Contains("PlayerName \"ERIN\"", next.Show("PlayerProfileCanvas"));
         }
 
@@ -134,8 +121,7 @@ namespace Tests
         {
             string email = Game.Seed("gina");
             Game game = new Game();
-            game.Do("set RememberLogin on");
-            game.Login(email);
+            game.Login(email, remember: true);
             game.Until(() => Game.Servers.Status.Players.Any(p => p.UserId == email), "the status server");
             game.Do("click LogoutButton");
             game.Do("click PopupOkButton");

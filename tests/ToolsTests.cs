@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -19,49 +18,30 @@ namespace Tests
     /// <summary>Card ads, the timesheet tool, the web service form, the pay menu, NDebug and the extension components (issue 6).</summary>
     public class ToolsTests
     {
-        /// <summary>What the game logs (Debug.Log goes to standard error) while run runs.</summary>
-        static string Logged(Action run)
-        {
-            TextWriter old = Console.Error;
-            StringWriter log = new StringWriter();
-            Console.SetError(log);
-            try { run(); }
-            finally { Console.SetError(old); }
-            return log.ToString();
-        }
-
         static CardAd Ad(string product)
         {
             CardAd ad;
             return CardAds.instance.adCollection.TryGetValue(product, out ad) ? ad : null;
         }
 
-        /// <summary>A started game of the player and a computer player, created through the screens as the player does.</summary>
-        static void StartGame(Game game, string email)
+        /// <summary>A fresh start of the game, once the ads and the Start Box logo have loaded.</summary>
+        static Game StartWithAds()
         {
-            game.Connect(email);
-            game.CreateGame(email, 2);
-            game.AddComputer();
-            game.StartGame();
-        }
-
-        /// <summary>A Market Max card sends the player's token to box (as the server's rules do).</summary>
-        static void AdvanceTo(string email, int box)
-        {
-            Game.Servers.Game.SendEvent(email, EventCode.AdvanceToMarketMax, new Dictionary<byte, object> {
-                { Parameter.Username, email }, { Parameter.DiceNum, box }, { Parameter.LastCardDetails, new Dictionary<byte, object>() } });
+            Game game = new Game();
+            game.Until(() => Ad("START BOX") != null && Ad("START BOX").imageLoaded, "the ads and the Start Box logo");
+            return game;
         }
 
         [Fact]
         public void TheStartBoxAdShowsAfterTheTradeDirectionAndSendMailsThePlayer()
         {
             string email = Game.Seed("paula");
-            Game game = new Game();
-            game.Until(() => Ad("START BOX") != null && Ad("START BOX").imageLoaded, "the ads and the Start Box logo");
-            StartGame(game, email);
-            AdvanceTo(email, 74);
+            Game game = StartWithAds();
+            game.Connect(email);
+            game.Play(email);
+            Game.AdvanceTo(email, 74);
             game.Until(() => game.Shows("Box74", email), "the token on box 74");
-            AdvanceTo(email, 0);
+            Game.AdvanceTo(email, 0);
             game.Until(() => game.Shows("GameScreen", "TurnChangePopup"), "the trade direction popup");
             Assert.DoesNotContain("AdvtBox", game.Show("AdvtPopup"));
             game.Do("click TurnChangeOkButton");
@@ -90,8 +70,7 @@ namespace Tests
         [InlineData("Tea", 0, 0f)]
         public void AnAdShowsItsLogoOrTheDefaultOrNothing(string product, int logoWidth, float shownWidth)
         {
-            Game game = new Game();
-            game.Until(() => Ad("START BOX") != null && Ad("START BOX").imageLoaded, "the ads and the Start Box logo");
+            Game game = StartWithAds();
             CardAds.instance.ShowAdFor(product);
             RawImage logo = Game.Find<RawImage>("AdLogo");
             if (logoWidth == 0)
@@ -186,7 +165,7 @@ namespace Tests
             IPEndPoint from = null;
             while (client.Available > 0)
                 client.Receive(ref from);
-            string console = Logged(() => game.Login(email));
+            string console = Game.Logged(() => game.Login(email));
             List<string> received = new List<string>();
             while (client.Available > 0)
                 received.Add(Encoding.Default.GetString(client.Receive(ref from)));
