@@ -54,13 +54,15 @@ namespace Host
             HelpPanel(p);
         }
 
+        /// <summary>The first of the three tabs is on, as its group keeps one on, with its icon and title.</summary>
         static void Leaderboard(Transform p)
         {
             profile.Licons = new[] { UI.Sprite("CurrentBestGameIcon"), UI.Sprite("ReserveAccountIcon"), UI.Sprite("LeadingCurrencyIcon") };
             profile.Leaderboardicon = UI.Image("LeaderboardIcon", p);
-            profile.Leaderboardtxt = UI.Text("LeaderboardTitle", p);
+            profile.Leaderboardicon.sprite = profile.Licons[0];
+            profile.Leaderboardtxt = UI.Text("LeaderboardTitle", p, "CURRENT BEST GAME");
             ToggleGroup tabs = UI.Group("LeaderboardTabs", p);
-            profile.Currentbestgametoggle = UI.Toggle("CurrentBestGameTab", tabs.transform, tabs, false, profile.Currentbestgamebtn);
+            profile.Currentbestgametoggle = UI.Toggle("CurrentBestGameTab", tabs.transform, tabs, true, profile.Currentbestgamebtn);
             profile.Reserveaccounttoggle = UI.Toggle("ReserveAccountTab", tabs.transform, tabs, false, profile.ReserveAccountbtn);
             profile.LeadingCurrencytoggle = UI.Toggle("LeadingCurrencyTab", tabs.transform, tabs, false, profile.LeadingCurrenybtn);
             profile.LeaderboardContent = UI.Obj("LeaderboardContent", p);

@@ -78,6 +78,16 @@ namespace Tests
             return next;
         }
 
+        /// <summary>Frames in real time, for answers that are not expected to change the screen.</summary>
+        public void Settle()
+        {
+            for (int i = 0; i < 10; i++)
+            {
+                Thread.Sleep(30);
+                Wait(0.05f);
+            }
+        }
+
         /// <summary>Runs frames for seconds of game time.</summary>
         public void Wait(float seconds)
         {

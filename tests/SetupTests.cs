@@ -39,16 +39,6 @@ namespace Tests
             return Game.Servers.Game.Rooms.FirstOrDefault(r => r.Players.Any(p => p.UserId == email));
         }
 
-        /// <summary>Frames in real time, for answers that are not expected to change the screen.</summary>
-        static void Settle(Game game)
-        {
-            for (int i = 0; i < 10; i++)
-            {
-                Thread.Sleep(30);
-                game.Wait(0.05f);
-            }
-        }
-
         // Job 1
         [Fact]
         public void ProfileShowsThePlayersFiguresAndTheThreeLeaderboards()
@@ -211,7 +201,7 @@ namespace Tests
                 // Two seats are free: two more online players are invited, not the one who is playing.
                 game.Do("click AutoSelectButton");
                 game.Until(() => Game.Received(email, 101).Count == 3, "the invitations");
-                Settle(game);
+                game.Settle();
                 List<string> invited = Game.Received(email, 101).Select(p => (string)p[80]).ToList();
                 Assert.Equal(3, invited.Distinct().Count());
                 Assert.Equal(online[1], invited[0]);
@@ -334,7 +324,7 @@ namespace Tests
             game.Until(() => game.Shows("CreatePlayerSelection", "LobbyNextButton"), "the full room");
             game.Wait(1.1f);
             game.Do("click AddComputerButton");
-            Settle(game);
+            game.Settle();
             Assert.Single(Game.Received(email, 125));
             Assert.Equal(2, Game.Find<Transform>("ReadyPlayerContent").childCount);
             Assert.Equal(2, RoomOf(email).Players.Count);
@@ -385,7 +375,7 @@ namespace Tests
             Game.Servers.Game.SendEvent(email, 100, new Dictionary<byte, object> { { 71, "lou" }, { 92, "NoSuchRoom" }, { 72, gameType }, { 100, 5 } });
             if (text == null)
             {
-                Settle(game);
+                game.Settle();
                 Assert.DoesNotContain("GAME REQUEST", game.Show("GenericPopup"));
                 return;
             }
