@@ -10,8 +10,8 @@ using UnityEngine.UI;
 namespace Host
 {
     /// <summary>
-    /// The typed commands a player uses between frames: call, click, type, set and show (wait and
-    /// quit belong to the frame loop).
+    /// The typed commands a player uses between frames: call, click, type, set, doubletap, pinch,
+    /// pointer and show (wait and quit belong to the frame loop).
     /// </summary>
     public static class Commands
     {
@@ -42,6 +42,18 @@ namespace Host
                     return "ok";
                 case "set":
                     return Set(name, value);
+                case "doubletap":
+                    EasyTouch.FireDoubleTap(Touch(name));
+                    return "ok";
+                case "pinch":
+                    float amount = float.Parse(value, CultureInfo.InvariantCulture);
+                    Gesture pinch = Touch(name);
+                    pinch.deltaPinch = Math.Abs(amount);
+                    EasyTouch.FirePinch(pinch, amount > 0);
+                    return "ok";
+                case "pointer":
+                    Input.mousePosition = new Vector3(float.Parse(name, CultureInfo.InvariantCulture), float.Parse(value, CultureInfo.InvariantCulture), 0);
+                    return "ok";
                 case "show":
                     return Show(name);
                 default:
@@ -90,6 +102,13 @@ namespace Host
             if (widget == null)
                 throw new ArgumentException(name + " has no " + typeof(T).Name);
             return widget;
+        }
+
+        /// <summary>A touch on the named object at the pointer's position, as EasyTouch reports it.</summary>
+        static Gesture Touch(string name)
+        {
+            GameObject go = Find(name);
+            return new Gesture { isOverGui = go.transform is RectTransform, pickedUIElement = go, startPosition = new Vector2(Input.mousePosition.x, Input.mousePosition.y) };
         }
 
         /// <summary>
@@ -158,7 +177,7 @@ namespace Host
             return "error: " + name + " has no toggle, slider or dropdown";
         }
 
-        /// <summary>show [NAME]: the active objects under NAME with their texts, values and visibility.</summary>
+        /// <summary>show [NAME]: the active objects under NAME with their texts, values, board scales and visibility.</summary>
         public static string Show(string name)
         {
             StringBuilder sb = new StringBuilder();
@@ -173,6 +192,10 @@ namespace Host
             if (!t.gameObject.activeSelf)
                 return;
             sb.Append(' ', depth * 2).Append(t.name);
+            // A board (a ScrollRect's content) tells how far it is zoomed.
+            ScrollRect scroll = t.parent != null ? t.parent.GetComponent<ScrollRect>() : null;
+            if (scroll != null && scroll.content == t && !t.localScale.Equals(Vector3.one))
+                sb.Append(" scale=").Append(t.localScale);
             foreach (Component c in t.gameObject.GetComponents<Component>())
                 sb.Append(Describe(c));
             sb.Append('\n');
@@ -198,6 +221,10 @@ namespace Host
                     return " value=" + s.value.ToString(CultureInfo.InvariantCulture);
                 case Dropdown d:
                     return " value=" + d.value;
+                case UnityEngine.UI.Extensions.VRCursor v:
+                    return " position=" + v.transform.position;
+                case Facebook.Unity.Example.MenuBase m:
+                    return m.LastResponse != null ? " response=\"" + m.LastResponse + "\"" : "";
                 case Image i:
                     string fill = i.fillAmount < 1f ? string.Format(CultureInfo.InvariantCulture, " fill={0:0.##}", i.fillAmount) : "";
                     return (i.sprite != null ? " image=" + i.sprite.name : "") + fill;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Facebook.Unity.Example;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -58,10 +59,16 @@ namespace Host
             return text;
         }
 
-        /// <summary>The Facebook example pay menu (an internal class, added by name).</summary>
+        /// <summary>
+        /// The Facebook example pay menu (an internal class, added by name) with its product field
+        /// and its Call Pay button; show gives its last response.
+        /// </summary>
         public static void Pay()
         {
-            new GameObject("Pay").AddComponent(Type.GetType("Facebook.Unity.Example.Pay, Assembly-CSharp"));
+            GameObject pay = UI.Obj("Pay", null);
+            MenuBase menu = (MenuBase)pay.AddComponent(Type.GetType("Facebook.Unity.Example.Pay, Assembly-CSharp"));
+            UI.Input("Product", pay.transform, field => menu.SetField("Product: ", field.text));
+            UI.Button("CallPayButton", pay.transform, "Call Pay", () => menu.Press("Call Pay"));
         }
 
         /// <summary>
@@ -127,7 +134,8 @@ namespace Host
             ScrollRect pinchScroll = UI.Add<ScrollRect>("PinchScroll", canvas);
             PinchZoom pinch = pinchScroll.gameObject.AddComponent<PinchZoom>();
             pinchScroll.content = (RectTransform)UI.Button("PinchBoard", pinchScroll.transform, null, pinch.clicked).transform;
-            UI.Button("PinchResetButton", canvas, "RESET ZOOM", pinch.directZoomOut);
+            // What opens the board: PinchZoom zooms only once this has run after its Start.
+            pinch.Invoke("directZoomOut", 0f);
         }
     }
 }

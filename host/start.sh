@@ -16,5 +16,5 @@ if ! (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; then
 fi
 export HTTP_PROXY="http://127.0.0.1:$port"
 export PLAYERPREFS_FILE="${PLAYERPREFS_FILE:-$PWD/run/PlayerPrefs.json}"
-echo "Commands: call Component.Method [arg] | click NAME | type NAME TEXT | set NAME VALUE | wait SECONDS | show [NAME] | quit"
+echo "Commands: call Component.Method [arg] | click NAME | type NAME TEXT | set NAME VALUE | doubletap NAME | pinch NAME AMOUNT | pointer X Y | wait SECONDS | show [NAME] | quit"
 exec dotnet host/bin/Debug/net10.0/Host.dll "$@" 2> "${PLAYERPREFS_FILE%.json}.log"

@@ -87,7 +87,7 @@ namespace Tests
         public void StartShowsTheBoardTheSlotsTheTokensAndTheGoal(string gameType, string goal, string hidden)
         {
             Start(1, 3, gameType);
-            EasyTouch.FireDoubleTap(new Gesture { isOverGui = true, pickedUIElement = Commands.Find("BoardImage") });
+            game.Do("doubletap BoardImage");
             game.Wait(0.5f);
             string board = game.Show("MyCard");
             List<ProductManager.Product> export = GameManager.Instance.pinfo.ExportProduct;

@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using Facebook.Unity.Example;
 using Servers;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -140,13 +139,12 @@ namespace Tests
         public void PayGoesToFacebookAndItsUnpaidAnswerReachesTheMenu()
         {
             Game game = new Game("Pay");
-            MenuBase menu = Game.Find<MenuBase>("Pay");
-            menu.SetField("Product: ", "https://shop.example/coins.html");
+            game.Do("type Product https://shop.example/coins.html");
             game.Wait(0.1f);
-            Assert.Null(menu.LastResponse);
-            menu.Press("Call Pay");
+            Assert.DoesNotContain("response=", game.Show("Pay"));
+            game.Do("click CallPayButton");
             game.Wait(0.1f);
-            Assert.Equal("Error: The user is not logged in to Facebook. No payment was made.", menu.LastResponse);
+            Assert.Contains("Pay response=\"Error: The user is not logged in to Facebook. No payment was made.\"", game.Show("Pay"));
         }
 
         /// <summary>
@@ -233,32 +231,32 @@ namespace Tests
             BoundTooltipItem.Instance.HideTooltip();
             Assert.DoesNotContain("Tooltip", game.Show("Canvas"));
 
-            Input.mousePosition = new Vector3(500, 300, 0);
+            game.Do("pointer 500 300");
             game.Wait(0.05f);
-            Near(new Vector3(5, 2, 0), Obj("VRCursor").transform.position);
+            Assert.Contains("VRCursor position=(5.0, 2.0, 0.0)", game.Show("VRCursor"));
             Near(new Vector3(5, 2, 0), VRInputModule.cursorPosition);
 
             Transform board = Obj("Board").transform;
-            EasyTouch.FireDoubleTap(new Gesture { isOverGui = true, pickedUIElement = Obj("Box"), startPosition = new Vector2(1440, 810) });
+            game.Do("pointer 1440 810");
+            game.Do("doubletap Box");
             game.Wait(0.5f);
             Assert.Equal(new Vector3(2, 2, 1), board.localScale);
             Assert.Equal(new Vector3(-500, -250, 0), board.localPosition);
             Assert.Contains("CardTexts", game.Show("Board"));
             Assert.Equal(0.3f, PlayerCounterMovement.instance.playerTokenMat.GetFloat("_Alpha"));
-            EasyTouch.FireDoubleTap(new Gesture { isOverGui = true, pickedUIElement = Obj("Box"), startPosition = new Vector2(1440, 810) });
+            game.Do("doubletap Box");
             game.Wait(0.5f);
             Assert.Equal(new Vector3(1, 1, 1), board.localScale);
             Assert.Equal(Vector3.zero, board.localPosition);
             Assert.DoesNotContain("CardTexts", game.Show("Board"));
 
             Transform pinchBoard = Obj("PinchBoard").transform;
-            game.Do("click PinchResetButton");
-            Input.mousePosition = new Vector3(960, 540, 0);
+            game.Do("pointer 960 540");
             game.Do("click PinchBoard");
             game.Wait(0.1f);
             game.Do("click PinchBoard");
             game.Wait(0.6f);
-            Assert.Equal(new Vector3(2, 2, 2), pinchBoard.localScale);
+            Assert.Contains("PinchBoard scale=(2.0, 2.0, 2.0)", game.Show("PinchBoard"));
             game.Do("click PinchBoard");
             game.Wait(0.1f);
             game.Do("click PinchBoard");
@@ -271,7 +269,8 @@ namespace Tests
         public void ADoubleTapOnABoardButtonDoesNotZoom()
         {
             Game game = new Game("Extras");
-            EasyTouch.FireDoubleTap(new Gesture { isOverGui = true, pickedUIElement = Obj("BoardButton"), startPosition = new Vector2(1440, 810) });
+            game.Do("pointer 1440 810");
+            game.Do("doubletap BoardButton");
             game.Wait(0.5f);
             Assert.Equal(Vector3.one, Obj("Board").transform.localScale);
         }

@@ -19,6 +19,15 @@ public static class EasyTouch
     public static event GestureHandler On_PinchEnd;
     public static event GestureHandler On_DoubleTap;
 
-    // Host/test-facing: raise one event as a touch would.
+    // Host-facing: raise the events as a touch would.
     public static void FireDoubleTap(Gesture g) { if (On_DoubleTap != null) On_DoubleTap(g); }
+
+    // One pinch step, spreading (out) or closing (in) the fingers, then the fingers lift.
+    public static void FirePinch(Gesture g, bool spreading)
+    {
+        if (On_Pinch != null) On_Pinch(g);
+        GestureHandler step = spreading ? On_PinchOut : On_PinchIn;
+        if (step != null) step(g);
+        if (On_PinchEnd != null) On_PinchEnd(g);
+    }
 }
