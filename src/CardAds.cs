@@ -99,7 +99,7 @@ public class CardAds : MonoBehaviour
 
                 imagesToLoad.Add(ad);
 
-                adCollection.Add(ad.product_name.ToUpper(), ad);
+                adCollection[ad.product_name.ToUpper()] = ad;
                 Debug.Log(ad);
             }
 

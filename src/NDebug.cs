@@ -33,7 +33,7 @@ public class NDebug : MonoBehaviour {
 			client = new UdpClient();
 			endPoint = DEFAULT_ENDPOINT;
 		} else {
-			client = new UdpClient(new IPEndPoint(IPAddress.Parse(ip), port));
+			client = new UdpClient();
 			endPoint = new IPEndPoint(IPAddress.Parse(ip), port);
 		} 
 		initialized = true;
@@ -57,7 +57,7 @@ public class NDebug : MonoBehaviour {
 			txt.AppendLine(Environment.StackTrace);
 
 		//Send as Datagram
-		Byte[] sendBytes = Encoding.Default.GetBytes(o.ToString());
+		Byte[] sendBytes = Encoding.Default.GetBytes(txt.ToString());
 		client.Send(sendBytes, sendBytes.Length, endPoint);
 		// This flag controls only the console copy; the datagram is sent either way.
 		if(UNITY_DEBUG) {

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.Json;
 using Servers;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -82,6 +83,24 @@ namespace Tests
             Assert.Equal(shownWidth, logo.rectTransform.sizeDelta.x);
         }
 
+        /// <summary>An ad the server lists twice does not stop the logos from loading.</summary>
+        [Fact]
+        public void AnAdListedTwiceStillLetsTheLogosLoad()
+        {
+            List<JsonElement> ads = Game.Servers.Web.AdList();
+            ads.Add(ads[1]);
+            try
+            {
+                StartWithAds();
+                CardAds.instance.ShowAdFor("Start Box");
+                Assert.Equal(8, Game.Find<RawImage>("AdLogo").texture.width);
+            }
+            finally
+            {
+                ads.RemoveAt(ads.Count - 1);
+            }
+        }
+
         [Fact]
         public void TaskEntryLogsInAndPostsTheFormWithItsCookies()
         {
@@ -148,29 +167,28 @@ namespace Tests
         }
 
         /// <summary>
-        /// NDebug was initialised once for this process (Settings.Apply): its client is bound to its
-        /// own loopback endpoint, so what it sends arrives there. A later Initialize changes nothing.
+        /// NDebug was initialised once for this process (Settings.Apply) with a loopback endpoint; a
+        /// log viewer listening there receives what it sends. A later Initialize changes nothing.
         /// </summary>
         [Fact]
         public void NDebugSendsTheLoginLineToItsLoopbackEndpointAndTheConsole()
         {
-            UdpClient client = (UdpClient)typeof(NDebug).GetField("client", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             IPEndPoint endPoint = (IPEndPoint)typeof(NDebug).GetField("endPoint", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             Assert.Equal(IPAddress.Loopback, endPoint.Address);
             NDebug.Initialize("127.0.0.1", endPoint.Port + 1);
             string email = Game.Seed("nina");
             Game game = new Game();
-            IPEndPoint from = null;
-            while (client.Available > 0)
-                client.Receive(ref from);
-            string console = Game.Logged(() => game.Login(email));
-            List<string> received = new List<string>();
-            while (client.Available > 0)
-                received.Add(Encoding.Default.GetString(client.Receive(ref from)));
-            string line = received.Single(d => d.StartsWith("Login successfully x "));
-            Assert.Contains("\"email\":\"" + email + "\"", line);
-            Assert.Equal(endPoint, from);
-            Assert.Contains(line, console);
+            using (UdpClient viewer = new UdpClient(endPoint))
+            {
+                string console = Game.Logged(() => game.Login(email));
+                IPEndPoint from = null;
+                List<string> received = new List<string>();
+                while (viewer.Available > 0)
+                    received.Add(Encoding.Default.GetString(viewer.Receive(ref from)));
+                string line = received.Single(d => d.StartsWith("Login successfully x "));
+                Assert.Contains("\"email\":\"" + email + "\"", line);
+                Assert.Contains(line, console);
+            }
         }
 
         [Fact]

@@ -34,7 +34,7 @@ namespace Servers
             }
         }
 
-        List<JsonElement> AdList() { return ads; }
+        public List<JsonElement> AdList() { return ads; }
 
         JsonElement? AdById(int id)
         {
