@@ -116,6 +116,7 @@ public class StatusServer : UnityEngine.MonoBehaviour
         var sendBytes = GetBytes(Json.Serialize(data));
 
         udpClient.Send(sendBytes, sendBytes.Length, ep);
+        udpClient.Close();
     }
 
     public void GetPlayersData(int numOfPlayers = 20)
@@ -133,6 +134,7 @@ public class StatusServer : UnityEngine.MonoBehaviour
             {
                 var client = res.AsyncState as UdpClient;
                 byte[] receviedBytes = client.EndReceive(res, ref ep);
+                client.Close();
                 string json = Encoding.ASCII.GetString(receviedBytes);
 
                 NDebug.Log("json: " + json,true);
@@ -147,13 +149,13 @@ public class StatusServer : UnityEngine.MonoBehaviour
                         tlist.Add(p);
                     }
                     lastPlayers = tlist;
-                    eventList.Add(1);
+                    lock (eventList) eventList.Add(1);
                 }
                 catch (Exception ex)
                 {
                     UnityEngine.Debug.Log(ex.Message);
                     lastPlayers = null;
-                    eventList.Add(1);
+                    lock (eventList) eventList.Add(1);
                 }
 
             }, udpClient);
@@ -163,7 +165,7 @@ public class StatusServer : UnityEngine.MonoBehaviour
 
             UnityEngine.Debug.Log(ex.Message);
             lastPlayers = null;
-            eventList.Add(1);
+            lock (eventList) eventList.Add(1);
         }
     }
 
@@ -182,6 +184,7 @@ public class StatusServer : UnityEngine.MonoBehaviour
             {
                 var client = res.AsyncState as UdpClient;
                 byte[] receviedBytes = client.EndReceive(res, ref ep);
+                client.Close();
 
                 string json = Encoding.ASCII.GetString(receviedBytes);
                 UnityEngine.Debug.Log("FBPlayers: \n" + json);
@@ -196,13 +199,13 @@ public class StatusServer : UnityEngine.MonoBehaviour
                         tlist.Add(p);
                     }
                     lastFBPlayers = tlist;
-                    eventList.Add(6);
+                    lock (eventList) eventList.Add(6);
                 }
                 catch (Exception ex)
                 {
                     UnityEngine.Debug.Log(ex.Message);
                     lastFBPlayers = null;
-                    eventList.Add(6);
+                    lock (eventList) eventList.Add(6);
                 }
 
             }, udpClient);
@@ -211,15 +214,19 @@ public class StatusServer : UnityEngine.MonoBehaviour
         {
             UnityEngine.Debug.Log(ex.Message);
             lastFBPlayers = null;
-            eventList.Add(6);
+            lock (eventList) eventList.Add(6);
         }
     }
     public void Update()
     {
         while (eventList.Count > 0)
         {
-            var e = eventList[0];
-            eventList.RemoveAt(0);
+            int e;
+            lock (eventList)
+            {
+                e = eventList[0];
+                eventList.RemoveAt(0);
+            }
             switch (e)
             {
                 case 1:
@@ -287,6 +294,7 @@ public class StatusServer : UnityEngine.MonoBehaviour
             {
                 var client = res.AsyncState as UdpClient;
                 byte[] receviedBytes = client.EndReceive(res, ref ep);
+                client.Close();
                 UnityEngine.Debug.Log("received " + receviedBytes.Length);
 
                 // Read Packet
@@ -310,14 +318,14 @@ public class StatusServer : UnityEngine.MonoBehaviour
                     }
                     
                     lastStatuses = tDict;
-                    eventList.Add(2);
+                    lock (eventList) eventList.Add(2);
                 }
                 catch (Exception ex)
                 {
                     UnityEngine.Debug.Log(ex.Message);
 
                     lastStatuses = null;
-                    eventList.Add(2);
+                    lock (eventList) eventList.Add(2);
                 }
 
             }, udpClient);
@@ -326,7 +334,7 @@ public class StatusServer : UnityEngine.MonoBehaviour
         {
             UnityEngine.Debug.Log(ex.Message);
             lastStatuses = null;
-            eventList.Add(2);
+            lock (eventList) eventList.Add(2);
         }
     }
 
@@ -344,7 +352,8 @@ public class StatusServer : UnityEngine.MonoBehaviour
 
     public void OnDestroy()
     {
-        Remove(GameManager.Instance.pinfo.UserID);
+        if (instance == this)
+            Remove(GameManager.Instance.pinfo.UserID);
     }
 
     public void OnApplicationPause(bool pause)
@@ -387,6 +396,7 @@ public class StatusServer : UnityEngine.MonoBehaviour
         data.Add("username", userID);
         byte[] sendBytes = GetBytes(Json.Serialize(data));
         int sentBytes = udpClient.Send(sendBytes, sendBytes.Length, ep);
+        udpClient.Close();
     }
 
 }
