@@ -407,6 +407,9 @@ public class ConnectionManager : LoadBalancingClient {
 			break;
 		}
 		base.OnOperationResponse (operationResponse);
+		// A game asked for before the connection was ready (canCreate still false) is created once it is.
+		if (operationResponse.OperationCode == 230 && operationResponse.ReturnCode == 0 && !canCreate)
+			CreateGame ();
 	}
 	public override void OnEvent (EventData photonEvent) {
 		base.OnEvent (photonEvent);

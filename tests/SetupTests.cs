@@ -175,6 +175,17 @@ namespace Tests
             Assert.Equal(1, room.Players[0].ForeignCurrencyCode);
         }
 
+        /// <summary>A game created after the game server dropped the connection waits for the new one.</summary>
+        [Fact]
+        public void CreatingAGameAfterTheConnectionWasDroppedReachesTheLobby()
+        {
+            string email = Game.Seed("hugo");
+            Game game = Start(email);
+            Game.Servers.Game.Drop(email);
+            game.Until(() => !ConnectionManager.I.IsConnected, "the dropped connection");
+            game.CreateGame(email, 2);
+        }
+
         // Job 5
         [Fact]
         public void TheLobbyListsInvitesAndSeatsPlayersAndBackLeavesTheRoom()

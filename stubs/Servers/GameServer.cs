@@ -82,6 +82,14 @@ namespace Servers
             }
         }
 
+        /// <summary>Closes every connection of that user, as a server that drops a client does.</summary>
+        public void Drop(string userId)
+        {
+            lock (gate)
+                foreach (GameConnection c in connections.Where(c => c.UserId == userId))
+                    c.Tcp.Client.Shutdown(SocketShutdown.Both);
+        }
+
         /// <summary>The rooms as they are now.</summary>
         public List<GameRoom> Rooms
         {
