@@ -38,7 +38,7 @@ public class GameResultScreen : MonoBehaviour
 
     private double lastAmount;
 
-    GameResultScreen()
+    void Awake()
     {
         if (Instance == null) Instance = this;
         else if (Instance != this) Destroy(gameObject);
@@ -96,7 +96,7 @@ public class GameResultScreen : MonoBehaviour
 
             Debug.LogWarning("amount : " + (double)val[0]);
             Debug.LogWarning("skill : " + (PlayerInfo.SkillLevel)(int)val[1]);
-            Debug.LogWarning("Lost? : " + (bool)val[3]);
+            Debug.LogWarning("Lost? : " + (val.Length == 4 && (bool)val[3]));
 
             string username = (string)val[2];
 
@@ -179,7 +179,7 @@ public class GameResultScreen : MonoBehaviour
         {
             toDestroy = new List<GameObject>();
         }
-        else
+        else if (i == 0)
         {
             toDestroy.Clear();
         }

@@ -58,8 +58,9 @@ public class GameScreenManager : MonoBehaviour
     public DateTime myTurnStartUTCTime;
 
     /// <summary>
-    /// A MonoBehaviour constructor runs outside Unity's normal lifecycle. This keeps the first
-    /// instance in Instance and destroys any later one.
+    /// A MonoBehaviour constructor runs outside Unity's normal lifecycle and may call no Unity API.
+    /// It keeps the first instance in Instance, which the lobby reads before the screen is first
+    /// shown; Awake destroys any later one.
     /// </summary>
     private GameScreenManager()
     {
@@ -67,7 +68,11 @@ public class GameScreenManager : MonoBehaviour
         {
             Instance = this;
         }
-        else if (Instance != this)
+    }
+
+    private void Awake()
+    {
+        if (Instance != this)
         {
             Destroy(this.gameObject);
         }
@@ -449,14 +454,14 @@ public class GameScreenManager : MonoBehaviour
         // amount.
         if (val < 0)
         {
-            InFlactionImg.fillClockwise = false;
-            InFlactionImg.color = new Color(255f / 255f, 0f, 0f);
+            IntrestImg.fillClockwise = false;
+            IntrestImg.color = new Color(255f / 255f, 0f, 0f);
             val = Mathf.Abs(val);
         }
         else
         {
-            InFlactionImg.fillClockwise = true;
-            InFlactionImg.color = new Color(0f / 255f, 166 / 255f, 80f / 255f);
+            IntrestImg.fillClockwise = true;
+            IntrestImg.color = new Color(0f / 255f, 166 / 255f, 80f / 255f);
         }
         AnimationofRateFilling(IntrestImg, IntrestTxt, val);
     }
@@ -928,10 +933,10 @@ public class GameScreenManager : MonoBehaviour
 
         PlayerInfo.SkillLevel lastSkillLevel = GameManager.Instance.pinfo.skilllevel;
 
-        // Exactly one of these branches always runs, and each one opens the share popup. The
-        // bounds are 10,000,000 and above for MOGUL, above 5,000,000 for ENTERPRENEUR, and
-        // 5,000,000 or less for APPRENTICE.
-        if (GameManager.Instance.pinfo.Currentnetworth >= 10000000)
+        // At most one of these branches runs, only when the level changes, and it opens the share
+        // popup. The bounds are 10,000,000 and above for MOGUL, above 5,000,000 for ENTERPRENEUR,
+        // and 5,000,000 or less for APPRENTICE.
+        if (GameManager.Instance.pinfo.Currentnetworth >= 10000000 && lastSkillLevel != PlayerInfo.SkillLevel.MOGUL)
         {
             GameManager.Instance.pinfo.skilllevel = PlayerInfo.SkillLevel.MOGUL;
             string message = string.Format("CONGRATULATIONS!! {0} THE MOGUL, NETWORTH ${1:F2} IN RESERVE.", GameManager.Instance.pinfo.Username, GameManager.Instance.pinfo.Currentnetworth);
@@ -943,7 +948,7 @@ public class GameScreenManager : MonoBehaviour
                 FBMananger.instance.ShareText(message);
             });
         }
-        else if (GameManager.Instance.pinfo.Currentnetworth < 10000000 && GameManager.Instance.pinfo.Currentnetworth > 5000000)
+        else if (GameManager.Instance.pinfo.Currentnetworth < 10000000 && GameManager.Instance.pinfo.Currentnetworth > 5000000 && lastSkillLevel != PlayerInfo.SkillLevel.ENTERPRENEUR)
         {
             GameManager.Instance.pinfo.skilllevel = PlayerInfo.SkillLevel.ENTERPRENEUR;
             string message = string.Format("CONGRATULATIONS!! {0} THE ENTREPRENEUR, NETWORTH ${1:F2} IN RESERVE.", GameManager.Instance.pinfo.Username, GameManager.Instance.pinfo.Currentnetworth);
@@ -955,7 +960,7 @@ public class GameScreenManager : MonoBehaviour
                 FBMananger.instance.ShareText(message);
             });
         }
-        else if (GameManager.Instance.pinfo.Currentnetworth <= 5000000)
+        else if (GameManager.Instance.pinfo.Currentnetworth <= 5000000 && lastSkillLevel != PlayerInfo.SkillLevel.APPRENTICE)
         {
             GameManager.Instance.pinfo.skilllevel = PlayerInfo.SkillLevel.APPRENTICE;
             string message = string.Format("CONGRATULATIONS!! {0} THE APPRENTICE, NETWORTH ${1:F2} IN RESERVE.", GameManager.Instance.pinfo.Username, GameManager.Instance.pinfo.Currentnetworth);

@@ -205,11 +205,12 @@ public class Zoom : MonoBehaviour
     }
 
     /// <summary>
-    /// Run on disable so the board always reopens at scale 1 and centred.
+    /// Run on disable so the board always reopens at scale 1 and centred, with the token shown.
     /// </summary>
     private void ResetZoom()
     {
-        transform.localScale = Vector2.one;
+        PlayerCounterMovement.instance.playerTokenMat.SetFloat(_Alpha, 1);
+        transform.localScale = new Vector3(1, 1, transform.localScale.z);
         transform.localPosition = Vector2.zero;
         zoomstate = ZoomState.ZoomOut;
     }

@@ -199,6 +199,12 @@ namespace Tests
             game.Until(() => game.Shows("PlayerAmount", "166,400,000 INR\\n1,664,000 USD"), "the new amount");
             game.Wait(1.5f);
             Assert.Contains("InterestRate \"7.50%\"", game.Show("GameScreen"));
+            // A negative rate turns the interest ring, not the inflation ring, red and anticlockwise.
+            SendAmount(2000000, -2f);
+            game.Until(() => GameManager.Instance.interestRate == -2f, "the negative rate");
+            Assert.False(Game.Find<Image>("InterestImage").fillClockwise);
+            Assert.Equal(Color.red, Game.Find<Image>("InterestImage").color);
+            Assert.True(Game.Find<Image>("InflationImage").fillClockwise);
 
             game.Do("click DiceButton");
             game.Until(() => Received(OperationCode.UpdateInflationrate) == 1, "the inflation rate asked");
@@ -365,6 +371,20 @@ namespace Tests
             Assert.DoesNotContain("GameScreen", game.Show("Canvas"));
         }
 
+        /// <summary>Leaving a game while zoomed in brings the board back to scale 1, keeping its depth.</summary>
+        [Fact]
+        public void LeavingWhileZoomedInResetsTheBoard()
+        {
+            Start();
+            game.Do("doubletap BoardImage");
+            game.Wait(0.5f);
+            Assert.Contains("Board scale=(2.0, 2.0, 1.0)", game.Show("BoardScroll"));
+            game.Do("click LeaveButton");
+            game.Do("click PopupOkButton");
+            game.Wait(0.5f);
+            Assert.Equal(Vector3.one, Game.Find<Transform>("Board").localScale);
+        }
+
         static Dictionary<byte, object> GameOverOf(params string[] players)
         {
             Dictionary<string, object[]> ranking = new Dictionary<string, object[]>();
@@ -386,6 +406,23 @@ namespace Tests
             Assert.False(game.Shows("GenericPopup", "GAME OVER"));
             Send(EventCode.TimedOut, null);
             game.Until(() => game.Shows("GenericPopup", "YOU WON!"), "the won popup");
+        }
+
+        /// <summary>Ranking entries of three values, without the lost flag, fill the results too.</summary>
+        [Fact]
+        public void AGameOverWithoutLostFlagsShowsTheResults()
+        {
+            Start(1, 3, "AmountofMoney");
+            Dictionary<byte, object> over = GameOverOf(me, Computer);
+            Dictionary<string, object[]> ranking = (Dictionary<string, object[]>)over[101];
+            foreach (string player in ranking.Keys.ToList())
+                ranking[player] = ranking[player].Take(3).ToArray();
+            Send(EventCode.GameOver, over);
+            game.Until(() => game.Shows("GenericPopup", "YOU WON!"), "the won popup");
+            game.Do("click PopupCloseButton");
+            string results = game.Show("GameResultScreen");
+            Assert.Contains("WinnerName \"" + me + "\"", results);
+            Assert.Contains("Rank \"2\"", results);
         }
 
         /// <summary>A game over that cuts a move short does not block the next game's die.</summary>
