@@ -301,7 +301,7 @@ public class GameSelectionScreenManager : MonoBehaviour
 
         StopAllAnim();
         GameTypePointerAnim();
-        StartCoroutine(AmountofMoneyPointerSet());
+        StartCoroutine("AmountofMoneyPointerSet");
     }
 
     #endregion
@@ -372,9 +372,8 @@ public class GameSelectionScreenManager : MonoBehaviour
     {
         StopAllAnim();
         GameRoundPointerAnim();
-        // This stops a fresh enumerator rather than the one started earlier, so a pending money
-        // pointer can still show.
-        StopCoroutine(AmountofMoneyPointerSet());
+        // Stops the money pointer's wait started earlier, so it does not show.
+        StopCoroutine("AmountofMoneyPointerSet");
 
     }
     public void GameRoundSliderChange()
@@ -721,18 +720,17 @@ public class GameSelectionScreenManager : MonoBehaviour
     {
         while (exportProducts.Count < 18)
         {
-            // Random.Range with int arguments never returns its upper bound, so passing Count-1
-            // means the last entry is never picked. With only one entry left the range is (0,0)
-            // and still returns 0. One card moves each frame until 18 are picked; the second loop
-            // removes any picks above 18.
-            SelectProduct(importproducts.ElementAt(Random.Range(0, importproducts.Count-1)).Key);
+            // Random.Range with int arguments never returns its upper bound, so passing Count
+            // lets every entry be picked. One card moves each frame until 18 are picked; the
+            // second loop removes any picks above 18.
+            SelectProduct(importproducts.ElementAt(Random.Range(0, importproducts.Count)).Key);
             Indexupdate(importproducts.Count, exportProducts.Count);
             yield return 0;
 
         }
         while (exportProducts.Count > 18)
         {
-            DeselectProduct(exportProducts.ElementAt(Random.Range(0, exportProducts.Count - 1)).Key);
+            DeselectProduct(exportProducts.ElementAt(Random.Range(0, exportProducts.Count)).Key);
             Indexupdate(importproducts.Count, exportProducts.Count);
             yield return 0;
         }
@@ -982,7 +980,7 @@ public class GameSelectionScreenManager : MonoBehaviour
     }
     public void BankCancel()
     {
-        GameManager.Instance.pinfo.CurrentnetworthInGame = GameManager.Instance.pinfo.Currentnetworth * BankSlider.value;
+        GameManager.Instance.pinfo.CurrentnetworthInGame = GameManager.Instance.pinfo.Currentnetworth * BankSlider.value / 4d;
     }
 
 
