@@ -73,7 +73,7 @@ public class PinchZoom : MonoBehaviour
                 }
             }
 
-        } else if (currBoardZoomStat != BoardZoomStat.Zooming && onceZoomDone && Input.touchCount==0) {
+        } else if (currBoardZoomStat != BoardZoomStat.Zooming && Input.touchCount==0) {
             onceZoomDone = false;
             totalOffset = 0;
             currScroll.enabled = true;

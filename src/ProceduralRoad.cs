@@ -16,8 +16,8 @@ public class ProceduralRoad : MonoBehaviour {
     public Transform obj; //This is the object that will be moved
     public Material mat; //Our material that will use our generated uv sets
     /// <summary>
-    /// Number of vertices across the road per piece. The UV layout in Start groups vertices in
-    /// threes.
+    /// Number of vertices across the road per piece. The UV layout in Start groups vertices by
+    /// this number.
     /// </summary>
     public int subPointAmount; //The amounts of points we want splline
 
@@ -70,9 +70,8 @@ public class ProceduralRoad : MonoBehaviour {
 
             // Points the extra end row at the first piece's subpoints, so the last strip of
             // triangles joins back to the start.
-            objectSub_Points[objectSub_Points.Length-1] = objectSub_Points[2];
-			objectSub_Points[objectSub_Points.Length-2] = objectSub_Points[1];
-			objectSub_Points[objectSub_Points.Length-3] = objectSub_Points[0];
+            for (int j = 1; j <= subPointAmount; j++)
+				objectSub_Points[objectSub_Points.Length-j] = objectSub_Points[subPointAmount-j];
 
         }
 
@@ -116,14 +115,14 @@ public class ProceduralRoad : MonoBehaviour {
         // spreads them along the curve.
         UpdateVertices(); //Update our vertex coordinates
 
-        // u advances by 1/count per group of three vertices, and v steps 0, 0.5, 1 within the
-        // group. With 4 control points, i = 7 gives (0.5, 0.5).
+        // u advances by 1/count per group of subPointAmount vertices, and v steps evenly from 0
+        // to 1 within the group. With 4 control points and 3 subpoints, i = 7 gives (0.5, 0.5).
         for (int i = 0; i < objectSub_Points.Length; i++)
         {
             //u,v.  v = forward.  u = left.
             //Floor is rounding down to an int.  2.0 turns to 2.  3.9 turns to 3.  4.0001 turns to 4
 
-            Vector2 tempUV = new Vector2( Mathf.Floor(i / 3.0f) / controlPointsList.Count, (i % 3) / 2.0f ); //Interesting
+            Vector2 tempUV = new Vector2( Mathf.Floor(i / (float)subPointAmount) / controlPointsList.Count, (i % subPointAmount) / (subPointAmount - 1.0f) ); //Interesting
             // Passing the subpoint as context highlights it when the entry is selected in the
             // Console.
             Debug.Log(tempUV, objectSub_Points[i]); //Checking to see if the subpoints correspond the mesh object points

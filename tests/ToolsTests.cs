@@ -282,6 +282,39 @@ namespace Tests
             Assert.Equal(Vector3.one, pinchBoard.localScale);
         }
 
+        /// <summary>A road four vertices wide joins its last row to its first and lays its v across the row.</summary>
+        [Fact]
+        public void AWiderRoadJoinsItsEndToItsStart()
+        {
+            Game game = new Game("Extras");
+            ProceduralRoad road = UnityEngine.Object.Instantiate(Obj("Road")).GetComponent<ProceduralRoad>();
+            road.subPointAmount = 4;
+            game.Wait(0.05f);
+            Mesh mesh = road.GetComponent<MeshFilter>().sharedMesh;
+            int last = mesh.vertices.Length - 4;
+            for (int j = 0; j < 4; j++)
+                Near(mesh.vertices[j], mesh.vertices[last + j]);
+            Assert.Equal(new Vector2(0.25f, 1f / 3), mesh.uv[5]);
+        }
+
+        /// <summary>A pinch too small to zoom is forgotten once the fingers lift, so two add up to nothing.</summary>
+        [Fact]
+        public void SmallPinchesDoNotAddUpToAZoom()
+        {
+            Game game = new Game("Extras");
+            for (int i = 0; i < 2; i++)
+            {
+                Input.SetTouches(new Touch { position = new Vector2(900, 540), deltaPosition = new Vector2(-15, 0) },
+                    new Touch { position = new Vector2(1020, 540), deltaPosition = new Vector2(15, 0) });
+                game.Wait(0.05f);
+                Input.SetTouches();
+                game.Wait(0.05f);
+            }
+            game.Wait(0.5f);
+            Assert.DoesNotContain("scale=", game.Show("PinchScroll"));
+            Assert.True(Obj("PinchScroll").GetComponent<ScrollRect>().enabled);
+        }
+
         /// <summary>Taps on a button of the board don't zoom it.</summary>
         [Fact]
         public void ADoubleTapOnABoardButtonDoesNotZoom()

@@ -54,7 +54,9 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) { return (s_FrameButtons & (1 << button)) != 0; }
 
-        /// <summary>Read-only; nothing sets touches, so there are none.</summary>
+        /// <summary>Tests: the fingers on the screen until the next call (none lifts them).</summary>
+        public static void SetTouches(params Touch[] touches) { s_Touches = touches; }
+
         public static Touch[] touches { get { return s_Touches; } }
 
         public static int touchCount { get { return s_Touches.Length; } }
