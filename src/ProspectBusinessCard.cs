@@ -42,14 +42,14 @@ public class ProspectBusinessCard : MonoBehaviour {
 
     void ReadTextProspectAsset(TextAsset prospectcardtxt)
     {
-        string[] lines = prospectcardtxt.text.Split('\n');
+        string[] lines = prospectcardtxt.text.Replace("\r", "").TrimEnd('\n').Split('\n');
         foreach (string line in lines)
         {
             if (line == null)
                 return;
 
-            // Split never yields null, so the null check never ends the loop. A trailing newline
-            // or Windows line ending adds an empty entry or a trailing '\r'.
+            // Split never yields null, so the null check never ends the loop. Carriage returns
+            // and trailing newlines are dropped first, so no entry is empty or ends in '\r'.
             prospectcardmessage.Add(line);
         }
         return;
@@ -57,7 +57,7 @@ public class ProspectBusinessCard : MonoBehaviour {
 
     void ReadTextBusinessAsset(TextAsset businesscardtxt)
     {
-        string[] lines = businesscardtxt.text.Split('\n');
+        string[] lines = businesscardtxt.text.Replace("\r", "").TrimEnd('\n').Split('\n');
         foreach (string line in lines)
         {
             if (line == null)

@@ -21,8 +21,8 @@ public class SoundManager : MonoBehaviour
 	public AudioSource bgSource;
 
 	/// <summary>
-	/// A second copy destroys itself, yet DontDestroyOnLoad still runs on it, and it stays enabled
-	/// for the rest of this frame.
+	/// A second copy destroys itself and stops there, leaving instance and the found object to the
+	/// first.
 	/// </summary>
 	void Awake()
 	{
@@ -33,6 +33,7 @@ public class SoundManager : MonoBehaviour
 		else
 		{
 			Destroy(this.gameObject);
+			return;
 		}
 		DontDestroyOnLoad(this.gameObject);
 
@@ -256,19 +257,25 @@ public class SoundManager : MonoBehaviour
 		}
 	}
 
+	IEnumerator bgFade;
+
 	public void StartBGSound()
 	{
-		StartCoroutine(fadeVolumeTo(1.0f));
+		if (bgFade != null) StopCoroutine(bgFade);
+		bgFade = fadeVolumeTo(1.0f);
+		StartCoroutine(bgFade);
 	}
 
 	public void StopBGSound()
 	{
-		StartCoroutine(fadeVolumeTo(0.0f));
+		if (bgFade != null) StopCoroutine(bgFade);
+		bgFade = fadeVolumeTo(0.0f);
+		StartCoroutine(bgFade);
 	}
 
 	/// <summary>
-	/// Fades bgSource, not the BackGround child, over about one second; two fades started together
-	/// both write volume each frame.
+	/// Fades bgSource, not the BackGround child, over about one second; a new fade stops the one
+	/// still running.
 	/// </summary>
 	IEnumerator fadeVolumeTo(float v)
 	{
