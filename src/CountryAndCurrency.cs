@@ -34,8 +34,8 @@ public class CountryAndCurrency : MonoBehaviour
 			this.CurrecnyCode = _CurrecnyCode;
 			this.USDEquivalent = _USDEquivalent;
 			this.LCUSDEquivalent = _LCUSDEquivalent;
-			this.usdToLocal = double.Parse(_USDEquivalent);
-			this.localToUSD = double.Parse(_LCUSDEquivalent);
+			this.usdToLocal = double.Parse(_USDEquivalent, System.Globalization.CultureInfo.InvariantCulture);
+			this.localToUSD = double.Parse(_LCUSDEquivalent, System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 
@@ -85,7 +85,7 @@ public class CountryAndCurrency : MonoBehaviour
 			});
 			// Every line needs at least five '%'-separated fields or indexing throws, and that
 			// includes an empty trailing line. double.Parse on the last two fields uses the
-			// device's current culture.
+			// invariant culture, as the file writes its rates with a dot.
 			CountryAndCurrency.CountryCurrency item = new CountryAndCurrency.CountryCurrency(array2[0].ToUpper(), array2[1].ToUpper(), array2[2].ToUpper(), array2[3].ToUpper(), array2[4].ToUpper());
 			CountryAndCurrency.countrycurrency.Add(item);
 		}

@@ -92,7 +92,7 @@ public class Playerprofile : MonoBehaviour
 
         // F99 prints the full decimal expansion, then trailing zeros and a bare trailing point are
         // trimmed, so a whole rate such as 3.000 becomes "3" and skips the regex.
-        string forexRateStr = pinfo.forexRateLocal.ToString("F99").TrimEnd("0".ToCharArray()).TrimEnd(".".ToCharArray());
+        string forexRateStr = pinfo.forexRateLocal.ToString("F99", System.Globalization.CultureInfo.InvariantCulture).TrimEnd("0".ToCharArray()).TrimEnd(".".ToCharArray());
         if (forexRateStr.IndexOf('.') > 0)
         {
             // Keeps the integer part, the point, any leading zeros and the first nonzero digit
@@ -144,7 +144,7 @@ public class Playerprofile : MonoBehaviour
             tradeDirection.text = "TRADE DIRECTION : " + showingProfile.tradedirection.ToString();
 
 
-            string forexRateStr = showingProfile.forexRateLocal.ToString("F99").TrimEnd("0".ToCharArray()).TrimEnd(".".ToCharArray());
+            string forexRateStr = showingProfile.forexRateLocal.ToString("F99", System.Globalization.CultureInfo.InvariantCulture).TrimEnd("0".ToCharArray()).TrimEnd(".".ToCharArray());
             if (forexRateStr.IndexOf('.') > 0)
             {
                 System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(@"\d+[[\.][0]*\d");
@@ -364,7 +364,7 @@ public class PlayerInfo
     /// code becomes -1 when nothing matches.
     /// </summary>
     public PlayerInfo(string _Username, int _AvtarId, double _Currentnetworth, double _BestScore, SkillLevel _skilllevel, string _LocalCurrency, string _ForignCurrency,
-        TradeDirection _tradedirection, List<ProductManager.Product> _ExportProduct, List<ProductManager.Product> _ImportProduct)
+        TradeDirection _tradedirection, List<ProductManager.Product> _ExportProduct, List<ProductManager.Product> _ImportProduct) : this()
     {
         this.Username = _Username;
         this.AvtarId = _AvtarId;
@@ -456,7 +456,8 @@ public class PlayerInfo
             // may carry text after the code. A value shorter than three characters throws.
             this.LocalCurrencyCode = CountryAndCurrency.countrycurrency.FindIndex(x => x.CurrecnyCode.Equals(LocalCurrency.Substring(0, 3)));
             UnityEngine.Debug.Log("LocalCurrencyCode: " + LocalCurrencyCode);
-            forexRateLocal = CountryAndCurrency.countrycurrency[LocalCurrencyCode].usdToLocal;
+            if (LocalCurrencyCode != -1)
+                forexRateLocal = CountryAndCurrency.countrycurrency[LocalCurrencyCode].usdToLocal;
         }
 
         // Falls back to matching country by name, ignoring case, when the currency code is still

@@ -19,7 +19,8 @@ public class countrydropdownfill : MonoBehaviour
 
     private void OnEnable()
     {
-        // Items are appended on every enable without clearing first.
+        // Items are cleared and filled again on every enable, so each country is listed once.
+        countrydropdown.Items.Clear();
         Filldata();
         countrydropdown.OnSelectionChanged += CountryValue;
         // The placeholder label is dimmed until a country is chosen; OnDisable restores its text

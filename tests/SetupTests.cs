@@ -186,6 +186,25 @@ namespace Tests
             game.CreateGame(email, 2);
         }
 
+        // The data file's rates read the same under a locale that writes decimals with a comma.
+        [Fact]
+        public void CurrencyRatesAreTheSameUnderACommaLocale()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Game game = Start(Game.Seed("ute"));
+                game.Do("click CreateGameButton");
+                game.Wait(0.5f);
+                Assert.Contains("CurrencyDetails \"INDIA | INR 83,2  / USD\"", game.Show("GameSelectionScreen1"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
         // Job 5
         [Fact]
         public void TheLobbyListsInvitesAndSeatsPlayersAndBackLeavesTheRoom()

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI.Extensions;
 using Xunit;
 
 namespace Tests
@@ -41,6 +42,26 @@ namespace Tests
             Assert.Contains("RegisterErrorText \"" + message + "\"", game.Show("RegisterScreen"));
         }
 
+        // Opened again, the register screen lists each country once: its last row is the file's last country.
+        [Fact]
+        public void RegisterOpenedAgainListsEachCountryOnce()
+        {
+            Game game = new Game();
+            game.Do("click RegisterButton");
+            game.Wait(0.5f);
+            game.Do("click RegisterBackButton");
+            game.Wait(0.5f);
+            game.Do("click RegisterButton");
+            game.Wait(0.5f);
+            string email = Game.NewEmail("bea");
+            game.Do("type RegisterUsername bea");
+            game.Do("type RegisterEmail " + email);
+            game.Do("set CountryDropDownList " + (Game.Find<DropDownList>("CountryDropDownList").Items.Count - 1));
+            game.Do("click RegisterSubmitButton");
+            game.Until(() => game.Shows("PlayerProfileCanvas", "alpha=1"), "the profile screen");
+            Assert.Equal("BRAZIL", Game.Servers.Web.FindUser(email).Country);
+        }
+
         [Fact]
         public void RegisterWithATakenEmailShowsTheServersMessage()
         {
@@ -51,14 +72,17 @@ namespace Tests
             Assert.Contains("PopupMessage \"EMAIL ALREADY REGISTERED\"", game.Show("GenericPopup"));
         }
 
-        [Fact]
-        public void LoginShowsWhatTheServerHoldsAndConnects()
+        // A saved local currency that is no code (here the currency's name) is found by the country.
+        [Theory]
+        [InlineData("UNITED KINGDOM", "GBP", "GBP")]
+        [InlineData("JAPAN", "YEN", "JPY")]
+        public void LoginShowsWhatTheServerHoldsAndConnects(string country, string currency, string shown)
         {
-            string email = Game.Seed("dave", country: "UNITED KINGDOM", currency: "GBP");
+            string email = Game.Seed("dave", country: country, currency: currency);
             Game game = new Game();
             game.Login(email);
             Assert.Contains("PlayerName \"DAVE\"", game.Show("PlayerProfileCanvas"));
-            Assert.Contains("LocalCurrency \"GBP\"", game.Show("PlayerProfileCanvas"));
+            Assert.Contains("LocalCurrency \"" + shown + "\"", game.Show("PlayerProfileCanvas"));
             game.Until(() => game.Shows("StatusText", "Connected"), "the game server");
             game.Until(() => Game.Servers.Status.Players.Any(p => p.UserId == email && p.Username == "dave"), "the status server");
         }
