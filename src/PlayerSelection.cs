@@ -182,9 +182,8 @@ public class PlayerSelection : MonoBehaviour
 			}
 
 			if (dic.ContainsKey ("amount")) {
-				// Unlike the all-players path, amount must arrive as a boxed long here, or the
-				// cast throws.
-				amount = (long)(dic ["amount"]);
+				// As in the all-players path, any numeric type the server sends is accepted.
+				amount = Double.Parse (dic ["amount"].ToString ());
 			}
 
 			if (dic.ContainsKey ("skill")) {
@@ -242,6 +241,7 @@ public class PlayerSelection : MonoBehaviour
 		bool invited = false;
 		if (AllGamePlayers.Exists (x => x.Username == UserName)) {
 			AllGamePlayers.Find (x => x.Username == UserName).Sent = true;
+			invited = true;
 		}
 
 		return invited;

@@ -274,6 +274,7 @@ public class PlayerSelectionScreenManager : MonoBehaviour
             // The tutorial key is written only once a start is actually requested, so the tutorial
             // repeats on every create-game visit until then.
             PlayerPrefs.SetInt("PlayerSelectionTutorial", 0);
+            IstutorialPlay = false;
             StopAllAnim();
         }
     }
@@ -597,9 +598,8 @@ public class PlayerSelectionScreenManager : MonoBehaviour
             }
         }
         StatusServer.instance.GetStatus(ids);
-        // The handler is assigned after the request is sent and replaces any earlier one. Every
-        // returned key is indexed in AllGamePlayersDic without a check, while the Facebook
-        // dictionary is checked first.
+        // The handler is assigned after the request is sent and replaces any earlier one. Both
+        // dictionaries are checked for each returned key first.
         StatusServer.instance.onStatusReceived = (Dictionary<string, int> data) =>
         {
             if (data != null)
@@ -612,7 +612,10 @@ public class PlayerSelectionScreenManager : MonoBehaviour
                     {
                         // A value of -1 hides the whole row, since the status image's parent is
                         // the row itself.
-                        playerselection.AllGamePlayersDic[item.Key].statusImage.transform.parent.gameObject.SetActive(false);
+                        if (playerselection.AllGamePlayersDic.ContainsKey(item.Key))
+                        {
+                            playerselection.AllGamePlayersDic[item.Key].statusImage.transform.parent.gameObject.SetActive(false);
+                        }
 
                         if (playerselection.AllGameFBPlayersDic.ContainsKey(item.Key))
                         {
@@ -621,8 +624,11 @@ public class PlayerSelectionScreenManager : MonoBehaviour
                     }
                     else
                     {
-                        playerselection.AllGamePlayersDic[item.Key].statusImage.transform.parent.gameObject.SetActive(true);
-                        playerselection.AllGamePlayersDic[item.Key].statusImage.sprite = GameManager.Instance.PlayerStatusSprite(item.Value);
+                        if (playerselection.AllGamePlayersDic.ContainsKey(item.Key))
+                        {
+                            playerselection.AllGamePlayersDic[item.Key].statusImage.transform.parent.gameObject.SetActive(true);
+                            playerselection.AllGamePlayersDic[item.Key].statusImage.sprite = GameManager.Instance.PlayerStatusSprite(item.Value);
+                        }
                         if (playerselection.AllGameFBPlayersDic.ContainsKey(item.Key))
                         {
                             playerselection.AllGameFBPlayersDic[item.Key].statusImage.transform.parent.gameObject.SetActive(true);
@@ -635,9 +641,9 @@ public class PlayerSelectionScreenManager : MonoBehaviour
     }
     void RemovePlayerList(Transform ParentObj)
     {
-        // GetComponentsInChildren includes ParentObj itself and every nested descendant, hence the
-        // skip. Destroy is deferred, so the rows still exist until the end of the frame.
-        foreach (Transform item in ParentObj.GetComponentsInChildren<Transform>())
+        // GetComponentsInChildren includes ParentObj itself and every nested descendant, hidden rows
+        // too, hence the skip. Destroy is deferred, so the rows still exist until the end of the frame.
+        foreach (Transform item in ParentObj.GetComponentsInChildren<Transform>(true))
         {
             if (item != ParentObj)
             {
@@ -663,10 +669,13 @@ public class PlayerSelectionScreenManager : MonoBehaviour
         // Gtemp.name is the UserID set when the row was built.
         ConnectionManager.I.SendInvite(Gtemp.name);
         SoundManager.instance.ButtonSound();
-        playerselection.AllGamePlayersDic[Gtemp.name].sentImage.color = new Color(143f / 255f, 180f / 255f, 15 / 255f);
         // The player is marked as invited in both lists so the same player cannot be invited again
         // from the other tab.
-        playerselection.AllGamePlayersDic[Gtemp.name].button.interactable = false;
+        if (playerselection.AllGamePlayersDic.ContainsKey(Gtemp.name))
+        {
+            playerselection.AllGamePlayersDic[Gtemp.name].sentImage.color = new Color(143f / 255f, 180f / 255f, 15 / 255f);
+            playerselection.AllGamePlayersDic[Gtemp.name].button.interactable = false;
+        }
 
         if (playerselection.AllGameFBPlayersDic.ContainsKey(Gtemp.name))
         {

@@ -172,7 +172,7 @@ namespace Servers
             }
         }
 
-        // The player as the lobby reads it; the Facebook list casts amount to long.
+        // The player as the lobby reads it; the Facebook list sends a whole amount.
         static Dictionary<string, object> Row(StatusPlayer p, bool wholeAmount)
         {
             Dictionary<string, object> d = new Dictionary<string, object> {
