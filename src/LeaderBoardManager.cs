@@ -21,6 +21,7 @@ public class LeaderBoardManager : MonoBehaviour
 
     private void LeaderboardDataAdd()
     {
+        leaderboarddetails.Clear();
         leaderboarddetails.Add(new LeaderBoardData("ALEX", 0, "ENTERPRETER", 500000000));
         leaderboarddetails.Add(new LeaderBoardData("BRUNO", 1, "ENTERPRETER", 500000000));
         leaderboarddetails.Add(new LeaderBoardData("CARL", 2, "ENTERPRETER", 500000000));

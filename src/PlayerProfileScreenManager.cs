@@ -176,6 +176,7 @@ public class PlayerProfileScreenManager : MonoBehaviour
 		// Saving this key ends the first-run tutorial. OnEnable checks only that the key exists,
 		// not its value.
 		PlayerPrefs.SetInt ("PlayerProfileTutorial", 0);
+		IstutorialPlay = false;
 		// In-game net worth is reset before either create or join, so no earlier session carries
 		// over.
 		GameManager.Instance.pinfo.CurrentnetworthInGame = 0;

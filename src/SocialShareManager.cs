@@ -7,7 +7,7 @@ public class SocialShareManager : MonoBehaviour {
 
 	public delegate void ShareOnFB();
 	public ShareOnFB shareOnFB;
-	SocialShareManager() {
+	public void Awake(){
 		if(Instance==null){
 			Instance=this;
 		}
@@ -15,9 +15,6 @@ public class SocialShareManager : MonoBehaviour {
 		{
 			Destroy(this.gameObject);
 		}
-	}
-
-	public void Awake(){
 		messageText = SocialSharePopup.transform.GetChild(0).GetChild(2).GetComponent<Text>();
 	}
 	public void SocialSharePopupClose () {
