@@ -215,8 +215,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Players have no password of their own (the web service is always sent the common one), so
-    /// the remembered password is empty; it is null when no login is remembered.
+    /// The typed password is not kept: the remembered one is empty, so a remembered login is sent
+    /// without a password; it is null when no login is remembered.
     /// </summary>
     public string GetLoginPassword()
     {

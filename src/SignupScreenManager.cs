@@ -358,7 +358,7 @@ public class SignupScreenManager : MonoBehaviour
             LoginerrorText.text = null;
 
             WebService.instance.onLogin = (wsr) => OnLoginResponse(wsr);
-            WebService.instance.Login(LoginEmail.text, "MMPasswordMM");
+            WebService.instance.Login(LoginEmail.text, LoginPassword.text);
         }
     }
 
@@ -514,7 +514,7 @@ public class SignupScreenManager : MonoBehaviour
                 }
             });
             GameManager.Instance.PlayerCreate(RegisterUsername.text, RegisterEmail.text, CountryDropDownlist.GetComponent<countrydropdownfill>().countryname.ToUpper());
-            WebService.instance.Signup(RegisterEmail.text, "MMPasswordMM", CountryDropDownlist.GetComponent<countrydropdownfill>().countryname.ToUpper(), GameManager.Instance.pinfo.GetJSON());
+            WebService.instance.Signup(RegisterEmail.text, RegisterPassword.text, CountryDropDownlist.GetComponent<countrydropdownfill>().countryname.ToUpper(), GameManager.Instance.pinfo.GetJSON());
 
         }
 

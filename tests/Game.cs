@@ -160,33 +160,37 @@ namespace Tests
             return log.ToString();
         }
 
-        /// <summary>Opens the register screen, fills it in (the country only if not null) and submits it.</summary>
-        public void FillRegister(string name, string email, string country)
+        /// <summary>Opens the register screen, fills it in (the country and password only if not null) and submits it.</summary>
+        public void FillRegister(string name, string email, string country, string password = null)
         {
             Do("click RegisterButton");
             Wait(0.5f);
             Do("type RegisterUsername " + name);
             Do("type RegisterEmail " + email);
+            if (password != null)
+                Do("type RegisterPassword " + password);
             if (country != null)
                 Do("set CountryDropDownList " + country);
             Do("click RegisterSubmitButton");
         }
 
         /// <summary>Registers a new player through the register screen and waits for the profile.</summary>
-        public string Register(string name, string country = "India")
+        public string Register(string name, string country = "India", string password = null)
         {
             string email = NewEmail(name);
-            FillRegister(name, email, country);
+            FillRegister(name, email, country, password);
             Until(() => Shows("PlayerProfileCanvas", "alpha=1"), "the profile screen");
             return email;
         }
 
-        /// <summary>Logs in with email on the login screen (remembering the login if remember) and waits for the profile.</summary>
-        public void Login(string email, bool remember = false)
+        /// <summary>Logs in with email (and password if not null) on the login screen (remembering the login if remember) and waits for the profile.</summary>
+        public void Login(string email, bool remember = false, string password = null)
         {
             if (remember)
                 Do("set RememberLogin on");
             Do("type LoginEmail " + email);
+            if (password != null)
+                Do("type LoginPassword " + password);
             Do("click LoginButton");
             Until(() => Shows("PlayerProfileCanvas", "alpha=1"), "the profile screen");
         }

@@ -88,6 +88,15 @@ namespace Tests
         }
 
         [Fact]
+        public void RegisterAndLoginSendTheTypedPassword()
+        {
+            Game game = new Game();
+            string email = game.Register("hank", password: "secret1");
+            Assert.Equal("secret1", Game.Servers.Web.FindUser(email).Password);
+            new Game().Login(email, password: "secret1");
+        }
+
+        [Fact]
         public void LoginWithAnUnknownEmailShowsTheServersMessage()
         {
             Game game = new Game();
