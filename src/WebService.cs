@@ -35,7 +35,8 @@ public class WebService : MonoBehaviour
     public System.Collections.Generic.List<int> eventQueue;
 
     WebServiceResult webSR;
-	System.Collections.Generic.Dictionary<int,WebServiceResult> results;
+	// Each result beside its event, in order; the request threads and Update take them under the lock.
+	System.Collections.Generic.List<WebServiceResult> results;
 
     public int sortType;
     public static WebService instance
@@ -48,7 +49,7 @@ public class WebService : MonoBehaviour
                 GameObject newOb = new GameObject("WebService");
                 _instance = newOb.AddComponent<WebService>();
                 _instance.eventQueue = new System.Collections.Generic.List<int>();
-                _instance.results = new System.Collections.Generic.Dictionary<int,WebServiceResult>();
+                _instance.results = new System.Collections.Generic.List<WebServiceResult>();
                 DontDestroyOnLoad(newOb);
             }
             return _instance;
@@ -66,14 +67,24 @@ public class WebService : MonoBehaviour
         catch (System.Exception)
         {
             LoadingOverlay.instance.Hide();
+            lock (eventQueue)
+            {
+                results.Add(new WebServiceResult(_noConnection));
+                eventQueue.Add(2);
+            }
         }
     }
     
 	public void Update(){
 		while (eventQueue.Count>0) {
-			int ind = eventQueue [0];
-			eventQueue.RemoveAt (0);
-			WebServiceResult wsResult = results[ind] as WebServiceResult;
+			int ind;
+			WebServiceResult wsResult;
+			lock (eventQueue) {
+				ind = eventQueue [0];
+				eventQueue.RemoveAt (0);
+				wsResult = results [0];
+				results.RemoveAt (0);
+			}
 			switch (ind) {
 			case 1:
 				{
@@ -141,12 +152,11 @@ public class WebService : MonoBehaviour
                 {
                     if(OnMailSent!=null)
                     {
-                        OnMailSent(results[ind].success);
+                        OnMailSent(wsResult.success);
                     }
                 }
                 break;
 			}
-			results.Remove (ind);
 		}
 	}
     void DoSignupRequest(string email, string password, string country, string extras)
@@ -155,8 +165,11 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
 			webSR = new WebServiceResult(_noConnection);
-			results.Add(1,new WebServiceResult(_noConnection));
-			eventQueue.Add (1);
+			lock (eventQueue)
+			{
+				results.Add(new WebServiceResult(_noConnection));
+				eventQueue.Add (1);
+			}
 			return;
         }
 
@@ -189,10 +202,18 @@ public class WebService : MonoBehaviour
 		if(res.IsCompleted)
         {
 			var req =(WebRequest)(res.AsyncState);
-            StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream());
-            string responseText = reader.ReadLine();
-			results.Add (1,new WebServiceResult(responseText));
-			eventQueue.Add (1);
+            string responseText = _noConnection;
+            try
+            {
+                using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
+                    responseText = reader.ReadLine();
+            }
+            catch (System.Exception) { }
+			lock (eventQueue)
+			{
+				results.Add (new WebServiceResult(responseText));
+				eventQueue.Add (1);
+			}
 		}
 
 	},request);
@@ -204,8 +225,11 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
 			webSR = new WebServiceResult(_noConnection);
-			results.Add(2,new WebServiceResult(_noConnection));
-			eventQueue.Add (2);
+			lock (eventQueue)
+			{
+				results.Add(new WebServiceResult(_noConnection));
+				eventQueue.Add (2);
+			}
 			return;
         }
         var jsonS = new LoginStruct(email, password);
@@ -225,11 +249,19 @@ public class WebService : MonoBehaviour
 			if (res.IsCompleted)
             {
 				var req =(WebRequest)(res.AsyncState);
-                StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream());
-                string responseText = reader.ReadLine();
+                string responseText = _noConnection;
+                try
+                {
+                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
+                        responseText = reader.ReadLine();
+                }
+                catch (System.Exception) { }
 				webSR = new WebServiceResult(responseText);
-				results.Add(2,new WebServiceResult(responseText));
-				eventQueue.Add (2);
+				lock (eventQueue)
+				{
+					results.Add(new WebServiceResult(responseText));
+					eventQueue.Add (2);
+				}
 			}
 		},request);
     }
@@ -245,8 +277,11 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
 			webSR = new WebServiceResult(_noConnection);
-			results.Add(3,new WebServiceResult(_noConnection));
-			eventQueue.Add (3);
+			lock (eventQueue)
+			{
+				results.Add(new WebServiceResult(_noConnection));
+				eventQueue.Add (3);
+			}
 			return;
         }
         // Create the web request
@@ -256,7 +291,7 @@ public class WebService : MonoBehaviour
         request.ContentType = "application/json";
         // Write the post body content
         StreamWriter writer = new StreamWriter(request.GetRequestStream());
-        writer.Write("{\"email\":\"" + email + "\"}");
+        writer.Write("{\"email\":\"" + email.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
         writer.Flush();
         writer.Close();
         // Do the request to get the response
@@ -265,11 +300,19 @@ public class WebService : MonoBehaviour
 			if (res.IsCompleted)
             {
 				var req =(WebRequest)(res.AsyncState);
-                StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream());
-                string responseText = reader.ReadLine();
+                string responseText = _noConnection;
+                try
+                {
+                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
+                        responseText = reader.ReadLine();
+                }
+                catch (System.Exception) { }
 				webSR = new WebServiceResult(responseText);
-				results.Add (3,new WebServiceResult(responseText));
-				eventQueue.Add (3);
+				lock (eventQueue)
+				{
+					results.Add (new WebServiceResult(responseText));
+					eventQueue.Add (3);
+				}
 			}
 		},request);
     }
@@ -280,8 +323,11 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
 			webSR = new WebServiceResult(_noConnection);
-			results.Add(4,new WebServiceResult(_noConnection));
-			eventQueue.Add (4);
+			lock (eventQueue)
+			{
+				results.Add(new WebServiceResult(_noConnection));
+				eventQueue.Add (4);
+			}
 			return;
         }
         var jsonS = new UpdateStruct(email, data);
@@ -302,11 +348,19 @@ public class WebService : MonoBehaviour
 			if (res.IsCompleted)
             {
 				var req =(WebRequest)(res.AsyncState);
-                StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream());
-                string responseText = reader.ReadLine();
+                string responseText = _noConnection;
+                try
+                {
+                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
+                        responseText = reader.ReadLine();
+                }
+                catch (System.Exception) { }
 				webSR = new WebServiceResult(responseText);
-				results.Add(4,new WebServiceResult(responseText));
-				eventQueue.Add (4);
+				lock (eventQueue)
+				{
+					results.Add(new WebServiceResult(responseText));
+					eventQueue.Add (4);
+				}
 			}
 		},request);
     }
@@ -317,8 +371,11 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
 			webSR = new WebServiceResult(_noConnection);
-			results.Add(2,new WebServiceResult(_noConnection));
-			eventQueue.Add (2);
+			lock (eventQueue)
+			{
+				results.Add(new WebServiceResult(_noConnection));
+				eventQueue.Add (5);
+			}
 			return;
         }
         var dataS = new ScoreUpdate(skill, reserve, countryCode, userid,lastBest,avatar);
@@ -338,12 +395,20 @@ public class WebService : MonoBehaviour
 			if (res.IsCompleted)
             {
 				var req =(WebRequest)(res.AsyncState);
-                StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream());
-                string responseText = reader.ReadLine();
+                string responseText = _noConnection;
+                try
+                {
+                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
+                        responseText = reader.ReadLine();
+                }
+                catch (System.Exception) { }
                 Debug.Log(responseText);
 				webSR = new WebServiceResult(responseText);
-				results.Add(5,new WebServiceResult(responseText));
-				eventQueue.Add (5);
+				lock (eventQueue)
+				{
+					results.Add(new WebServiceResult(responseText));
+					eventQueue.Add (5);
+				}
 			}
 		},request);
     }
@@ -354,8 +419,11 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
             webSR = new WebServiceResult(_noConnection);
-            results.Add(2, new WebServiceResult(_noConnection));
-            eventQueue.Add(2);
+            lock (eventQueue)
+            {
+                results.Add(new LeaderBoardResponse(_noConnection) { sortType = sortingType });
+                eventQueue.Add(6);
+            }
             return;
         }
 
@@ -366,8 +434,11 @@ public class WebService : MonoBehaviour
             var lResult = webSR as LeaderBoardResponse;
             lResult.sortType = sortingType;
             sortType = sortingType;
-            results.Add(6, lResult);
-            eventQueue.Add(6);
+            lock (eventQueue)
+            {
+                results.Add(lResult);
+                eventQueue.Add(6);
+            }
             return;
         }
 
@@ -387,15 +458,23 @@ public class WebService : MonoBehaviour
             if (res.IsCompleted)
             {
                 var req = (WebRequest)(res.AsyncState);
-                StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream());
-                string responseText = reader.ReadToEnd();
+                string responseText = _noConnection;
+                try
+                {
+                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
+                        responseText = reader.ReadToEnd();
+                }
+                catch (System.Exception) { }
                 Debug.Log(responseText);
                 webSR = new LeaderBoardResponse(responseText);
 
                 var lResult = webSR as LeaderBoardResponse;
                 lResult.sortType = sortingType;
-                results.Add(6, lResult);
-                eventQueue.Add(6);
+                lock (eventQueue)
+                {
+                    results.Add(lResult);
+                    eventQueue.Add(6);
+                }
                 sortType = sortingType;
                 if (webSR.success)
                 {
@@ -522,12 +601,15 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
             webSR = new WebServiceResult(_noConnection);
-            results.Add(2, new WebServiceResult(_noConnection));
-            eventQueue.Add(2);
+            lock (eventQueue)
+            {
+                results.Add(new WebServiceResult(_noConnection));
+                eventQueue.Add(7);
+            }
             return;
         }
 
-        string json = string.Format("{{\"advertisement_id\":\"{0}\",\"email\":\"{1}\"}}", adID,email);
+        string json = string.Format("{{\"advertisement_id\":\"{0}\",\"email\":\"{1}\"}}", adID,email.Replace("\\", "\\\\").Replace("\"", "\\\""));
 
         var request = HttpWebRequest.Create(MailURL);
         // Set values for the request back
@@ -543,13 +625,21 @@ public class WebService : MonoBehaviour
         {
             var req = (WebRequest)(res.AsyncState);
             
-            StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream());
-            string responseText = reader.ReadToEnd();
+            string responseText = _noConnection;
+            try
+            {
+                using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
+                    responseText = reader.ReadToEnd();
+            }
+            catch (System.Exception) { }
             Debug.Log("mail response: " + responseText);
 
             webSR = new WebServiceResult(responseText);
-            results.Add(7, new WebServiceResult(responseText));
-            eventQueue.Add(7);
+            lock (eventQueue)
+            {
+                results.Add(new WebServiceResult(responseText));
+                eventQueue.Add(7);
+            }
         }, request);
     }
 
@@ -561,8 +651,7 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
             webSR = new WebServiceResult(_noConnection);
-            results.Add(2, new WebServiceResult(_noConnection));
-            eventQueue.Add(2);
+            Debug.Log("Error updating fbid: " + webSR.message);
             return;
         }
 
@@ -581,8 +670,13 @@ public class WebService : MonoBehaviour
             if (res.IsCompleted)
             {
                 var req = (WebRequest)(res.AsyncState);
-                StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream());
-                string responseText = reader.ReadToEnd();
+                string responseText = _noConnection;
+                try
+                {
+                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
+                        responseText = reader.ReadToEnd();
+                }
+                catch (System.Exception) { }
                 Debug.Log(responseText);
                 webSR = new WebServiceResult(responseText);
                 if (webSR.success)

@@ -44,7 +44,7 @@ namespace Tests
             return servers;
         }
 
-        static int FreePort()
+        public static int FreePort()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();

@@ -73,6 +73,23 @@ namespace Tests
             Assert.Contains("LeaderboardIcon image=LeadingCurrencyIcon", game.Show("PlayerProfileCanvas"));
         }
 
+        /// <summary>Two tabs picked in one frame, both boards fetched before: the last one's board shows.</summary>
+        [Fact]
+        public void TheLastOfTwoTabsPickedInOneFrameShowsItsBoard()
+        {
+            Game game = Start(Game.Seed("vera"));
+            game.Do("set ReserveAccountTab on");
+            game.Until(() => LeaderBoardManager.cachedLists.ContainsKey(3), "the reserve board");
+            game.Do("set LeadingCurrencyTab on");
+            game.Until(() => LeaderboardRow(0).Split('|').Length == 3, "the currency board");
+            string currencyRow = LeaderboardRow(0);
+            game.Do("set CurrentBestGameTab on");
+            game.Until(() => LeaderboardRow(0).Split('|').Length == 4, "the best game board");
+            game.Do("set ReserveAccountTab on");
+            game.Do("set LeadingCurrencyTab on");
+            game.Until(() => LeaderboardRow(0) == currencyRow, "the currency board again");
+        }
+
         // Job 2
         [Fact]
         public void ChoosingAnAvatarShowsItAndClosingThePanelStoresIt()

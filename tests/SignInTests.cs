@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net;
 using UnityEngine;
 using UnityEngine.UI.Extensions;
 using Xunit;
@@ -94,6 +95,27 @@ namespace Tests
             string email = game.Register("hank", password: "secret1");
             Assert.Equal("secret1", Game.Servers.Web.FindUser(email).Password);
             new Game().Login(email, password: "secret1");
+        }
+
+        /// <summary>The request fails on the way (no server answers): the overlay goes and the failure shows.</summary>
+        [Fact]
+        public void ALoginThatReachesNoServerShowsTheFailure()
+        {
+            Game game = new Game();
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Game.FreePort());
+            try
+            {
+                game.Do("type LoginEmail " + Game.NewEmail("ivan"));
+                game.Do("click LoginButton");
+                game.Until(() => game.Shows("GenericPopup", "PopupTitle \"ERROR\""), "the error popup");
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = proxy;
+            }
+            Assert.Contains("PopupMessage \"UNABLE TO CONNECT TO THE INTERNET...\"", game.Show("GenericPopup"));
+            Assert.DoesNotContain("LoadingCanvas", game.Show("LoadingOverlay"));
         }
 
         [Fact]
