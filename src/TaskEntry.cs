@@ -45,7 +45,7 @@ public class TaskEntry : MonoBehaviour
 
             myReq.Referer = "http://pms.company.example/login";
 
-            myReq.Headers.Add(HttpRequestHeader.ContentEncoding, "gzip, deflate");
+            myReq.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
             if (!WebHeaderCollection.IsRestricted("Accept-Language"))
             {
                 myReq.Headers.Add(HttpRequestHeader.AcceptLanguage, "en-US,en;q=0.5");
@@ -70,10 +70,10 @@ public class TaskEntry : MonoBehaviour
             cookies.Add(new Cookie(__csrf, csrf));
             myReq.CookieContainer.Add(new Uri("http://pms.company.example"), cookies);
 
-            string postData = "Content-Type: application/x-www-form-urlencoded\nContent-Length: 160\n\n" + 
-                "_csrf=YOUR_CSRF_TOKEN&"+
-                "LoginForm%5Bemail%5D=jane.doe%40company.example&"+
-                "LoginForm%5Bpassword%5D=YOUR_PASSWORD&"+
+            myReq.ContentType = "application/x-www-form-urlencoded";
+            string postData = "_csrf=" + WebUtility.UrlEncode(csrf) + "&"+
+                "LoginForm%5Bemail%5D=" + WebUtility.UrlEncode(email) + "&"+
+                "LoginForm%5Bpassword%5D=" + WebUtility.UrlEncode(password) + "&"+
                 "login-button=";
 
 
@@ -86,6 +86,7 @@ public class TaskEntry : MonoBehaviour
             Stream newStream = myReq.GetRequestStream();
             newStream.Write(data, 0, data.Length);
             newStream.Flush();
+            newStream.Close();
 
             HttpWebResponse resp = (myReq.GetResponse() as HttpWebResponse);
 
@@ -107,6 +108,7 @@ public class TaskEntry : MonoBehaviour
                     csrf = resp.Cookies[i].Value;
                 }
             }
+            resp.Close();
 
         }
         catch (Exception ex)
@@ -131,7 +133,7 @@ public class TaskEntry : MonoBehaviour
 
             myReq.Referer = "http://pms.company.example";
 
-            myReq.Headers.Add(HttpRequestHeader.ContentEncoding, "gzip, deflate");
+            myReq.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
             if (!WebHeaderCollection.IsRestricted("Accept-Language"))
             {
                 myReq.Headers.Add(HttpRequestHeader.AcceptLanguage, "en-US,en;q=0.5");
@@ -159,7 +161,7 @@ public class TaskEntry : MonoBehaviour
             myReq.CookieContainer.Add(new Uri("http://pms.company.example"), cookies);
 
 
-            string postData = "Content-Type: multipart/form-data; boundary=---------------------------117031909129880\nContent-Length: ";
+            myReq.ContentType = "multipart/form-data; boundary=---------------------------117031909129880";
 
             string s = File.ReadAllText("RequestForm.txt");
 
@@ -176,7 +178,7 @@ public class TaskEntry : MonoBehaviour
             sb.Replace("$$hours$$", hours.ToString());
             sb.Replace("$$minutes$$", minutes.ToString());
 
-            postData += sb.Length + "\n\n" + sb.ToString();
+            string postData = sb.ToString();
 
             Debug.Log(postData);
 
@@ -191,6 +193,7 @@ public class TaskEntry : MonoBehaviour
             Stream newStream = myReq.GetRequestStream();
             newStream.Write(data, 0, data.Length);
             newStream.Flush();
+            newStream.Close();
             
 
             HttpWebResponse resp = (myReq.GetResponse() as HttpWebResponse);
@@ -214,6 +217,7 @@ public class TaskEntry : MonoBehaviour
                     csrf = resp.Cookies[i].Value;
                 }
             }
+            resp.Close();
 
         }
         catch (Exception ex)

@@ -115,21 +115,12 @@ namespace Servers
             s.Flush();
         }
 
-        // A form body: url-encoded, or multipart/form-data. Some senders paste header lines
-        // ("Content-Type: ...", blank line) at the start of the body; those are read as headers.
+        // A form body: url-encoded, or multipart/form-data.
         public Dictionary<string, string> Form()
         {
             string body = (Body ?? "").Replace("\r\n", "\n");
             string type;
             Headers.TryGetValue("Content-Type", out type);
-            int blank = body.IndexOf("\n\n");
-            if (blank > 0 && System.Text.RegularExpressions.Regex.IsMatch(body, @"^[A-Za-z-]+:[^\n]*\n"))
-            {
-                foreach (string h in body.Substring(0, blank).Split('\n'))
-                    if (h.StartsWith("Content-Type:", StringComparison.OrdinalIgnoreCase))
-                        type = h.Substring(13).Trim();
-                body = body.Substring(blank + 2);
-            }
             Dictionary<string, string> form = new Dictionary<string, string>();
             string boundary = null;
             if (type != null && type.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase) >= 0)

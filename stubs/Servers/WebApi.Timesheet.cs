@@ -28,12 +28,6 @@ namespace Servers
             Dictionary<string, string> form = req.Form();
             string email;
             form.TryGetValue("LoginForm[email]", out email);
-            // The site's remembered-login cookies sign in the user they name.
-            string remembered;
-            if (req.Cookies.TryGetValue("site_title_front_email", out remembered) && remembered != "")
-            {
-                email = remembered;
-            }
             TimesheetLogin l = new TimesheetLogin { Email = email, Session = Token(26), Csrf = Token(32) };
             lock (gate)
                 siteLogins.Add(l);
