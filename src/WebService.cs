@@ -67,11 +67,7 @@ public class WebService : MonoBehaviour
         catch (System.Exception)
         {
             LoadingOverlay.instance.Hide();
-            lock (eventQueue)
-            {
-                results.Add(new WebServiceResult(_noConnection));
-                eventQueue.Add(2);
-            }
+            Enqueue(2, new WebServiceResult(_noConnection));
         }
     }
     
@@ -159,17 +155,38 @@ public class WebService : MonoBehaviour
 			}
 		}
 	}
+
+    // Queues a result for Update; the request threads and Update share the queue under its lock.
+    void Enqueue(int ind, WebServiceResult result)
+    {
+        lock (eventQueue)
+        {
+            results.Add(result);
+            eventQueue.Add(ind);
+        }
+    }
+
+    // Reads the response and closes it; a request that failed on the way reads as no connection.
+    static string ReadResponse(WebRequest req, System.IAsyncResult res, bool toEnd)
+    {
+        try
+        {
+            using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
+                return toEnd ? reader.ReadToEnd() : reader.ReadLine();
+        }
+        catch (System.Exception)
+        {
+            return _noConnection;
+        }
+    }
+
     void DoSignupRequest(string email, string password, string country, string extras)
     {
         var isInternetConnection = GameManager.IsInternetConnection();
         if (!isInternetConnection)
         {
 			webSR = new WebServiceResult(_noConnection);
-			lock (eventQueue)
-			{
-				results.Add(new WebServiceResult(_noConnection));
-				eventQueue.Add (1);
-			}
+			Enqueue(1, new WebServiceResult(_noConnection));
 			return;
         }
 
@@ -202,18 +219,8 @@ public class WebService : MonoBehaviour
 		if(res.IsCompleted)
         {
 			var req =(WebRequest)(res.AsyncState);
-            string responseText = _noConnection;
-            try
-            {
-                using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
-                    responseText = reader.ReadLine();
-            }
-            catch (System.Exception) { }
-			lock (eventQueue)
-			{
-				results.Add (new WebServiceResult(responseText));
-				eventQueue.Add (1);
-			}
+            string responseText = ReadResponse(req, res, false);
+			Enqueue(1, new WebServiceResult(responseText));
 		}
 
 	},request);
@@ -225,11 +232,7 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
 			webSR = new WebServiceResult(_noConnection);
-			lock (eventQueue)
-			{
-				results.Add(new WebServiceResult(_noConnection));
-				eventQueue.Add (2);
-			}
+			Enqueue(2, new WebServiceResult(_noConnection));
 			return;
         }
         var jsonS = new LoginStruct(email, password);
@@ -249,19 +252,9 @@ public class WebService : MonoBehaviour
 			if (res.IsCompleted)
             {
 				var req =(WebRequest)(res.AsyncState);
-                string responseText = _noConnection;
-                try
-                {
-                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
-                        responseText = reader.ReadLine();
-                }
-                catch (System.Exception) { }
+                string responseText = ReadResponse(req, res, false);
 				webSR = new WebServiceResult(responseText);
-				lock (eventQueue)
-				{
-					results.Add(new WebServiceResult(responseText));
-					eventQueue.Add (2);
-				}
+				Enqueue(2, new WebServiceResult(responseText));
 			}
 		},request);
     }
@@ -277,11 +270,7 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
 			webSR = new WebServiceResult(_noConnection);
-			lock (eventQueue)
-			{
-				results.Add(new WebServiceResult(_noConnection));
-				eventQueue.Add (3);
-			}
+			Enqueue(3, new WebServiceResult(_noConnection));
 			return;
         }
         // Create the web request
@@ -300,19 +289,9 @@ public class WebService : MonoBehaviour
 			if (res.IsCompleted)
             {
 				var req =(WebRequest)(res.AsyncState);
-                string responseText = _noConnection;
-                try
-                {
-                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
-                        responseText = reader.ReadLine();
-                }
-                catch (System.Exception) { }
+                string responseText = ReadResponse(req, res, false);
 				webSR = new WebServiceResult(responseText);
-				lock (eventQueue)
-				{
-					results.Add (new WebServiceResult(responseText));
-					eventQueue.Add (3);
-				}
+				Enqueue(3, new WebServiceResult(responseText));
 			}
 		},request);
     }
@@ -323,11 +302,7 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
 			webSR = new WebServiceResult(_noConnection);
-			lock (eventQueue)
-			{
-				results.Add(new WebServiceResult(_noConnection));
-				eventQueue.Add (4);
-			}
+			Enqueue(4, new WebServiceResult(_noConnection));
 			return;
         }
         var jsonS = new UpdateStruct(email, data);
@@ -348,19 +323,9 @@ public class WebService : MonoBehaviour
 			if (res.IsCompleted)
             {
 				var req =(WebRequest)(res.AsyncState);
-                string responseText = _noConnection;
-                try
-                {
-                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
-                        responseText = reader.ReadLine();
-                }
-                catch (System.Exception) { }
+                string responseText = ReadResponse(req, res, false);
 				webSR = new WebServiceResult(responseText);
-				lock (eventQueue)
-				{
-					results.Add(new WebServiceResult(responseText));
-					eventQueue.Add (4);
-				}
+				Enqueue(4, new WebServiceResult(responseText));
 			}
 		},request);
     }
@@ -371,11 +336,7 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
 			webSR = new WebServiceResult(_noConnection);
-			lock (eventQueue)
-			{
-				results.Add(new WebServiceResult(_noConnection));
-				eventQueue.Add (5);
-			}
+			Enqueue(5, new WebServiceResult(_noConnection));
 			return;
         }
         var dataS = new ScoreUpdate(skill, reserve, countryCode, userid,lastBest,avatar);
@@ -395,20 +356,10 @@ public class WebService : MonoBehaviour
 			if (res.IsCompleted)
             {
 				var req =(WebRequest)(res.AsyncState);
-                string responseText = _noConnection;
-                try
-                {
-                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
-                        responseText = reader.ReadLine();
-                }
-                catch (System.Exception) { }
+                string responseText = ReadResponse(req, res, false);
                 Debug.Log(responseText);
 				webSR = new WebServiceResult(responseText);
-				lock (eventQueue)
-				{
-					results.Add(new WebServiceResult(responseText));
-					eventQueue.Add (5);
-				}
+				Enqueue(5, new WebServiceResult(responseText));
 			}
 		},request);
     }
@@ -419,11 +370,7 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
             webSR = new WebServiceResult(_noConnection);
-            lock (eventQueue)
-            {
-                results.Add(new LeaderBoardResponse(_noConnection) { sortType = sortingType });
-                eventQueue.Add(6);
-            }
+            Enqueue(6, new LeaderBoardResponse(_noConnection) { sortType = sortingType });
             return;
         }
 
@@ -434,11 +381,7 @@ public class WebService : MonoBehaviour
             var lResult = webSR as LeaderBoardResponse;
             lResult.sortType = sortingType;
             sortType = sortingType;
-            lock (eventQueue)
-            {
-                results.Add(lResult);
-                eventQueue.Add(6);
-            }
+            Enqueue(6, lResult);
             return;
         }
 
@@ -458,23 +401,13 @@ public class WebService : MonoBehaviour
             if (res.IsCompleted)
             {
                 var req = (WebRequest)(res.AsyncState);
-                string responseText = _noConnection;
-                try
-                {
-                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
-                        responseText = reader.ReadToEnd();
-                }
-                catch (System.Exception) { }
+                string responseText = ReadResponse(req, res, true);
                 Debug.Log(responseText);
                 webSR = new LeaderBoardResponse(responseText);
 
                 var lResult = webSR as LeaderBoardResponse;
                 lResult.sortType = sortingType;
-                lock (eventQueue)
-                {
-                    results.Add(lResult);
-                    eventQueue.Add(6);
-                }
+                Enqueue(6, lResult);
                 sortType = sortingType;
                 if (webSR.success)
                 {
@@ -601,11 +534,7 @@ public class WebService : MonoBehaviour
         if (!isInternetConnection)
         {
             webSR = new WebServiceResult(_noConnection);
-            lock (eventQueue)
-            {
-                results.Add(new WebServiceResult(_noConnection));
-                eventQueue.Add(7);
-            }
+            Enqueue(7, new WebServiceResult(_noConnection));
             return;
         }
 
@@ -625,21 +554,11 @@ public class WebService : MonoBehaviour
         {
             var req = (WebRequest)(res.AsyncState);
             
-            string responseText = _noConnection;
-            try
-            {
-                using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
-                    responseText = reader.ReadToEnd();
-            }
-            catch (System.Exception) { }
+            string responseText = ReadResponse(req, res, true);
             Debug.Log("mail response: " + responseText);
 
             webSR = new WebServiceResult(responseText);
-            lock (eventQueue)
-            {
-                results.Add(new WebServiceResult(responseText));
-                eventQueue.Add(7);
-            }
+            Enqueue(7, new WebServiceResult(responseText));
         }, request);
     }
 
@@ -670,13 +589,7 @@ public class WebService : MonoBehaviour
             if (res.IsCompleted)
             {
                 var req = (WebRequest)(res.AsyncState);
-                string responseText = _noConnection;
-                try
-                {
-                    using (StreamReader reader = new StreamReader(req.EndGetResponse(res).GetResponseStream()))
-                        responseText = reader.ReadToEnd();
-                }
-                catch (System.Exception) { }
+                string responseText = ReadResponse(req, res, true);
                 Debug.Log(responseText);
                 webSR = new WebServiceResult(responseText);
                 if (webSR.success)
