@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Playing a game to its end (issue 5).</summary>
+    /// <summary>Playing a game to its end.</summary>
     public class PlayTests
     {
         Game game;

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The profile screen, setting up a game, and the lobby (issue 4).</summary>
+    /// <summary>The profile screen, setting up a game, and the lobby.</summary>
     public class SetupTests
     {
         /// <summary>A fresh start logged in as email, connected to the game server.</summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The start, signing up, logging in and out (issue 3).</summary>
+    /// <summary>The start, signing up, logging in and out.</summary>
     public class SignInTests
     {
         [Fact]

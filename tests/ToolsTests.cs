@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Card ads, the timesheet tool, the web service form, the pay menu, NDebug and the extension components (issue 6).</summary>
+    /// <summary>Card ads, the timesheet tool, the web service form, the pay menu, NDebug and the extension components.</summary>
     public class ToolsTests
     {
         static CardAd Ad(string product)
