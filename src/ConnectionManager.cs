@@ -188,26 +188,26 @@ public class ConnectionManager : LoadBalancingClient {
 			for(int i=0;i<pInfo.ImportProduct.Count;i++)
 				prodimport[i] = ProductManager.ProductList.FindIndex(x => x == pInfo.ImportProduct[i]) ;
 			
-			eventData.Add ((byte) Parameter.Products, prod);
-			eventData.Add ((byte) Parameter.ImportProduct, prodimport);
-			eventData.Add ((byte) Parameter.Avtar, pInfo.AvtarId);
-			eventData.Add ((byte) Parameter.LocalCurrencyCode, pInfo.LocalCurrencyCode);
-			eventData.Add ((byte) Parameter.ForeignCurrencyCode, pInfo.ForeignCurrencyCode);
-			eventData.Add ((byte) Parameter.Tradedirection, (int) pInfo.tradedirection);
-			eventData.Add ((byte) Parameter.ActionInfo, pInfo.Username);
-			eventData.Add((byte) Parameter.virtualcurrency, pInfo.vcurrency );
-			eventData.Add((byte) Parameter.skilllevel, (int) pInfo.skilllevel );
+			eventData.Add (Parameter.Products, prod);
+			eventData.Add (Parameter.ImportProduct, prodimport);
+			eventData.Add (Parameter.Avtar, pInfo.AvtarId);
+			eventData.Add (Parameter.LocalCurrencyCode, pInfo.LocalCurrencyCode);
+			eventData.Add (Parameter.ForeignCurrencyCode, pInfo.ForeignCurrencyCode);
+			eventData.Add (Parameter.Tradedirection, (int) pInfo.tradedirection);
+			eventData.Add (Parameter.ActionInfo, pInfo.Username);
+			eventData.Add(Parameter.virtualcurrency, pInfo.vcurrency );
+			eventData.Add(Parameter.skilllevel, (int) pInfo.skilllevel );
 
 			pInfo.CurrentnetworthInGame= System.Double.Parse(PlayerPrefs.GetString("withdrawal","0.0"));
-			eventData.Add ((byte) Parameter.Userbalance, pInfo.CurrentnetworthInGame);
+			eventData.Add (Parameter.Userbalance, pInfo.CurrentnetworthInGame);
 
 			if (creatingRoom) {
-				eventData.Add ((byte) Parameter.GameType, gm.gameType);
-				eventData.Add ((byte) Parameter.GameValue, gm.gameVal);
+				eventData.Add (Parameter.GameType, gm.gameType);
+				eventData.Add (Parameter.GameValue, gm.gameVal);
 			}
 			if (loadBalancingPeer != null) {
 				Debug.Log ("IsConnectedAndReady = " + IsConnectedAndReady);
-				bool sent = loadBalancingPeer.OpCustom ((byte) OperationCode.ProductDetailsTransfer, eventData, true);
+				bool sent = loadBalancingPeer.OpCustom (OperationCode.ProductDetailsTransfer, eventData, true);
 				Debug.Log ("sent = " + sent);
 				gameManager.statusText.text = "Sending user data...";
 			}
@@ -218,7 +218,7 @@ public class ConnectionManager : LoadBalancingClient {
 
 	public void StopTimersOnServer()
 	{
-		loadBalancingPeer.OpCustom ((byte) OperationCode.StopTimers, null, true);
+		loadBalancingPeer.OpCustom (OperationCode.StopTimers, null, true);
 	}
 
 	public override void OnStatusChanged (StatusCode statusCode) {
@@ -256,15 +256,15 @@ public class ConnectionManager : LoadBalancingClient {
 
 	public void PlayerTookAction()
 	{
-		loadBalancingPeer.OpCustom ((byte) OperationCode.TurnChange, null, true);
+		loadBalancingPeer.OpCustom (OperationCode.TurnChange, null, true);
 	}
 
 	public void PlayerTookActionNoTurnChange()
 	{
-		loadBalancingPeer.OpCustom ((byte) OperationCode.ActionWithoutTurnChange, null, true);
+		loadBalancingPeer.OpCustom (OperationCode.ActionWithoutTurnChange, null, true);
 	}
 	public void SendCardAction(Dictionary<byte, object> data = null){
-		loadBalancingPeer.OpCustom ((byte) OperationCode.CardAction, data, true);
+		loadBalancingPeer.OpCustom (OperationCode.CardAction, data, true);
 	}
 	public override void DebugReturn (DebugLevel level, string message) {
 		base.DebugReturn (level, message);
@@ -275,30 +275,30 @@ public class ConnectionManager : LoadBalancingClient {
 	//Send functions 
 	public void SendEvaluateSuperSale () {
 
-		loadBalancingPeer.OpCustom ((byte) OperationCode.EvaluateSuperSale, null, true);
+		loadBalancingPeer.OpCustom (OperationCode.EvaluateSuperSale, null, true);
 	}
 	public void SendEvaluateNationalShipping () {
-		loadBalancingPeer.OpCustom ((byte) OperationCode.EvaluateNationalShipping, null, true);
+		loadBalancingPeer.OpCustom (OperationCode.EvaluateNationalShipping, null, true);
 	}
 	public void UpdateTradeDirection (PlayerInfo.TradeDirection dir) {
 		Dictionary<byte, object> Data = new Dictionary<byte, object> ();
-		Data.Add ((byte) Parameter.Tradedirection, (byte) dir);
+		Data.Add (Parameter.Tradedirection, (byte) dir);
 		updatingTradeDirection = true;
-		loadBalancingPeer.OpCustom ((byte) OperationCode.UpdateTradeDirection, Data, true);
+		loadBalancingPeer.OpCustom (OperationCode.UpdateTradeDirection, Data, true);
 		gameManager.Invoke ("UpdateTradeDirectionTimeout", 5.0f);
 	}
 	public void SendEvaluateMasterClearing () {
-		loadBalancingPeer.OpCustom ((byte) OperationCode.EvaluateMasterClearing, null, true);
+		loadBalancingPeer.OpCustom (OperationCode.EvaluateMasterClearing, null, true);
 	}
 	public void SendEvaluateTax () {
-		loadBalancingPeer.OpCustom ((byte) OperationCode.EvaluateTax, null, true);
+		loadBalancingPeer.OpCustom (OperationCode.EvaluateTax, null, true);
 	}
 	public void SendEvaluateInsurence () {
-		loadBalancingPeer.OpCustom ((byte) OperationCode.EvaluateInsurence, null, true);
+		loadBalancingPeer.OpCustom (OperationCode.EvaluateInsurence, null, true);
 
 	}
 	public void SendUpdateInflationRateOp () {
-		loadBalancingPeer.OpCustom ((byte) OperationCode.UpdateInflationrate, null, true);
+		loadBalancingPeer.OpCustom (OperationCode.UpdateInflationrate, null, true);
 
 	}
 	public override void OnOperationResponse (OperationResponse operationResponse) {
@@ -306,7 +306,7 @@ public class ConnectionManager : LoadBalancingClient {
 		this.DebugReturn (DebugLevel.ERROR, operationResponse.ToStringFull ());
 		switch (operationResponse.OperationCode) {
 
-		case (byte) OperationCode.CreateRoom :
+		case OperationCode.CreateRoom :
 			if (operationResponse.ReturnCode == 0) {
 				gameManager.statusText.text = "Room created...";
 				System.Threading.Thread.Sleep (100);
@@ -327,7 +327,7 @@ public class ConnectionManager : LoadBalancingClient {
 			}
 
 			break;
-		case (byte) OperationCode.JoinRoom :
+		case OperationCode.JoinRoom :
 			if (operationResponse.ReturnCode == 0) {
 				gameManager.statusText.text = "Room joined...";
 				System.Threading.Thread.Sleep (100);
@@ -359,7 +359,7 @@ public class ConnectionManager : LoadBalancingClient {
 			}
 
 			break;
-		case (byte) OperationCode.ProductDetailsTransfer :
+		case OperationCode.ProductDetailsTransfer :
 			Debug.Log ("Server ack about initial data");
 			if (operationResponse.ReturnCode == 0) {
 				gameManager.statusText.text = "Done...";
@@ -386,19 +386,19 @@ public class ConnectionManager : LoadBalancingClient {
 				}
 			}
 			break;
-		case (byte) OperationCode.UpdateTradeDirection :
+		case OperationCode.UpdateTradeDirection :
 			gameManager.CancelInvoke ("UpdateTradeDirectionTimeout");	
-			if(operationResponse.Parameters.ContainsKey((byte)Parameter.LastCardDetails))
-				lastCardDetails = (Dictionary<byte,object>)operationResponse.Parameters[(byte)Parameter.LastCardDetails];
+			if(operationResponse.Parameters.ContainsKey(Parameter.LastCardDetails))
+				lastCardDetails = (Dictionary<byte,object>)operationResponse.Parameters[Parameter.LastCardDetails];
 			updatingTradeDirection = false;
 			break;
-		case (byte) OperationCode.UpdateInflationrate :
-			float val = (float) operationResponse.Parameters [(byte) Parameter.InflationRate];
+		case OperationCode.UpdateInflationrate :
+			float val = (float) operationResponse.Parameters [Parameter.InflationRate];
 			gameManager.pinfo.inflationRate = val;
 			if (OnInflationRateChanged != null)
 				OnInflationRateChanged (val);
 			break;
-		case (byte) OperationCode.MoveOperation :
+		case OperationCode.MoveOperation :
 			Debug.Log ("Move COnfirmed...");
 			if (onMoveConfirmed != null) {
 				onMoveConfirmed ();
@@ -414,35 +414,35 @@ public class ConnectionManager : LoadBalancingClient {
 	public override void OnEvent (EventData photonEvent) {
 		base.OnEvent (photonEvent);
 		switch (photonEvent.Code) {
-		case (byte) EventCode.PlayerInfoSent :
+		case EventCode.PlayerInfoSent :
 			Debug.Log("-------------------------Player info event-------------------------");
 			foreach (KeyValuePair<byte, object> IT in photonEvent.Parameters) {
 				Debug.Log (IT.Key + ":" + IT.Value);
 			}
-			object[] players = (object[]) photonEvent.Parameters [(byte) Parameter.PlayerDetails];
+			object[] players = (object[]) photonEvent.Parameters [Parameter.PlayerDetails];
 			Debug.Log ("Users : " + players.Length);
 
 			for (int j = 0; j < players.Length; j++) {
 
 				Dictionary<byte, object> player = (Dictionary<byte, object>) players [j];
-				string username = (string) player [(byte) Parameter.Username];
+				string username = (string) player [Parameter.Username];
 				Debug.Log ("Player:" + username);
-				PlayerInfo.PlayerStatus pType = (PlayerInfo.PlayerStatus) (int) player [(byte) Parameter.PlayerType];
+				PlayerInfo.PlayerStatus pType = (PlayerInfo.PlayerStatus) (int) player [Parameter.PlayerType];
 
-				if (player.ContainsKey ((byte) Parameter.Avtar)) {
+				if (player.ContainsKey (Parameter.Avtar)) {
 
-					int avtarId = (int) player [(byte) Parameter.Avtar];
+					int avtarId = (int) player [Parameter.Avtar];
 
 					string actionInfo =null;
-					if(player.ContainsKey((byte) Parameter.ActionInfo))
-						{actionInfo =(string) player [(byte) Parameter.ActionInfo];}
+					if(player.ContainsKey(Parameter.ActionInfo))
+						{actionInfo =(string) player [Parameter.ActionInfo];}
 					gameManager.UpdatePlayerStatus (username, pType, avtarId,actionInfo);
 				} else {
 					gameManager.UpdatePlayerStatus (username, pType);
 				}
 			}
 			break;
-		case (byte) EventCode.GameStart :
+		case EventCode.GameStart :
 			Debug.Log ("Game Start !");
 			gameManager.isGameStarted = true;
 			if (onGameStarted != null) {
@@ -451,26 +451,26 @@ public class ConnectionManager : LoadBalancingClient {
 			GameScreenManager.Instance.PlayerAmountUpdate ();
 			GameScreenManager.Instance.CardFill();
 			break;
-		case (byte) EventCode.ReadyToPlay :
-			Dictionary <byte, object> [] values = (Dictionary <byte, object> []) photonEvent.Parameters [(byte) Parameter.PlayerDetails];
+		case EventCode.ReadyToPlay :
+			Dictionary <byte, object> [] values = (Dictionary <byte, object> []) photonEvent.Parameters [Parameter.PlayerDetails];
 			for (int i = 0; i < values.Length; i++) {
-				string username = (string) values [i] [(byte) Parameter.Username];
+				string username = (string) values [i] [Parameter.Username];
 				PlayerInfo player = gameManager.otherPlayers [username];
-				player.AvtarId = (int) values [i] [(byte) Parameter.Avtar];
-				player.ForeignCurrencyCode = (int) values [i] [(byte) Parameter.ForeignCurrencyCode];
-				player.LocalCurrencyCode = (int) values [i] [(byte) Parameter.LocalCurrencyCode];
+				player.AvtarId = (int) values [i] [Parameter.Avtar];
+				player.ForeignCurrencyCode = (int) values [i] [Parameter.ForeignCurrencyCode];
+				player.LocalCurrencyCode = (int) values [i] [Parameter.LocalCurrencyCode];
 				player.country = CountryAndCurrency.countrycurrency.ElementAt (player.LocalCurrencyCode).CountryName;
-				player.gameAmount = (double) values [i] [(byte) Parameter.GameAmount];
+				player.gameAmount = (double) values [i] [Parameter.GameAmount];
 				player.forexRateLocal = CountryAndCurrency.countrycurrency[player.LocalCurrencyCode].usdToLocal / CountryAndCurrency.countrycurrency[player.ForeignCurrencyCode].usdToLocal;
 				player.forexRateForeign = 1 / (player.forexRateLocal);
-				player.skilllevel=(PlayerInfo.SkillLevel)(int) values [i] [(byte) Parameter.skilllevel];
+				player.skilllevel=(PlayerInfo.SkillLevel)(int) values [i] [Parameter.skilllevel];
 				if (username.Equals (gameManager.pinfo.UserID)) {
 					PlayerInfo p = gameManager.pinfo;
 					p.AvtarId = player.AvtarId;
 					p.ForeignCurrencyCode = player.ForeignCurrencyCode;
 					p.LocalCurrencyCode = player.LocalCurrencyCode;
 					p.country = player.country;
-					p.gameAmount = (double) values [i] [(byte) Parameter.GameAmount];
+					p.gameAmount = (double) values [i] [Parameter.GameAmount];
 					p.forexRateLocal = CountryAndCurrency.countrycurrency[player.LocalCurrencyCode].usdToLocal / CountryAndCurrency.countrycurrency[player.ForeignCurrencyCode].usdToLocal;
 					p.forexRateForeign = 1 / (player.forexRateLocal);
 					p.skilllevel = player.skilllevel;
@@ -481,21 +481,21 @@ public class ConnectionManager : LoadBalancingClient {
 				onReadyToStart ();
 			}
 			break;
-		case (byte) EventCode.TurnChange :
-			string playerID = (string) photonEvent.Parameters [(byte) Parameter.PlayerId];
+		case EventCode.TurnChange :
+			string playerID = (string) photonEvent.Parameters [Parameter.PlayerId];
 			Debug.Log ("Turn change : " + playerID);
 			isMyTurn = playerID.Equals (gameManager.pinfo.UserID);
 
-			int diceNum = (int) photonEvent.Parameters [(byte) Parameter.DiceNum];
+			int diceNum = (int) photonEvent.Parameters [Parameter.DiceNum];
 			Debug.Log ("dice number : " + diceNum);
 			Dictionary<byte, object> card_data = null;
-			if (photonEvent.Parameters.ContainsKey ((byte) Parameter.LastCardDetails)) {
-				card_data = (Dictionary<byte, object>) photonEvent.Parameters [(byte) Parameter.LastCardDetails];
+			if (photonEvent.Parameters.ContainsKey (Parameter.LastCardDetails)) {
+				card_data = (Dictionary<byte, object>) photonEvent.Parameters [Parameter.LastCardDetails];
 			}
 			bool actionRequired = false;
 			if (card_data != null) {
-				if (card_data.ContainsKey ((byte) Parameter.ActionType)) {
-					actionRequired = ((byte) card_data [(byte) Parameter.ActionType] == 0) ? true : false;
+				if (card_data.ContainsKey (Parameter.ActionType)) {
+					actionRequired = ((byte) card_data [Parameter.ActionType] == 0) ? true : false;
 				}
 			}
 			lastCardDetails = card_data;
@@ -507,16 +507,16 @@ public class ConnectionManager : LoadBalancingClient {
 			}
 
 			break;
-		case (byte) EventCode.PlayerMove :
-			int steps = (int) photonEvent.Parameters [(byte) Parameter.DiceNum];
-			string playerid = (string) photonEvent.Parameters [(byte) Parameter.PlayerId];
-			int finalPos = (int) photonEvent.Parameters [(byte) Parameter.FinalPosition];
+		case EventCode.PlayerMove :
+			int steps = (int) photonEvent.Parameters [Parameter.DiceNum];
+			string playerid = (string) photonEvent.Parameters [Parameter.PlayerId];
+			int finalPos = (int) photonEvent.Parameters [Parameter.FinalPosition];
 
 			if (onMoveToken != null) {
 				onMoveToken (playerid, steps, finalPos);
 			}
 			break;
-		case (byte) EventCode.TimedOut :
+		case EventCode.TimedOut :
 
 			isMyTurn = false;
 			Debug.Log ("Time out !, now turn will change");
@@ -525,25 +525,25 @@ public class ConnectionManager : LoadBalancingClient {
 			}
 
 			break;
-		case (byte) EventCode.UpdatePlayerAmount : {
+		case EventCode.UpdatePlayerAmount : {
 
 			if (!gameManager.isGameStarted)
 				return;
 
-			double amount = (double) photonEvent.Parameters [(byte) Parameter.GameAmount];
-			double vcurrency = (double) photonEvent.Parameters [(byte) Parameter.virtualcurrency];
-			string p = (string) photonEvent.Parameters [(byte) Parameter.Username];
+			double amount = (double) photonEvent.Parameters [Parameter.GameAmount];
+			double vcurrency = (double) photonEvent.Parameters [Parameter.virtualcurrency];
+			string p = (string) photonEvent.Parameters [Parameter.Username];
 			Debug.Log ("Amount update " + p+" = "+amount);
 			gameManager.otherPlayers [p].gameAmount = amount;
 			gameManager.otherPlayers [p].vcurrency = vcurrency;
 
-			if (photonEvent.Parameters.ContainsKey ((byte) Parameter.investmentCount)) {
-				gameManager.otherPlayers [p].investmentCount = (int) photonEvent.Parameters [(byte) Parameter.investmentCount];
-				gameManager.otherPlayers [p].prospectCount = (int) photonEvent.Parameters [(byte) Parameter.prospectCount];
-				gameManager.otherPlayers [p].businessIntelligenceCount = (int) photonEvent.Parameters [(byte) Parameter.businessIntelligenceCount];
+			if (photonEvent.Parameters.ContainsKey (Parameter.investmentCount)) {
+				gameManager.otherPlayers [p].investmentCount = (int) photonEvent.Parameters [Parameter.investmentCount];
+				gameManager.otherPlayers [p].prospectCount = (int) photonEvent.Parameters [Parameter.prospectCount];
+				gameManager.otherPlayers [p].businessIntelligenceCount = (int) photonEvent.Parameters [Parameter.businessIntelligenceCount];
 			}
 
-			float int_rate = (float) photonEvent.Parameters [(byte) Parameter.InterestRate];
+			float int_rate = (float) photonEvent.Parameters [Parameter.InterestRate];
 			gameManager.interestRate = int_rate;
 			if (OnInterestRateChanged != null)
 				OnInterestRateChanged (int_rate);
@@ -561,10 +561,10 @@ public class ConnectionManager : LoadBalancingClient {
 					gameManager.UpdatePlayerInfo ();
 				}
 				GameScreenManager.Instance.PlayerAmountUpdate ();
-				if (photonEvent.Parameters.ContainsKey ((byte) Parameter.investmentCount)) {
-					gameManager.pinfo.investmentCount = (int) photonEvent.Parameters [(byte) Parameter.investmentCount];
-					gameManager.pinfo.prospectCount = (int) photonEvent.Parameters [(byte) Parameter.prospectCount];
-					gameManager.pinfo.businessIntelligenceCount = (int) photonEvent.Parameters [(byte) Parameter.businessIntelligenceCount];
+				if (photonEvent.Parameters.ContainsKey (Parameter.investmentCount)) {
+					gameManager.pinfo.investmentCount = (int) photonEvent.Parameters [Parameter.investmentCount];
+					gameManager.pinfo.prospectCount = (int) photonEvent.Parameters [Parameter.prospectCount];
+					gameManager.pinfo.businessIntelligenceCount = (int) photonEvent.Parameters [Parameter.businessIntelligenceCount];
 				}
 			}
 			if (Playerprofile.Instance.playerprofilecard.activeSelf) {
@@ -573,10 +573,10 @@ public class ConnectionManager : LoadBalancingClient {
 			}
 			break;
 		}
-		case (byte) EventCode.PlayerCardsRefresh :
-			string player1 = (string) photonEvent.Parameters [(byte) Parameter.Username];
-			int[] availableCardsOfPlayer1 = (int[]) photonEvent.Parameters [(byte) Parameter.productsInCard];
-			Dictionary<int,int> cont = (Dictionary<int,int>) photonEvent.Parameters [(byte) Parameter.LastCardDetails];
+		case EventCode.PlayerCardsRefresh :
+			string player1 = (string) photonEvent.Parameters [Parameter.Username];
+			int[] availableCardsOfPlayer1 = (int[]) photonEvent.Parameters [Parameter.productsInCard];
+			Dictionary<int,int> cont = (Dictionary<int,int>) photonEvent.Parameters [Parameter.LastCardDetails];
 			if (gameManager.otherPlayers.ContainsKey (player1)) {
 				gameManager.otherPlayers [player1].cardsBought.Clear ();
 				gameManager.otherPlayers [player1].cardContainers.Clear();
@@ -592,8 +592,8 @@ public class ConnectionManager : LoadBalancingClient {
 
 			}
 			break;
-		case (byte) EventCode.InvestmentCardCount :
-			string[] investmentShares = (string[]) photonEvent.Parameters [(byte) Parameter.productsInCard];
+		case EventCode.InvestmentCardCount :
+			string[] investmentShares = (string[]) photonEvent.Parameters [Parameter.productsInCard];
 			foreach (KeyValuePair<string, PlayerInfo> entry in gameManager.otherPlayers) {
 				entry.Value.investmentsBought.Clear ();
 				entry.Value.investmentShare.Clear ();
@@ -620,28 +620,28 @@ public class ConnectionManager : LoadBalancingClient {
 				}
 			}
 			break;
-		case (byte) EventCode.LastActionInfo :
+		case EventCode.LastActionInfo :
 			break;
-		case (byte) EventCode.GameSatisticsSent :
-			double GBOT = (double) photonEvent.Parameters [(byte) Parameter.Balance];
+		case EventCode.GameSatisticsSent :
+			double GBOT = (double) photonEvent.Parameters [Parameter.Balance];
 			gameManager.GBOT = GBOT;
 			if(gameManager.gameType == 1)
 			{
-                int rounds = (int)photonEvent.Parameters[(byte)Parameter.GameValue];
+                int rounds = (int)photonEvent.Parameters[Parameter.GameValue];
 				GameScreenManager.Instance.RoundsText.text = (gameManager.gameVal-rounds+1).ToString();
 				Debug.Log("Round received: "+rounds);
 			}
 			if (OnGBOTChanged != null)
 				OnGBOTChanged (GBOT);
 			break;
-		case (byte) EventCode.ForexUpdate :
+		case EventCode.ForexUpdate :
 
-			Dictionary <byte, object> [] forex_values = (Dictionary <byte, object> []) photonEvent.Parameters [(byte) Parameter.PlayerDetails];
+			Dictionary <byte, object> [] forex_values = (Dictionary <byte, object> []) photonEvent.Parameters [Parameter.PlayerDetails];
 			Debug.Log ("Forex rate update players: " + forex_values.Length);
 			for (int i = 0; i < forex_values.Length; i++) {
 				Dictionary<byte, object> parameters = forex_values [i];
-				double[] data = (double[]) parameters [(byte) Parameter.forexdata];
-				string player = parameters [(byte) Parameter.Username] as string;
+				double[] data = (double[]) parameters [Parameter.forexdata];
+				string player = parameters [Parameter.Username] as string;
 				Debug.Log ("User: " + player);
 				if (gameManager.otherPlayers.ContainsKey (player)) {
 					gameManager.otherPlayers [player].forexRateLocal = data [0];
@@ -658,12 +658,12 @@ public class ConnectionManager : LoadBalancingClient {
 			Debug.Log ("Updated forex rates : " + gameManager.pinfo.forexRateLocal + " & " + gameManager.pinfo.forexRateForeign);
 			SoundManager.instance.ForexRateChangeSound ();
 			break;
-		case (byte) EventCode.Notification : 
-			string notification = (string) photonEvent.Parameters [(byte)Parameter.Notification];
+		case EventCode.Notification : 
+			string notification = (string) photonEvent.Parameters [Parameter.Notification];
 			if (onNotificationReceived != null)
 				onNotificationReceived (notification);
 			break;
-		case (byte) EventCode.GameOver :
+		case EventCode.GameOver :
 			Debug.Log ("Game End event");
 			gameManager.isGameStarted = false;
 			gameoverdata = photonEvent;
@@ -696,38 +696,38 @@ public class ConnectionManager : LoadBalancingClient {
                 }
             }
 			break;
-		case (byte) EventCode.DisconnectPlayer :
+		case EventCode.DisconnectPlayer :
 			gameManager.isGameStarted = false;
-			string message = (string) photonEvent.Parameters [(byte)Parameter.Notification];
+			string message = (string) photonEvent.Parameters [Parameter.Notification];
 			CardIntance.Instance.StopAllCoroutines();
 			PlayerCounterMovement.instance.StopAllCoroutines();
 			GenericPopup.Instance.PopupMessage("GAME OVER", message, "NEW GAME", GameResultScreen.Instance.HomeButton, GameResultScreen.Instance.HomeButton);
 			loadBalancingPeer.OpLeaveRoom (false);
 			break;
-		case (byte) EventCode.AdvanceToMarketMax :
+		case EventCode.AdvanceToMarketMax :
 			Debug.Log ("Advance to market max");
 			if(PlayerCounterMovement.instance.isMoving)
 			{
 				PlayerCounterMovement.instance.StopAllCoroutines ();
 			}
-			string playerName = (string) photonEvent.Parameters [(byte) Parameter.Username];
+			string playerName = (string) photonEvent.Parameters [Parameter.Username];
 			int playerInitialPos = PlayerCounterMovement.instance.playerTokenPositions[playerName];	
 			Debug.Log("Playerpos: "+playerInitialPos);
-			int finalpos = (int) photonEvent.Parameters [(byte) Parameter.DiceNum];
+			int finalpos = (int) photonEvent.Parameters [Parameter.DiceNum];
 			if(finalpos<0)
 				return;
-			Dictionary<byte, object> cardDetail = (Dictionary<byte, object>) photonEvent.Parameters [(byte) Parameter.LastCardDetails];
+			Dictionary<byte, object> cardDetail = (Dictionary<byte, object>) photonEvent.Parameters [Parameter.LastCardDetails];
 			lastCardDetails = cardDetail;
 			PlayerCounterMovement.instance.AdvanceToMarketMax (finalpos, playerName, cardDetail);
 			break;
-		case (byte) EventCode.SkillLevelChanges :
-			string userName = photonEvent.Parameters [(byte) Parameter.Username].ToString ();
+		case EventCode.SkillLevelChanges :
+			string userName = photonEvent.Parameters [Parameter.Username].ToString ();
 			if(gameManager.otherPlayers.ContainsKey(userName))
-				gameManager.otherPlayers[userName].skilllevel=(PlayerInfo.SkillLevel) (int) photonEvent.Parameters [(byte) Parameter.skilllevel];
+				gameManager.otherPlayers[userName].skilllevel=(PlayerInfo.SkillLevel) (int) photonEvent.Parameters [Parameter.skilllevel];
 			if(gameManager.pinfo.UserID.Equals(userName))
-				gameManager.pinfo.skilllevel=(PlayerInfo.SkillLevel) (int) photonEvent.Parameters [(byte) Parameter.skilllevel];
+				gameManager.pinfo.skilllevel=(PlayerInfo.SkillLevel) (int) photonEvent.Parameters [Parameter.skilllevel];
 			break;
-		case (byte) EventCode.PostMoveOperation :
+		case EventCode.PostMoveOperation :
 			break;
 		case 100 :
 			Debug.Log ("Message received from another world !!!!");
@@ -736,23 +736,23 @@ public class ConnectionManager : LoadBalancingClient {
 				Debug.Log (k.Key+" : "+k.Value);
 			}
 			int gameType = -1;
-			if(photonEvent.Parameters.ContainsKey((byte) Parameter.GameType))
-				gameType = (int)photonEvent.Parameters[(byte) Parameter.GameType];
+			if(photonEvent.Parameters.ContainsKey(Parameter.GameType))
+				gameType = (int)photonEvent.Parameters[Parameter.GameType];
 			
 			int gameValue = -1;
-			if(photonEvent.Parameters.ContainsKey((byte) Parameter.GameValue))
-				gameValue = (int)photonEvent.Parameters[(byte) Parameter.GameValue];
+			if(photonEvent.Parameters.ContainsKey(Parameter.GameValue))
+				gameValue = (int)photonEvent.Parameters[Parameter.GameValue];
 			
 			string userNameInvite =string.Empty;
 
-			if(photonEvent.Parameters.ContainsKey((byte) Parameter.Username))
-				userNameInvite = (string)photonEvent.Parameters[(byte) Parameter.Username];
+			if(photonEvent.Parameters.ContainsKey(Parameter.Username))
+				userNameInvite = (string)photonEvent.Parameters[Parameter.Username];
 
 			
 			string Room =string.Empty;
 
-			if(photonEvent.Parameters.ContainsKey((byte) Parameter.Notification))
-				Room = (string)photonEvent.Parameters[(byte) Parameter.Notification];
+			if(photonEvent.Parameters.ContainsKey(Parameter.Notification))
+				Room = (string)photonEvent.Parameters[Parameter.Notification];
 			
 
 			if(Room != string.Empty && userNameInvite != string.Empty && gameType != -1 && gameValue != -1 )
@@ -763,18 +763,18 @@ public class ConnectionManager : LoadBalancingClient {
 			}
 				
 			break;
-		case (byte) EventCode.UpdateTradeDirection :
-			string username1 = photonEvent.Parameters [(byte) Parameter.Username] as string;
+		case EventCode.UpdateTradeDirection :
+			string username1 = photonEvent.Parameters [Parameter.Username] as string;
 			Debug.Log ("Update Trade direction : " + username1 + " : " + (PlayerInfo.TradeDirection) 
-				(int) photonEvent.Parameters [(byte) Parameter.Tradedirection]);
+				(int) photonEvent.Parameters [Parameter.Tradedirection]);
 			if (gameManager.otherPlayers.ContainsKey (username1)) {
 				gameManager.otherPlayers [username1].tradedirection = (PlayerInfo.TradeDirection) 
-				(int) photonEvent.Parameters [(byte) Parameter.Tradedirection];
+				(int) photonEvent.Parameters [Parameter.Tradedirection];
 			}
 			if(gameManager.pinfo.UserID.Equals(username1))
 			{
 				gameManager.pinfo.tradedirection = (PlayerInfo.TradeDirection) 
-					(int) photonEvent.Parameters [(byte) Parameter.Tradedirection];
+					(int) photonEvent.Parameters [Parameter.Tradedirection];
 			}
 
 			break;
@@ -815,39 +815,39 @@ public class ConnectionManager : LoadBalancingClient {
 		if (!isMyTurn)
 			return;
 		Dictionary<byte, object> GroupProperties = new Dictionary<byte, object> ();
-		GroupProperties.Add ((byte) Parameter.DiceNum, dice);
-		ConnectionManager.I.loadBalancingPeer.OpCustom ((int) OperationCode.MoveOperation, GroupProperties, true);
+		GroupProperties.Add (Parameter.DiceNum, dice);
+		ConnectionManager.I.loadBalancingPeer.OpCustom (OperationCode.MoveOperation, GroupProperties, true);
 	}
 	public void SendForexRateExchange () {
 		Dictionary<byte, object> GroupProperties = new Dictionary<byte, object> ();
 		GroupProperties.Add ((byte) 75, gameManager.pinfo.gameAmount);
-		GroupProperties.Add ((byte) Parameter.forexdata, gameManager.pinfo.forexRateLocal);
-		loadBalancingPeer.OpCustom ((byte) OperationCode.Forex_rate_exchange, GroupProperties, true);
+		GroupProperties.Add (Parameter.forexdata, gameManager.pinfo.forexRateLocal);
+		loadBalancingPeer.OpCustom (OperationCode.Forex_rate_exchange, GroupProperties, true);
 	}
 
 	public void SendSkillUpdate()
 	{
 		Dictionary<byte, object> eventData = new Dictionary<byte, object> ();
-		eventData.Add ((byte) Parameter.skilllevel, (int) gameManager.pinfo.skilllevel);
-		eventData.Add ((byte) Parameter.Username, gameManager.pinfo.UserID);
-		loadBalancingPeer.OpCustom ((byte) OperationCode.SkillLevelUpdate, eventData, true);
+		eventData.Add (Parameter.skilllevel, (int) gameManager.pinfo.skilllevel);
+		eventData.Add (Parameter.Username, gameManager.pinfo.UserID);
+		loadBalancingPeer.OpCustom (OperationCode.SkillLevelUpdate, eventData, true);
 	}
 	public void SkipTurn()
 	{
-		loadBalancingPeer.OpCustom ((byte) OperationCode.SkipTurn, null, true);
+		loadBalancingPeer.OpCustom (OperationCode.SkipTurn, null, true);
 	}
 	public void SendInvite(string p1)
 	{
 		
 		Dictionary<byte, object> eventData = new Dictionary<byte, object> ();
 		
-		eventData.Add ((byte) Parameter.ActionInfo, p1);//invited userid
-		eventData.Add ((byte) Parameter.Username, gameManager.pinfo.Username);
-		eventData.Add ((byte) Parameter.Notification, gameManager.roomname); 
-		eventData.Add ((byte) Parameter.GameType, gameManager.gameType); 
-		eventData.Add ((byte) Parameter.GameValue, gameManager.gameVal); 
-		eventData.Add ((byte) Parameter.DiceNum,-24);
+		eventData.Add (Parameter.ActionInfo, p1);//invited userid
+		eventData.Add (Parameter.Username, gameManager.pinfo.Username);
+		eventData.Add (Parameter.Notification, gameManager.roomname); 
+		eventData.Add (Parameter.GameType, gameManager.gameType); 
+		eventData.Add (Parameter.GameValue, gameManager.gameVal); 
+		eventData.Add (Parameter.DiceNum,-24);
 
-		I.loadBalancingPeer.OpCustom ((byte) OperationCode.InvitePlayer, eventData, true);
+		I.loadBalancingPeer.OpCustom (OperationCode.InvitePlayer, eventData, true);
 	}
 }
