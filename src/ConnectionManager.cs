@@ -170,7 +170,7 @@ public class ConnectionManager : LoadBalancingClient {
 
 	public void RequestUserData()
 	{
-		loadBalancingPeer.OpCustom (106, null, true);
+		loadBalancingPeer.OpCustom (MakingMoneyOperationCode.requestUserData, null, true);
 	}
 
 	public void SendInitialData (bool creatingRoom) {
@@ -788,12 +788,12 @@ public class ConnectionManager : LoadBalancingClient {
 			SoundManager.instance.GameEndSound ();
 			string gameEndMessage = string.Empty;
 
-			if (photonEvent.Parameters.ContainsKey ((byte) 104)) {
+			if (photonEvent.Parameters.ContainsKey (MakingMoneyParamterCode.GameOverReason)) {
 
-				gameEndMessage = (string) photonEvent.Parameters [(byte) 104];
+				gameEndMessage = (string) photonEvent.Parameters [MakingMoneyParamterCode.GameOverReason];
 			}
-			if (photonEvent.Parameters.ContainsKey ((byte) 101)) {
-				Dictionary<string, object[]> playerDetails = (Dictionary<string, object[]> )  photonEvent.Parameters [(byte) 101];
+			if (photonEvent.Parameters.ContainsKey (MakingMoneyParamterCode.GameOverData)) {
+				Dictionary<string, object[]> playerDetails = (Dictionary<string, object[]> )  photonEvent.Parameters [MakingMoneyParamterCode.GameOverData];
 				PlayerCounterMovement.instance.StopAllCoroutines ();
 
 				SoundManager.instance.StartBGSound ();
@@ -820,7 +820,7 @@ public class ConnectionManager : LoadBalancingClient {
 	}
 	public void SendForexRateExchange () {
 		Dictionary<byte, object> GroupProperties = new Dictionary<byte, object> ();
-		GroupProperties.Add ((byte) 75, gameManager.pinfo.gameAmount);
+		GroupProperties.Add (Parameter.GameAmount, gameManager.pinfo.gameAmount);
 		GroupProperties.Add (Parameter.forexdata, gameManager.pinfo.forexRateLocal);
 		loadBalancingPeer.OpCustom (OperationCode.Forex_rate_exchange, GroupProperties, true);
 	}
