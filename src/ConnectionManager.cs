@@ -139,8 +139,8 @@ public class ConnectionManager : LoadBalancingClient {
 		if (!IsConnectedAndReady) {
 			ConnectToServer ();
 		}
-		int milli = (int) ((System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds );
-		string roomName = milli+""+pInfo.UserID;
+		int seconds = (int) ((System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds );
+		string roomName = seconds+""+pInfo.UserID;
 		gameManager.roomname = roomName;
 		Debug.Log ("roomName: " + roomName);
 		if (OpCreateRoom (roomName, roomOptions, ExitGames.Client.Photon.LoadBalancing.TypedLobby.Default)) {
@@ -574,21 +574,21 @@ public class ConnectionManager : LoadBalancingClient {
 			break;
 		}
 		case EventCode.PlayerCardsRefresh :
-			string player1 = (string) photonEvent.Parameters [Parameter.Username];
-			int[] availableCardsOfPlayer1 = (int[]) photonEvent.Parameters [Parameter.productsInCard];
-			Dictionary<int,int> cont = (Dictionary<int,int>) photonEvent.Parameters [Parameter.LastCardDetails];
-			if (gameManager.otherPlayers.ContainsKey (player1)) {
-				gameManager.otherPlayers [player1].cardsBought.Clear ();
-				gameManager.otherPlayers [player1].cardContainers.Clear();
-				gameManager.otherPlayers [player1].cardsBought.AddRange (availableCardsOfPlayer1);
-				gameManager.otherPlayers [player1].cardContainers = cont;
+			string cardsOwner = (string) photonEvent.Parameters [Parameter.Username];
+			int[] availableCards = (int[]) photonEvent.Parameters [Parameter.productsInCard];
+			Dictionary<int,int> containers = (Dictionary<int,int>) photonEvent.Parameters [Parameter.LastCardDetails];
+			if (gameManager.otherPlayers.ContainsKey (cardsOwner)) {
+				gameManager.otherPlayers [cardsOwner].cardsBought.Clear ();
+				gameManager.otherPlayers [cardsOwner].cardContainers.Clear();
+				gameManager.otherPlayers [cardsOwner].cardsBought.AddRange (availableCards);
+				gameManager.otherPlayers [cardsOwner].cardContainers = containers;
 			}
-			if(player1.Equals(gameManager.pinfo.UserID))
+			if(cardsOwner.Equals(gameManager.pinfo.UserID))
 			{
 				gameManager.pinfo.cardsBought.Clear ();
 				gameManager.pinfo.cardContainers.Clear();
-				gameManager.pinfo.cardsBought.AddRange (availableCardsOfPlayer1);
-				gameManager.pinfo.cardContainers = cont;
+				gameManager.pinfo.cardsBought.AddRange (availableCards);
+				gameManager.pinfo.cardContainers = containers;
 
 			}
 			break;
@@ -764,14 +764,14 @@ public class ConnectionManager : LoadBalancingClient {
 				
 			break;
 		case EventCode.UpdateTradeDirection :
-			string username1 = photonEvent.Parameters [Parameter.Username] as string;
-			Debug.Log ("Update Trade direction : " + username1 + " : " + (PlayerInfo.TradeDirection) 
+			string updatedUser = photonEvent.Parameters [Parameter.Username] as string;
+			Debug.Log ("Update Trade direction : " + updatedUser + " : " + (PlayerInfo.TradeDirection) 
 				(int) photonEvent.Parameters [Parameter.Tradedirection]);
-			if (gameManager.otherPlayers.ContainsKey (username1)) {
-				gameManager.otherPlayers [username1].tradedirection = (PlayerInfo.TradeDirection) 
+			if (gameManager.otherPlayers.ContainsKey (updatedUser)) {
+				gameManager.otherPlayers [updatedUser].tradedirection = (PlayerInfo.TradeDirection) 
 				(int) photonEvent.Parameters [Parameter.Tradedirection];
 			}
-			if(gameManager.pinfo.UserID.Equals(username1))
+			if(gameManager.pinfo.UserID.Equals(updatedUser))
 			{
 				gameManager.pinfo.tradedirection = (PlayerInfo.TradeDirection) 
 					(int) photonEvent.Parameters [Parameter.Tradedirection];
@@ -836,12 +836,12 @@ public class ConnectionManager : LoadBalancingClient {
 	{
 		loadBalancingPeer.OpCustom (OperationCode.SkipTurn, null, true);
 	}
-	public void SendInvite(string p1)
+	public void SendInvite(string invitedUserId)
 	{
 		
 		Dictionary<byte, object> eventData = new Dictionary<byte, object> ();
 		
-		eventData.Add (Parameter.ActionInfo, p1);//invited userid
+		eventData.Add (Parameter.ActionInfo, invitedUserId);//invited userid
 		eventData.Add (Parameter.Username, gameManager.pinfo.Username);
 		eventData.Add (Parameter.Notification, gameManager.roomname); 
 		eventData.Add (Parameter.GameType, gameManager.gameType); 
