@@ -163,9 +163,7 @@ public class TaskEntry : MonoBehaviour
 
             myReq.ContentType = "multipart/form-data; boundary=---------------------------117031909129880";
 
-            string s = File.ReadAllText("RequestForm.txt");
-
-            StringBuilder sb = new StringBuilder(s);
+            StringBuilder sb = new StringBuilder(File.ReadAllText("RequestForm.txt"));
             sb.Replace("$$csrf$$", csrf);
             sb.Replace("$$taskID$$", taskID.ToString());
             sb.Replace("$$taskDetail$$", taskDetails);
