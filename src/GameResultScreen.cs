@@ -66,9 +66,9 @@ public class GameResultScreen : MonoBehaviour
 
     public void GameResultScreenClose()
     {
-        foreach (GameObject list in toDestroy.ToArray())
+        foreach (GameObject go in toDestroy.ToArray())
         {
-            Destroy(list);
+            Destroy(go);
         }
         GameResultScreenobj.SetActive(false);
     }
@@ -112,8 +112,7 @@ public class GameResultScreen : MonoBehaviour
             i++;
             if (kvp.Key.Equals(GameManager.Instance.pinfo.UserID))
             {
-                var val2 = kvp.Value;
-                double amount = (double)val2[0];
+                double amount = (double)kvp.Value[0];
                 GameManager.Instance.pinfo.BestScore = amount < GameManager.Instance.pinfo.BestScore ? GameManager.Instance.pinfo.BestScore : amount;
                 StartCoroutine(OpenSaveToReservePopup(amount));
                 GameManager.Instance.UpdatePlayerInfo();
@@ -197,17 +196,17 @@ public class GameResultScreen : MonoBehaviour
         }
         else
         {
-            GameObject obj = Instantiate(Gamewinnerinfo) as GameObject;
-            toDestroy.Add(obj);
+            GameObject winnerEntry = Instantiate(Gamewinnerinfo) as GameObject;
+            toDestroy.Add(winnerEntry);
 
-            GameWinnerInfoReferences GamwInfor = obj.GetComponent<GameWinnerInfoReferences>();
+            GameWinnerInfoReferences winnerInfo = winnerEntry.GetComponent<GameWinnerInfoReferences>();
             Sprite avtarimg = GameManager.Instance.AvtartSprite(pinfo.AvtarId);
             Sprite medalImg = i > 1 ? Silverimg : null;
-            string str1 = GetScoreString(score);
+            string scoreText = GetScoreString(score);
 
-            GamwInfor.fillData(username, str1, skilllevel.ToString(), avtarimg, (i + 1).ToString(), medalImg, lost);
+            winnerInfo.fillData(username, scoreText, skilllevel.ToString(), avtarimg, (i + 1).ToString(), medalImg, lost);
 
-            Transform tr = obj.transform;
+            Transform tr = winnerEntry.transform;
             tr.SetParent(ResultContent.transform);
             tr.localPosition = new Vector3(tr.localPosition.x, tr.localPosition.y, 0);
             tr.localScale = Vector3.one;
