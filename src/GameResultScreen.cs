@@ -267,7 +267,7 @@ public class GameResultScreen : MonoBehaviour
 
         GameScreenManager.Instance.BacktoPlayerProfileScreen();
 
-        StatusServer.instance.SetStatus(GameManager.Instance.pinfo.UserID, 0);
+        StatusServer.instance.SetStatus(GameManager.Instance.pinfo.UserID, (int)StatusServer.STATUS.ONLINE);
     }
 
     //Poniter

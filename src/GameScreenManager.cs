@@ -346,7 +346,7 @@ public class GameScreenManager : MonoBehaviour
     {
         SignupStatus(true);
         GameScreenStatus(false);
-        StatusServer.instance.SetStatus(GameManager.Instance.pinfo.UserID, 0);
+        StatusServer.instance.SetStatus(GameManager.Instance.pinfo.UserID, (int)StatusServer.STATUS.ONLINE);
     }
 
     void GameScreenStatus(bool set)
