@@ -546,13 +546,13 @@ public class GameScreenManager : MonoBehaviour
         // The starting value of the text animation is read back from the label by dropping its
         // last character, the "%", and scaling by 0.01. The label must therefore always hold a
         // number followed by one character. A label of one character or less counts as 0.
-        string lastval = Textobj.text;
+        string lastText = Textobj.text;
         float lastVal = 0;
         float currentVal = val;
-        if (lastval.Length > 1)
+        if (lastText.Length > 1)
         {
-            lastval = lastval.Substring(0, lastval.Length - 1);
-            lastVal = float.Parse(lastval) * 0.01f;
+            lastText = lastText.Substring(0, lastText.Length - 1);
+            lastVal = float.Parse(lastText) * 0.01f;
             Debug.Log("last val==>" + lastVal);
 
         }
@@ -624,7 +624,7 @@ public class GameScreenManager : MonoBehaviour
         "easetype", iTween.EaseType.easeOutBounce,
           "onupdate", (Action<System.Object>)((newVal) =>
           {
-              playerobj.transform.localScale = new Vector3((float)(float)newVal, (float)(float)newVal, playerobj.transform.localScale.z);
+              playerobj.transform.localScale = new Vector3((float)newVal, (float)newVal, playerobj.transform.localScale.z);
           }),
           "oncomplete", "TimerComplete",
           "oncompletetarget", this.gameObject
@@ -731,7 +731,7 @@ public class GameScreenManager : MonoBehaviour
         TurnchangepopupObj.SetActive(true);
 
         // Forex text width is set to 23 units per character of the formatted rate.
-        string localCurrency = CountryAndCurrency.countrycurrency[pinfo.ForeignCurrencyCode].CurrecnyCode;
+        string foreignCurrencyCode = CountryAndCurrency.countrycurrency[pinfo.ForeignCurrencyCode].CurrecnyCode;
         ForexRateTextTurnChnagePopup.text = string.Format("{0:F2} /", pinfo.forexRateLocal);
         ForexRateTextTurnChnagePopup.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ForexRateTextTurnChnagePopup.text.Length * 23);
         ForeignFlag.sprite = GameManager.GetCurrencyIcon(CountryAndCurrency.countrycurrency[pinfo.ForeignCurrencyCode].CurrecnyCode);
