@@ -81,14 +81,14 @@ public class Dice : MonoBehaviour
 		this.diceTrans.localScale = new Vector3(42f, 42f, 42f);
 		this.Firstpos = this.diceTrans.position;
 		this.lastpos = new Vector3(0f, -2f, -10f);
-		Vector3 normalized = (this.lastpos - this.Firstpos).normalized;
+		Vector3 direction = (this.lastpos - this.Firstpos).normalized;
 		this.DiceAnimationRotationPlay(this.DiceNumber);
 		// This must follow the rotation tween call, which makes the body kinematic; a kinematic
 		// body would ignore AddForce.
 		this.diceRig.isKinematic = false;
 		// Multiplying by mass makes the acceleration depend only on distance, for example distance
 		// 10 gives 600.
-		this.diceRig.AddForce(normalized * Vector3.Distance(this.lastpos, this.Firstpos) * 60f * this.diceRig.mass, ForceMode.Force);
+		this.diceRig.AddForce(direction * Vector3.Distance(this.lastpos, this.Firstpos) * 60f * this.diceRig.mass, ForceMode.Force);
 		base.StartCoroutine(this.DiceSound());
 	}
 
