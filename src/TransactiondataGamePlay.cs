@@ -96,8 +96,8 @@ public class TransactiondataGamePlay : MonoBehaviour
             Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.RemoveAllListeners();
             // The loop index is copied so each closure keeps its own row index. The card id is
             // read from businessCards at click time, so it depends on the list as it stands then.
-            int cardcount = i;
-            Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { BusinessCardusebtn(GameManager.Instance.pinfo.businessCards[cardcount], Gtemp); });
+            int cardIndex = i;
+            Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { BusinessCardusebtn(GameManager.Instance.pinfo.businessCards[cardIndex], Gtemp); });
             // Rows are still listed off-turn, but without a use button.
             if (!ConnectionManager.I.isMyTurn)
             {
@@ -160,8 +160,8 @@ public class TransactiondataGamePlay : MonoBehaviour
             GameObject Gtemp = Instantiate(prospectcardinfo);
             Gtemp.transform.GetChild(1).GetComponent<Text>().text = ProspectBusinessCard.prospectcardmessage[GameManager.Instance.pinfo.prospectCards[i]];
             Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.RemoveAllListeners();
-            int cardcount = i;
-            Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { ProspectCardusebtn(GameManager.Instance.pinfo.prospectCards[cardcount], Gtemp); });
+            int cardIndex = i;
+            Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { ProspectCardusebtn(GameManager.Instance.pinfo.prospectCards[cardIndex], Gtemp); });
             if (!ConnectionManager.I.isMyTurn)
             {
                 Gtemp.transform.GetChild(2).gameObject.SetActive(false);
@@ -172,17 +172,17 @@ public class TransactiondataGamePlay : MonoBehaviour
              // Prospect card 2 is usable only with the token on positions 40 to 63 and the dice
              // button interactable. For example, 40 shows the button, 64 hides it. This check runs
              // after the turn check, so it can turn the button back on off-turn.
-             if (GameManager.Instance.pinfo.prospectCards[cardcount] == 2)
+             if (GameManager.Instance.pinfo.prospectCards[cardIndex] == 2)
              {
-                bool ifCongrats = false;
+                bool showUseButton = false;
                 if ((playertokenpos >= 40 && playertokenpos < 64) && Dice.Instance.Dicebtn_button.IsInteractable())
                 {
-                    ifCongrats = true;
+                    showUseButton = true;
                     // Adds a second listener, so one click both stops the dice timer and uses the
                     // card.
                     Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { Dice.Instance.StopDiceTimer(); });
                 }
-                Gtemp.transform.GetChild(2).gameObject.SetActive(ifCongrats);
+                Gtemp.transform.GetChild(2).gameObject.SetActive(showUseButton);
                 
              }
             Gtemp.name = GameManager.Instance.pinfo.prospectCards[i].ToString();
@@ -267,10 +267,10 @@ public class TransactiondataGamePlay : MonoBehaviour
             GameObject Gtemp = Instantiate(businesscardinfo);
             Gtemp.transform.GetChild(1).GetComponent<Text>().text = ProspectBusinessCard.businesscardmessage[BusinesscardAvail[i]];
             Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.RemoveAllListeners();
-            int cardcount = i;
+            int cardIndex = i;
             // The closure captures the filtered list, so the id it uses is fixed when the list is
             // built, unlike the full-list rows.
-            Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { BusinessCardusebtn(BusinesscardAvail[cardcount], Gtemp); });
+            Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { BusinessCardusebtn(BusinesscardAvail[cardIndex], Gtemp); });
             if (!ConnectionManager.I.isMyTurn)
             {
                 Gtemp.transform.GetChild(2).gameObject.SetActive(false);
@@ -331,8 +331,8 @@ public class TransactiondataGamePlay : MonoBehaviour
             GameObject Gtemp = Instantiate(prospectcardinfo);
             Gtemp.transform.GetChild(1).GetComponent<Text>().text = ProspectBusinessCard.prospectcardmessage[ProspectcardAvail[i]];
             Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.RemoveAllListeners();
-            int cardcount = i;
-            Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { ProspectCardusebtn(ProspectcardAvail[cardcount], Gtemp); });
+            int cardIndex = i;
+            Gtemp.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { ProspectCardusebtn(ProspectcardAvail[cardIndex], Gtemp); });
             if (!ConnectionManager.I.isMyTurn)
             {
                 Gtemp.transform.GetChild(2).gameObject.SetActive(false);
