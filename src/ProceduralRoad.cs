@@ -52,7 +52,7 @@ public class ProceduralRoad : MonoBehaviour {
 
         for (int i = 0; i < objectAmounts; i++)
         {
-            objects[i] = (Transform)Instantiate(obj); //Spawn a copy of our transform
+            objects[i] = Instantiate(obj); //Spawn a copy of our transform
             
             //This will creates a bunch of subpoints per object our in our list
 
