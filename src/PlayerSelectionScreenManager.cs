@@ -157,7 +157,7 @@ public class PlayerSelectionScreenManager : MonoBehaviour
     { 
         Debug.Log("Deleting player : "+ pinfo.UserID+" status : "+ pinfo.status);
         // Only status 0 removes a row. Other status changes are ignored on this screen.
-        if (pinfo.status != 0)
+        if (pinfo.status != PlayerInfo.PlayerConnectionStatus.DISCONNECTED)
         {
             return;
         }
@@ -223,7 +223,7 @@ public class PlayerSelectionScreenManager : MonoBehaviour
             }
             Dictionary<byte,object> data = new Dictionary<byte, object>();
             data.Add((byte)67, playersToAdd);
-            ConnectionManager.I.loadBalancingPeer.OpCustom(125, data, true);
+            ConnectionManager.I.loadBalancingPeer.OpCustom(MakingMoneyOperationCode.AddAIPlayer, data, true);
             time = Time.time;
         }
     }
@@ -270,7 +270,7 @@ public class PlayerSelectionScreenManager : MonoBehaviour
                 GenericPopup.Instance.PopupMessage("CAN NOT START YET", "NOT ENOUGH PLAYER TO START THE GAME ");
                 return;
             }
-            ConnectionManager.I.loadBalancingPeer.OpCustom(109, null, true);
+            ConnectionManager.I.loadBalancingPeer.OpCustom(MakingMoneyOperationCode.StartGame, null, true);
             // The tutorial key is written only once a start is actually requested, so the tutorial
             // repeats on every create-game visit until then.
             PlayerPrefs.SetInt("PlayerSelectionTutorial", 0);
@@ -294,7 +294,7 @@ public class PlayerSelectionScreenManager : MonoBehaviour
                 // Only players with status 0 whose button is still interactable are invited, which
                 // skips anyone already invited. The UserID must exist in AllGamePlayersDic or the
                 // lookup throws.
-                if (x.playerstatus == 0 && playerselection.AllGamePlayersDic[x.UserID].button.interactable && needed > 0)
+                if (x.playerstatus == PlayerSelection.Players.PlayerStatus.Online && playerselection.AllGamePlayersDic[x.UserID].button.interactable && needed > 0)
                 {
                     PlayerButtonEvent(playerselection.AllGamePlayersDic[x.UserID].button.gameObject);
                     needed--;
@@ -331,7 +331,7 @@ public class PlayerSelectionScreenManager : MonoBehaviour
         // subscriptions and stops polling for the match.
         PlayerSelectionCanvasObj.GetComponent<PlayerSelectionScreenManager>().enabled = false;
 
-        if (GameManager.Instance.gameType == 0)
+        if (GameManager.Instance.gameType == GameManager.GameType.MTM)
         {
             GameScreenManager.Instance.RoundsObject.SetActive(false);
             GameScreenManager.Instance.ToWinObject.SetActive(true);
