@@ -281,10 +281,10 @@ public class PlayerSelectionScreenManager : MonoBehaviour
 
     public void AutoSelectPlayers()
     {
-        // The value holds the full maxPlayers, not half of it. Invites are sent up to the number
+        // The value holds the full maxPlayers. Invites are sent up to the number
         // of empty seats.
-        int halfMaxPlayer = GameManager.Instance.maxPlayers;
-        if (halfMaxPlayer > GameManager.Instance.otherPlayers.Count)
+        int maxPlayers = GameManager.Instance.maxPlayers;
+        if (maxPlayers > GameManager.Instance.otherPlayers.Count)
         {
             // needed counts free seats, for example max 4 with 1 present gives 3. It limits
             // invitations sent, not confirmed joins.
