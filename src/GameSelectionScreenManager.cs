@@ -312,19 +312,18 @@ public class GameSelectionScreenManager : MonoBehaviour
     /// </summary>
     private void CurrencyUpdate(string CountryName,string ForignCurreny)
     {
-        int Foriegcurrncyindex=-1;
-        Foriegcurrncyindex = CountryAndCurrency.countrycurrency.FindIndex(x => x.CountryName.ToUpper()==(CountryName).ToUpper());
-        if (Foriegcurrncyindex != -1)
+        int localCurrencyIndex=-1;
+        localCurrencyIndex = CountryAndCurrency.countrycurrency.FindIndex(x => x.CountryName.ToUpper()==(CountryName).ToUpper());
+        if (localCurrencyIndex != -1)
         {
-            GameManager.Instance.pinfo.LocalCurrencyCode = Foriegcurrncyindex;
+            GameManager.Instance.pinfo.LocalCurrencyCode = localCurrencyIndex;
             // The index here is always 0 or more, so the ternary leaves it unchanged.
-            GameManager.Instance.pinfo.LocalCurrency = CountryAndCurrency.countrycurrency.ElementAt(Foriegcurrncyindex > 0 ? Foriegcurrncyindex : 0).CurrecnyCode;
-            GameManager.Instance.pinfo.forexRateLocal = CountryAndCurrency.countrycurrency[Foriegcurrncyindex > 0 ? Foriegcurrncyindex : 0].usdToLocal;
+            GameManager.Instance.pinfo.LocalCurrency = CountryAndCurrency.countrycurrency.ElementAt(localCurrencyIndex > 0 ? localCurrencyIndex : 0).CurrecnyCode;
+            GameManager.Instance.pinfo.forexRateLocal = CountryAndCurrency.countrycurrency[localCurrencyIndex > 0 ? localCurrencyIndex : 0].usdToLocal;
         }
-        if (Foriegcurrncyindex != -1)
+        if (localCurrencyIndex != -1)
         {
-            string x = GetAmountText(Foriegcurrncyindex);
-            CurrencyDetailsTxt.text = x;
+            CurrencyDetailsTxt.text = GetAmountText(localCurrencyIndex);
 
 
         }
@@ -334,20 +333,20 @@ public class GameSelectionScreenManager : MonoBehaviour
     {
         double value = 1;
         string foreignCurr = " / " + GameManager.Instance.pinfo.ForeignCurrency;
-        string forr;
+        string rateText;
         // This is the local units per one foreign unit. For example, a local rate of 80 and a
         // foreign rate of 0.8 give 100.
         value *= (GameManager.Instance.pinfo.forexRateLocal / GameManager.Instance.pinfo.forexRateForeign);
-        forr = value.ToString();
-        if (forr.IndexOf(".") > 0)
+        rateText = value.ToString();
+        if (rateText.IndexOf(".") > 0)
         {
             // The value is cut to at most two decimals, not rounded: 1.23789 gives "1.23". The
             // IndexOf check only sees '.', so a culture that writes ',' for decimals keeps every
             // digit.
-            forr = forr.Substring(0, Mathf.Min(forr.Length, (forr.IndexOf(".") + 3)));
+            rateText = rateText.Substring(0, Mathf.Min(rateText.Length, (rateText.IndexOf(".") + 3)));
         }
         return CountryAndCurrency.countrycurrency[index].CountryName + " | " + CountryAndCurrency.countrycurrency[index].CurrecnyCode
-                + " " + forr + " " + foreignCurr;
+                + " " + rateText + " " + foreignCurr;
     }
 
     private void LocalCurrencyDropdownCaptionSet()
@@ -594,13 +593,13 @@ public class GameSelectionScreenManager : MonoBehaviour
 
     public void UpdatePrices()
     {
-        foreach (KeyValuePair<GameObject, Transform> obj in importproducts)
+        foreach (KeyValuePair<GameObject, Transform> card in importproducts)
         {
-            obj.Value.GetChild(1).GetComponentInChildren<Text>().text = GameManager.Instance.GetAmountString(object_productMaping[obj.Key].ProductPrice, false);
+            card.Value.GetChild(1).GetComponentInChildren<Text>().text = GameManager.Instance.GetAmountString(object_productMaping[card.Key].ProductPrice, false);
         }
-        foreach (KeyValuePair<GameObject, Transform> obj in exportProducts)
+        foreach (KeyValuePair<GameObject, Transform> card in exportProducts)
         {
-            obj.Value.GetChild(1).GetComponentInChildren<Text>().text = GameManager.Instance.GetAmountString(object_productMaping[obj.Key].ProductPrice,false);
+            card.Value.GetChild(1).GetComponentInChildren<Text>().text = GameManager.Instance.GetAmountString(object_productMaping[card.Key].ProductPrice,false);
         }
     }
 
