@@ -38,7 +38,7 @@ public class ProductManager : MonoBehaviour
         TextAsset productsNametxt = (TextAsset)Resources.Load("TextFile/GoodsName");
         if (productsNametxt != null)
         {
-            ReadTextAsset1(productsNametxt);
+            ReadNamesTextAsset(productsNametxt);
         }
         else
         {
@@ -73,7 +73,7 @@ public class ProductManager : MonoBehaviour
 
     }
 
-    void ReadTextAsset1(TextAsset producttxt)
+    void ReadNamesTextAsset(TextAsset producttxt)
     {
         try
         {
