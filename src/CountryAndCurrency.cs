@@ -68,25 +68,25 @@ public class CountryAndCurrency : MonoBehaviour
 
 	private void ReadTextAsset(TextAsset countrycurrencytxt)
 	{
-		string[] array = countrycurrencytxt.text.Split(new char[]
+		string[] lines = countrycurrencytxt.text.Split(new char[]
 		{
 			'\n'
 		});
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < lines.Length; i++)
 		{
-			string text = array[i];
-			if (text == null)
+			string line = lines[i];
+			if (line == null)
 			{
 				break;
 			}
-			string[] array2 = text.Split(new char[]
+			string[] fields = line.Split(new char[]
 			{
 				'%'
 			});
 			// Every line needs at least five '%'-separated fields or indexing throws, and that
 			// includes an empty trailing line. double.Parse on the last two fields uses the
 			// invariant culture, as the file writes its rates with a dot.
-			CountryAndCurrency.CountryCurrency item = new CountryAndCurrency.CountryCurrency(array2[0].ToUpper(), array2[1].ToUpper(), array2[2].ToUpper(), array2[3].ToUpper(), array2[4].ToUpper());
+			CountryAndCurrency.CountryCurrency item = new CountryAndCurrency.CountryCurrency(fields[0].ToUpper(), fields[1].ToUpper(), fields[2].ToUpper(), fields[3].ToUpper(), fields[4].ToUpper());
 			CountryAndCurrency.countrycurrency.Add(item);
 		}
 	}
@@ -97,7 +97,7 @@ public class CountryAndCurrency : MonoBehaviour
 	/// </summary>
 	public static double GetCurrencies(double fromAmount, int fromCurrencyCode, int toCurrencyCode)
 	{
-		double num = fromAmount * CountryAndCurrency.countrycurrency.ElementAt(fromCurrencyCode).localToUSD;
-		return num * CountryAndCurrency.countrycurrency.ElementAt(toCurrencyCode).usdToLocal;
+		double usdAmount = fromAmount * CountryAndCurrency.countrycurrency.ElementAt(fromCurrencyCode).localToUSD;
+		return usdAmount * CountryAndCurrency.countrycurrency.ElementAt(toCurrencyCode).usdToLocal;
 	}
 }
