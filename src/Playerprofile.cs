@@ -518,15 +518,15 @@ public class PlayerInfo
     }
 
     /// <summary>
-    /// Byte keys 71 and 57 carry the user id and card id. The request is sent reliably before the
+    /// Keys playerId and CardDetail carry the user id and card id. The request is sent reliably before the
     /// card is removed locally.
     /// </summary>
     public void UseProspectCard(int prospectID)//For Photon
     {
         Dictionary<byte, object> data = new Dictionary<byte, object>();
-        data.Add((byte)71, UserID);
-        data.Add((byte)57, prospectID);
-        ConnectionManager.I.loadBalancingPeer.OpCustom((byte)116, data, true);
+        data.Add(MakingMoneyParamterCode.playerId, UserID);
+        data.Add(MakingMoneyParamterCode.CardDetail, prospectID);
+        ConnectionManager.I.loadBalancingPeer.OpCustom(MakingMoneyOperationCode.ApplyProspectCard, data, true);
         RemoveProspectCard(prospectID);
     }
 
@@ -550,17 +550,17 @@ public class PlayerInfo
     }
 
     /// <summary>
-    /// Here the card is removed locally first, unlike UseProspectCard; key 95 tells the server
+    /// Here the card is removed locally first, unlike UseProspectCard; key TurnChange tells the server
     /// whether to end the turn.
     /// </summary>
     public void UseBusinessCard(int businessID, bool changeTurn)//For Photon
     {
         RemoveBusinessCard(businessID);
         Dictionary<byte, object> data = new Dictionary<byte, object>();
-        data.Add((byte)71, UserID);
-        data.Add((byte)57, businessID);
-        data.Add((byte)95, changeTurn);
-        ConnectionManager.I.loadBalancingPeer.OpCustom((byte)117, data, true);
+        data.Add(MakingMoneyParamterCode.playerId, UserID);
+        data.Add(MakingMoneyParamterCode.CardDetail, businessID);
+        data.Add(MakingMoneyParamterCode.TurnChange, changeTurn);
+        ConnectionManager.I.loadBalancingPeer.OpCustom(MakingMoneyOperationCode.ApplyBusinessCard, data, true);
     }
 
     /// <summary>
@@ -570,8 +570,8 @@ public class PlayerInfo
     {
         AddBusinessCard(businessID);
         Dictionary<byte, object> data = new Dictionary<byte, object>();
-        data.Add((byte)71, UserID);
-        data.Add((byte)57, businessID);
-        ConnectionManager.I.loadBalancingPeer.OpCustom((byte)118, data, true);
+        data.Add(MakingMoneyParamterCode.playerId, UserID);
+        data.Add(MakingMoneyParamterCode.CardDetail, businessID);
+        ConnectionManager.I.loadBalancingPeer.OpCustom(MakingMoneyOperationCode.SaveBusinessCard, data, true);
     }
 }
