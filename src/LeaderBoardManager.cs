@@ -82,10 +82,10 @@ public class LeaderBoardManager : MonoBehaviour
     {
         public string Country;
         public string Amount;
-        public LeaderBoardData2(string _Username, string _BestScore)
+        public LeaderBoardData2(string _Country, string _Amount)
         {
-            Country = _Username;
-            Amount = _BestScore;
+            Country = _Country;
+            Amount = _Amount;
         }
     }
 }
