@@ -610,47 +610,47 @@ public class PlayerProfileScreenManager : MonoBehaviour
     {
     }
 
-    void LeaderboardtxtUpdate(int x)
+    void LeaderboardtxtUpdate(int tab)
     {
         // Maps a tab index to a board id: 0 gives 2, 1 gives 3, and any other value keeps the
         // default 1, the currency board. The callback is assigned before the request so the
         // response reaches the parser for that board.
-        int val1 = 1;
+        int boardId = 1;
 
-        if (x == 0)
+        if (tab == 0)
         {
-            val1 = 2;
+            boardId = 2;
             Leaderboardicon.sprite = Licons[0];
             Leaderboardtxt.text = "CURRENT BEST GAME";
         }
-        else if (x == 1)
+        else if (tab == 1)
         {
-            val1 = 3;
+            boardId = 3;
             Leaderboardicon.sprite = Licons[1];
             Leaderboardtxt.text = "RESERVE ACCOUNT";
         }
         else
         {
-            Debug.Log("nEW LeADERBOARD: " + x);
+            Debug.Log("nEW LeADERBOARD: " + tab);
             Leaderboardicon.sprite = Licons[2];
             Leaderboardtxt.text = "LEADING CURRENCY";
 
         }
 
-        if (val1 == 1)
+        if (boardId == 1)
         {
             WebService.instance.onLeaderbordResponse1 = ParseLeaderboard1;
         }
-        else if (val1 == 2)
+        else if (boardId == 2)
         {
             WebService.instance.onLeaderbordResponse2 = ParseLeaderboard2;
         }
-        else if (val1 == 3)
+        else if (boardId == 3)
         {
             WebService.instance.onLeaderbordResponse3 = ParseLeaderboard3;
         }
 
-        WebService.instance.GetLeaderboard(val1);
+        WebService.instance.GetLeaderboard(boardId);
     }
 
 
@@ -756,8 +756,8 @@ public class PlayerProfileScreenManager : MonoBehaviour
                 .countrycurrency.Find(x => x.CurrecnyCode.Equals(currCode))
                 .CountryName;
                 string totalamount = info[_summed_amount].ToString();
-                LeaderBoardManager.LeaderBoardData2 leaderBoardData1 = new LeaderBoardManager.LeaderBoardData2(currCode, totalamount);
-                LeaderBoardManager.leaderboarddetails2.Add(leaderBoardData1);
+                LeaderBoardManager.LeaderBoardData2 leaderBoardData = new LeaderBoardManager.LeaderBoardData2(currCode, totalamount);
+                LeaderBoardManager.leaderboarddetails2.Add(leaderBoardData);
             }
             catch (System.Exception) {
             }
