@@ -262,8 +262,7 @@ public class SignupScreenManager : MonoBehaviour
         {
 
             string CountryName = CountryAndCurrency.countrycurrency[i].CountryName;
-            char x = CountryName[0];
-            CountryName = x + CountryName.Substring(1).ToLower();
+            CountryName = CountryName[0] + CountryName.Substring(1).ToLower();
             CountryDropDown.options.Add(new UnityEngine.UI.Dropdown.OptionData(CountryName));
 
         }
@@ -521,7 +520,7 @@ public class SignupScreenManager : MonoBehaviour
 
     }
 
-    public void RegisterWithFB(string RegisterEmail, string fbid, string RegisterUsername, string country)
+    public void RegisterWithFB(string email, string fbid, string username, string country)
     {
         RegistererrorText.text = null;
         WebService.instance.onSignup = new WebService.ResponseReceived((WebServiceResult wsr) =>
@@ -530,7 +529,7 @@ public class SignupScreenManager : MonoBehaviour
             {
                 if (wsr.message.Contains("login"))
                 {
-                    GameManager.Instance.pinfo.UserID = RegisterEmail;
+                    GameManager.Instance.pinfo.UserID = email;
                     OnLoginResponse(wsr, false);
                     return;
                 }
@@ -554,8 +553,8 @@ public class SignupScreenManager : MonoBehaviour
             GenericPopup.Instance.PopupMessage("Facebook Signup failed", "Unable to fetch details from facebook,\ntry registering with email", () => { });
             return;
         }
-        GameManager.Instance.PlayerCreate(RegisterUsername, RegisterEmail, country);
-        WebService.instance.Signup(RegisterEmail, "MMPasswordMM", country, GameManager.Instance.pinfo.GetJSON());
+        GameManager.Instance.PlayerCreate(username, email, country);
+        WebService.instance.Signup(email, "MMPasswordMM", country, GameManager.Instance.pinfo.GetJSON());
     }
 
     void ResetLogin()
