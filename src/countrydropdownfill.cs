@@ -45,8 +45,7 @@ public class countrydropdownfill : MonoBehaviour
     {
         // The selection index is assumed to match countrycurrency order, as Filldata adds items in
         // that order.
-        string foundtext = (CountryAndCurrency.countrycurrency.ElementAt(id).CountryName);
-        countryname = foundtext;
+        countryname = CountryAndCurrency.countrycurrency.ElementAt(id).CountryName;
         return countryname;
     }
 
