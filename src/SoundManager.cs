@@ -73,8 +73,7 @@ public class SoundManager : MonoBehaviour
 		}
 		else
 		{
-			float a = PlayerPrefs.GetFloat("SFX");
-			Debug.Log("SFX new=>" + a);
+			Debug.Log("SFX new=>" + PlayerPrefs.GetFloat("SFX"));
 		}
 
 		if(!PlayerPrefs.HasKey("MUSIC"))
@@ -282,12 +281,12 @@ public class SoundManager : MonoBehaviour
 		// Targets above 0.8 unpause before fading up; targets below 0.1 pause after fading down.
 		if ( v > 0.8)
 		bgSource.UnPause();
-		float cv = bgSource.volume;
+		float startVolume = bgSource.volume;
 		float timer = 0.0f;
 		// The timer passes 1 before the final step, so the last value is Lerp at a timer under 1,
 		// not exactly v; e.g. 0.98 from 1 to 0 leaves 0.02.
 		while(timer<1.0){
-			bgSource.volume = Mathf.Lerp(cv, v, timer);
+			bgSource.volume = Mathf.Lerp(startVolume, v, timer);
 			timer += Time.deltaTime;
 			yield return 0;
 		}
