@@ -39,10 +39,10 @@ internal class DropdownPausedFixer : MonoBehaviour
 	{
 		if (Time.timeScale == 0f)
 		{
-			Transform transforms = base.transform.Find("Dropdown List");
-			if (transforms)
+			Transform dropdownList = base.transform.Find("Dropdown List");
+			if (dropdownList)
 			{
-				UnityEngine.Object.Destroy(transforms.gameObject);
+				UnityEngine.Object.Destroy(dropdownList.gameObject);
 			}
 		}
 	}
