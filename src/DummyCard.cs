@@ -14,7 +14,7 @@ public class DummyCard
 
 	public bool action;
 
-	public DummyCard(CardIntance.CardType t, bool a)
+	public DummyCard(CardIntance.CardType t, bool action)
 	{
 		this.type = t;
 		this.name = t.ToString();
@@ -23,6 +23,6 @@ public class DummyCard
 		// Values 1 to 999 mod 6 plus 1 give 1 to 6; for example 14 gives 3.
 		this.container = UnityEngine.Random.Range(1, 1000) % 6 + 1;
 		this.totalAmount = (double)this.container * this.price;
-		this.action = a;
+		this.action = action;
 	}
 }
