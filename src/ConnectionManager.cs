@@ -679,7 +679,7 @@ public class ConnectionManager : LoadBalancingClient {
             }
             else
             {
-                if (gameManager.gameType == 0)
+                if (gameManager.gameType == GameManager.GameType.MTM)
                 {
                     onGameOverAction();
                 }

@@ -102,8 +102,8 @@ public class PlayerSelectionScreenManager : MonoBehaviour
             CreateGameScreenStatus(false);
             JoinGameScreenStatus(true);
         }
-        // Marks this user with status 1 while the lobby is open. Backbtn sets it back to 0.
-        StatusServer.instance.SetStatus(GameManager.Instance.pinfo.UserID, 1);
+        // Marks this user PLAYING while the lobby is open. Backbtn sets it back to ONLINE.
+        StatusServer.instance.SetStatus(GameManager.Instance.pinfo.UserID, (int)StatusServer.STATUS.PLAYING);
         // Each += here is paired with a -= in OnDisable, so every enable or disable cycle must
         // stay balanced.
         GameManager.Instance.playerStatusChanged += SetPlayerDisconnect;
@@ -156,7 +156,7 @@ public class PlayerSelectionScreenManager : MonoBehaviour
     void SetPlayerDisconnect(PlayerInfo pinfo)
     { 
         Debug.Log("Deleting player : "+ pinfo.UserID+" status : "+ pinfo.status);
-        // Only status 0 removes a row. Other status changes are ignored on this screen.
+        // Only a DISCONNECTED status removes a row. Other status changes are ignored on this screen.
         if (pinfo.status != PlayerInfo.PlayerConnectionStatus.DISCONNECTED)
         {
             return;
@@ -354,8 +354,8 @@ public class PlayerSelectionScreenManager : MonoBehaviour
         }
         RemovePlayerList(ReadyToPlay_JoinScreenParent);
         RemovePlayerList(ReadyPlayerContent.transform);
-        // Status 0 here undoes the status 1 set in OnEnable.
-        StatusServer.instance.SetStatus(GameManager.Instance.pinfo.UserID, 0);
+        // ONLINE here undoes the PLAYING set in OnEnable.
+        StatusServer.instance.SetStatus(GameManager.Instance.pinfo.UserID, (int)StatusServer.STATUS.ONLINE);
         ConnectionManager.I.OpLeaveRoom();
     }
    
