@@ -280,7 +280,7 @@ public class WebService : MonoBehaviour
         request.ContentType = "application/json";
         // Write the post body content
         StreamWriter writer = new StreamWriter(request.GetRequestStream());
-        writer.Write("{\"email\":\"" + email.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"}");
+        writer.Write("{\"email\":" + MiniJSON.Json.Serialize(email) + "}");
         writer.Flush();
         writer.Close();
         // Do the request to get the response
@@ -538,7 +538,7 @@ public class WebService : MonoBehaviour
             return;
         }
 
-        string json = string.Format("{{\"advertisement_id\":\"{0}\",\"email\":\"{1}\"}}", adID,email.Replace("\\", "\\\\").Replace("\"", "\\\""));
+        string json = string.Format("{{\"advertisement_id\":\"{0}\",\"email\":{1}}}", adID,MiniJSON.Json.Serialize(email));
 
         var request = HttpWebRequest.Create(MailURL);
         // Set values for the request back
